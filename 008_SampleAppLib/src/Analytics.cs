@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using ZallaNo;
+using FullSerializer;
+using UnityEngine;
+
+public class Analytics
+{
+    public static string FirstLaunch = "RT_Launch_Unique";
+    public static string Launch = "RT_Launch";
+    public static string ExperiencePlayedFirst = "RT_ExpPlay_Unique";
+    public static string ExperiencePlayed = "RT_ExpPlay_Unique";
+    public static string ExperienceLength = "RT_ExpLength";
+    public static string HeadTrack = "RT_Headtrack";
+    /// <summary>
+    /// fsSerializer uses these field names as JSON keys, so renaming a field changes the payload
+    /// the analytics service receives.
+    /// </summary>
+    public struct VideoTimeData
+    {
+        public string VideoID;
+        public float Length;
+    }
+
+    private struct VideoHeadtrackData
+    {
+        public string VideoID;
+        public List<AnalyticHeadTracker.HeadTrackData> TrackData;
+    }
+
+    public static void VideoPlayed(VideoData videoData, int plays)
+    {
+        // A first play sends this event and then still falls through to the general play event
+        // below, so two events go out.
+        if (plays == 1)
+        {
+            try
+            {
+                var event1 = Analytics.ExperiencePlayedFirst;
+                var body = "{ \"videoID\": \"" + videoData.ID + "\"" + " }";
+                DisneyLoader.Instance.sendAnalyticsEvent(event1, body);
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+            }
+        }
+
+        // This runs on every play, including the first.
+        try
+        {
+            var eventName = Analytics.ExperiencePlayed;
+            var body = "{ \"videoID\": \"" + videoData.ID + "\"" + " }";
+            DisneyLoader.Instance.sendAnalyticsEvent(eventName, body);
+        }
+        catch (Exception ex)
+        {
+            Debug.LogException(ex);
+        }
+    }
+
+    public static void VideoTime(VideoData currentVideo, float length)
+    {
+        var videoTime = new VideoTimeData {Length = length, VideoID = currentVideo.ID};
+
+        fsSerializer serializer = new fsSerializer();
+        fsData data;
+        // As with head tracking, a serialization failure or warning escapes this method; only the
+        // send below is caught.
+        serializer.TrySerialize(typeof(VideoTimeData), (object) videoTime, out data).AssertSuccessWithoutWarnings();
+
+        try
+        {
+            var json = FullSerializer.fsJsonPrinter.CompressedJson(data);
+            var experienceLength = Analytics.ExperienceLength;
+            DisneyLoader.Instance.sendAnalyticsEvent(experienceLength, json);
+        }
+        catch (Exception ex)
+        {
+            Debug.LogException(ex);
+        }
+        
+    }
+
+    public static void HeadTracking(List<AnalyticHeadTracker.HeadTrackData> trackData)
+    {
+        fsData data;
+        VideoHeadtrackData temp = new VideoHeadtrackData();
+        temp.TrackData = trackData;
+        // The video ID comes from whichever video is current at send time, not from the track data
+        // itself.
+        temp.VideoID = Settings.CurrentVideo.ID;
+
+        fsSerializer serializer = new fsSerializer();
+        // Serialization runs outside the try, so a failed or warning-bearing result throws to the
+        // caller instead of being logged here.
+        serializer.TrySerialize(typeof(VideoHeadtrackData), (object) temp, out data).AssertSuccessWithoutWarnings();
+
+        try
+        {
+            DisneyLoader.Instance.sendAnalyticsEvent(Analytics.HeadTrack, FullSerializer.fsJsonPrinter.CompressedJson(data));
+        }
+        catch (Exception ex)
+        {
+            Debug.LogException(ex);
+        }
+    }
+
+}
