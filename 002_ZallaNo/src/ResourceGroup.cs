@@ -256,7 +256,7 @@ namespace ZallaNo
             this.deleteResultCount = 0;
             // Deleting runs on a delegate thread so file removal does not stall the caller;
             // completeDelete raises the event when it finishes.
-            new Action<int>(doDelete).BeginInvoke(0, completeDelete, this);
+            System.Threading.Tasks.Task.Run(() => doDelete(0)).ContinueWith(done => completeDelete(done));
             return true;
         }
 
@@ -272,23 +272,23 @@ namespace ZallaNo
 
             switch (args.eventName)
             {
-                case ResourceRequest.EVENT_TYPE_REQUEST_ERROR:
+                case ResourceRequest.EVENT_TYPE_ERROR:
                 // Errors, cancels and completions each end one expected request; progress does
                 // not.
                 this.requestExpectCount--;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_ERROR;
                 EventDownloadError(this, groupArgs);
                 break;
-                case ResourceRequest.EVENT_TYPE_REQUEST_CANCELLED:
+                case ResourceRequest.EVENT_TYPE_CANCELLED:
                 this.requestExpectCount--;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_CANCELLED;
                 EventDownloadCancelled(this, groupArgs);
                 break;
-                case ResourceRequest.EVENT_TYPE_REQUEST_PROGRESS:
+                case ResourceRequest.EVENT_TYPE_PROGRESS:
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_PROGRESS;
                 EventDownloadProgress(this, groupArgs);
                 break;
-                case ResourceRequest.EVENT_TYPE_REQUEST_COMPLETE:
+                case ResourceRequest.EVENT_TYPE_COMPLETE:
                 this.requestExpectCount--;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_COMPLETE;
                 EventDownloadComplete(this, groupArgs);

@@ -110,7 +110,7 @@ namespace ZallaNo {
             resourceGroup.EventDownloadProgress += this.handleGroupEvent;
             resourceGroup.EventDownloadComplete += this.handleGroupEvent;
             resourceGroup.EventDownloadAllComplete += this.handleGroupEvent;
-            resourceGroup.EventDownloadError += this.handleGroupEvent;
+            resourceGroup.EventDeleteAllComplete += this.handleGroupEvent;
         }
 
         private ResourceGroup resourceGroupFromJsonData(JsonData contents) {

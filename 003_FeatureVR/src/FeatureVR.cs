@@ -85,7 +85,7 @@ namespace FeatureVR
 		public void closeFeature()
 		{
             Debug.Log("Feature: closeFeature()");
-			DisneyLoader.Instance.CloseFeature();
+			CyteraLoader.Instance.CloseFeature();
 		}
 
 		private void testAnalytics () {

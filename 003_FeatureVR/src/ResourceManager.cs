@@ -114,8 +114,8 @@ namespace FeatureVR
                     
                     // A missing eventName falls through to the default case and is reported as
                     // unhandled.
-                    string eventName = DisneyLoader.getJsonAsString(data, "eventName", null);
-                    JsonData json = DisneyLoader.getJsonAsJsonData(data, "contents", null);
+                    string eventName = CyteraLoader.getJsonAsString(data, "eventName", null);
+                    JsonData json = CyteraLoader.getJsonAsJsonData(data, "contents", null);
 
                     bool handledEvent = true;
 
@@ -174,18 +174,18 @@ namespace FeatureVR
         /// </summary>
         private ResourceArgs getArgsFromJson(string eventName, JsonData json)
         {
-            string id = DisneyLoader.getJsonAsString(json, "id", null);
+            string id = CyteraLoader.getJsonAsString(json, "id", null);
 
-            string bytesLoadedString = DisneyLoader.getJsonAsString(json, "bytesLoaded", null);
+            string bytesLoadedString = CyteraLoader.getJsonAsString(json, "bytesLoaded", null);
             // Top-level byte counts are read as strings and converted, while per-item counts below
             // are read as longs with -1 when absent.
             long bytesLoaded = ZallaNo.ResourceManager.longFromString(bytesLoadedString);
 
-            string bytesTotalString = DisneyLoader.getJsonAsString(json, "bytesTotal", null);
+            string bytesTotalString = CyteraLoader.getJsonAsString(json, "bytesTotal", null);
             long bytesTotal = ZallaNo.ResourceManager.longFromString(bytesTotalString);
-            JsonData list = DisneyLoader.getJsonAsJsonData(json, "assetList", null);
+            JsonData list = CyteraLoader.getJsonAsJsonData(json, "assetList", null);
 
-            string error = DisneyLoader.getJsonAsString(json, "error", null);
+            string error = CyteraLoader.getJsonAsString(json, "error", null);
 
             List<ResourceItem> resourceList = new List<ResourceItem>();
             if (list != null)
@@ -196,15 +196,15 @@ namespace FeatureVR
 
 
                     ResourceItem resource = new ResourceItem();
-                    resource.id = DisneyLoader.getJsonAsString(item, "id", null);
-                    resource.url = DisneyLoader.getJsonAsString(item, "url", null);
-                    resource.file = DisneyLoader.getJsonAsString(item, "file", null);
-                    resource.bytesLoaded = DisneyLoader.getJsonAsLong(item, "bytesLoaded", -1);
-                    resource.bytesTotal = DisneyLoader.getJsonAsLong(item, "bytesTotal", -1);
-                    resource.success = DisneyLoader.getJsonAsBool(item, "success", false);
-                    resource.cancelled = DisneyLoader.getJsonAsBool(item, "cancelled", false);
-                    resource.error = DisneyLoader.getJsonAsString(item, "error", null);
-                    resource.removed = DisneyLoader.getJsonAsBool(item, "removed", false);
+                    resource.id = CyteraLoader.getJsonAsString(item, "id", null);
+                    resource.url = CyteraLoader.getJsonAsString(item, "url", null);
+                    resource.file = CyteraLoader.getJsonAsString(item, "file", null);
+                    resource.bytesLoaded = CyteraLoader.getJsonAsLong(item, "bytesLoaded", -1);
+                    resource.bytesTotal = CyteraLoader.getJsonAsLong(item, "bytesTotal", -1);
+                    resource.success = CyteraLoader.getJsonAsBool(item, "success", false);
+                    resource.cancelled = CyteraLoader.getJsonAsBool(item, "cancelled", false);
+                    resource.error = CyteraLoader.getJsonAsString(item, "error", null);
+                    resource.removed = CyteraLoader.getJsonAsBool(item, "removed", false);
 
                     resourceList.Add(resource);
                 }

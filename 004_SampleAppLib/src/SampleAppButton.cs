@@ -9,7 +9,7 @@ namespace SampleAppLib {
         public void CallQuit()
         {
             Debug.Log("Closing the application");
-            ZallaNo.DisneyLoader.Instance.CloseFeature();
+            ZallaNo.CyteraLoader.Instance.CloseFeature();
         }
 	}
 }

@@ -268,7 +268,7 @@ namespace JediTrainer
 			
 			AnalyticsController.logApplicationQuitEvent ();
 			ShaderLibrary.Release();
-			DisneyLoader.Instance.CloseFeature ();
+			CyteraLoader.Instance.CloseFeature ();
 		}
 
 		public void ForcePause ()

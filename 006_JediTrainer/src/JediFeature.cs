@@ -30,9 +30,9 @@ namespace JediTrainer
 
             GameManager.firstTimeShowingScreen = true;
 
-            // Without a DisneyLoader nothing calls HandleFeatureStartup, so startup runs here with
+            // Without a CyteraLoader nothing calls HandleFeatureStartup, so startup runs here with
             // empty JSON.
-            if (FindObjectOfType(typeof(DisneyLoader)) == null)
+            if (FindObjectOfType(typeof(CyteraLoader)) == null)
             {
                 Debug.Log("manually loading assets without wrapper");
                 HandleFeatureStartup("");

@@ -30,7 +30,7 @@ namespace JediTrainer
 					Debug.Log("resourceURL[" + i + "] = '" + resourceURLs[i] + "' ");
 					if (resourceURLs[i] != null)
 					{
-						yield return StartCoroutine(DisneyLoader.LoadBundlePath(resourcesString, version, resourceURLs[i]));
+						yield return StartCoroutine(CyteraLoader.LoadBundlePath(resourcesString, version, resourceURLs[i]));
 
 					}
 				}
@@ -38,11 +38,11 @@ namespace JediTrainer
 			else
 			{
 				Debug.Log("resourceURLs is null");
-				yield return StartCoroutine(DisneyLoader.LoadBundlePath(resourcesString, version, null));
+				yield return StartCoroutine(CyteraLoader.LoadBundlePath(resourcesString, version, null));
 			}
             // Load, LoadAll and LoadResourceAsync use this bundle and need PreloadResources to
             // have finished.
-            resources = DisneyLoader.GetBundle(resourcesString);
+            resources = CyteraLoader.GetBundle(resourcesString);
         }
 
         public static Object Load(string name)

@@ -38,7 +38,7 @@ public class Analytics
             {
                 var event1 = Analytics.ExperiencePlayedFirst;
                 var body = "{ \"videoID\": \"" + videoData.ID + "\"" + " }";
-                DisneyLoader.Instance.sendAnalyticsEvent(event1, body);
+                CyteraLoader.Instance.sendAnalyticsEvent(event1, body);
             }
             catch (Exception ex)
             {
@@ -51,7 +51,7 @@ public class Analytics
         {
             var eventName = Analytics.ExperiencePlayed;
             var body = "{ \"videoID\": \"" + videoData.ID + "\"" + " }";
-            DisneyLoader.Instance.sendAnalyticsEvent(eventName, body);
+            CyteraLoader.Instance.sendAnalyticsEvent(eventName, body);
         }
         catch (Exception ex)
         {
@@ -73,7 +73,7 @@ public class Analytics
         {
             var json = FullSerializer.fsJsonPrinter.CompressedJson(data);
             var experienceLength = Analytics.ExperienceLength;
-            DisneyLoader.Instance.sendAnalyticsEvent(experienceLength, json);
+            CyteraLoader.Instance.sendAnalyticsEvent(experienceLength, json);
         }
         catch (Exception ex)
         {
@@ -98,7 +98,7 @@ public class Analytics
 
         try
         {
-            DisneyLoader.Instance.sendAnalyticsEvent(Analytics.HeadTrack, FullSerializer.fsJsonPrinter.CompressedJson(data));
+            CyteraLoader.Instance.sendAnalyticsEvent(Analytics.HeadTrack, FullSerializer.fsJsonPrinter.CompressedJson(data));
         }
         catch (Exception ex)
         {

@@ -90,7 +90,7 @@ public class UINav : MonoBehaviour {
                 GoBack();
             } else {
                 RalvevikAnalyticsManager.sendApplicationBackEvent();
-                DisneyLoader.Instance.CloseFeature();
+                CyteraLoader.Instance.CloseFeature();
             }
         }
     }
@@ -121,7 +121,7 @@ public class UINav : MonoBehaviour {
 
     public void GoBack() {
         if (CurrentPage.BackGoesToSWApp) {
-            StartCoroutine(DisneyLoaderClose());
+            StartCoroutine(CyteraLoaderClose());
             return;
         }
         if (PreviousPage == null) {
@@ -137,12 +137,12 @@ public class UINav : MonoBehaviour {
     /// Hides canvas and camera and waits a frame so the last frame is blank before the host takes
     /// over.
     /// </summary>
-    public IEnumerator DisneyLoaderClose() {
+    public IEnumerator CyteraLoaderClose() {
         GetComponent<Canvas>().enabled = false;
         Camera.main.enabled = false;
         yield return null;
         RalvevikAnalyticsManager.sendApplicationBackEvent();
-        DisneyLoader.Instance.CloseFeature();
+        CyteraLoader.Instance.CloseFeature();
     }
 
     public void GoBackToPage(GameObject page) {

@@ -244,7 +244,7 @@ namespace Trigger
 		{
 			// Exit may run more than once, for example after the permission failure path. The
 			// loader check keeps shutdown to a single run.
-			if (FindObjectOfType<DisneyLoader>() != null) // make sure some other misbehaving component hasn't already invoked close
+			if (FindObjectOfType<CyteraLoader>() != null) // make sure some other misbehaving component hasn't already invoked close
 			{
 				SceneLauncher.DisneyEvent("Button_Exit");
 
@@ -252,7 +252,7 @@ namespace Trigger
 				gameObject.SetActive(false);
 
 				SceneLauncher.HandleFeatureShutdown();
-				DisneyLoader.Instance.CloseFeature();
+				CyteraLoader.Instance.CloseFeature();
 				NativeWrapper.QcarRendererEnd();
 			}
 			else

@@ -431,13 +431,13 @@ namespace Trigger {
 		/// Capture is cancelled before the object is deactivated so no recording is left running.
 		/// </summary>
 		public void AnimEvent_ExitFeature() {
-			if(FindObjectOfType<ZallaNo.DisneyLoader>() != null) {
+			if(FindObjectOfType<ZallaNo.CyteraLoader>() != null) {
 				((SolviBexAudioService)Service<AudioService>.I).PlayBackToSWApp();
 				SceneLauncher.DisneyEvent("Button_Exit");
 				CancelCapture(null);
 				gameObject.SetActive(false);
 				SceneLauncher.HandleFeatureShutdown();
-				ZallaNo.DisneyLoader.Instance.CloseFeature();
+				ZallaNo.CyteraLoader.Instance.CloseFeature();
 				NativeWrapper.QcarRendererEnd();
 			} else {
 				Debug.Log("AnimEvent_ExitFeature");

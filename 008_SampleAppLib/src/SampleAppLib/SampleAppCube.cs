@@ -12,8 +12,8 @@ namespace SampleAppLib {
 		public IEnumerator Start() {
 			// Blocks until the bundle finishes loading, since GetBundle below needs it to be
 			// ready.
-			yield return StartCoroutine(DisneyLoader.LoadBundle("sample_app",8));
-			AssetBundle ab=DisneyLoader.GetBundle("sample_app");
+			yield return StartCoroutine(CyteraLoader.LoadBundle("sample_app",8));
+			AssetBundle ab=CyteraLoader.GetBundle("sample_app");
 			Debug.Log("got the bundle: "+ab);
 
 			renderer.material.mainTexture = (Texture2D)ab.Load("texture");

@@ -114,13 +114,13 @@ namespace Trigger.InRoom
 
 		public void AnimEvent_ExitFeature()
 		{
-			// The feature can close through the host only when a DisneyLoader is present.
+			// The feature can close through the host only when a CyteraLoader is present.
 			// Otherwise only a log line is written.
-			if (FindObjectOfType<DisneyLoader>() != null)
+			if (FindObjectOfType<CyteraLoader>() != null)
 			{
 				SceneLauncher.DisneyEvent ("Button_Exit");
 				gameObject.SetActive (false);
-				DisneyLoader.Instance.CloseFeature ();
+				CyteraLoader.Instance.CloseFeature ();
 				NativeWrapper.QcarRendererEnd ();
 			}
 			else

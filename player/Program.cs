@@ -1,0 +1,161 @@
+// The start: sets the engine up as Unity would on a device with no phone host around it, builds the "Loader"
+// scene, runs frames and reads the host's and the user's commands from standard input, one a line.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            string data = Environment.GetEnvironmentVariable("PLAYER_DATA");
+            Boot.Setup(string.IsNullOrEmpty(data) ? Boot.FreshDataFolder() : data);
+            Boot.Start();
+            string line;
+            while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+                if (!Boot.Execute(line)) break;
+        }
+    }
+
+    public static class Boot
+    {
+        /// <summary>The repository's root (the folder holding StreamingAssets/).</summary>
+        public static string Root { get; private set; }
+
+        public static string FreshDataFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static string FindRoot()
+        {
+            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj"))) return d.FullName;
+            return Directory.GetCurrentDirectory();
+        }
+
+        /// <summary>A fresh engine: platform, paths, Resources folders, and every scene and prefab builder.</summary>
+        public static void Setup(string dataFolder)
+        {
+            Root = FindRoot();
+            Engine.Reset();
+            Engine.SceneBuilders.Clear();
+            Engine.PrefabBuilders.Clear();
+            Engine.ResourceFolders.Clear();
+            Application.quitRequested = false;
+            Application.platform = RuntimePlatform.OSXEditor;
+            Application.streamingAssetsPath = Path.Combine(Root, "StreamingAssets");
+            Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
+            Application.temporaryCachePath = Path.Combine(dataFolder, "cache");
+            Application.dataPath = Path.Combine(dataFolder, "data");
+            foreach (string dir in new[] { Application.persistentDataPath, Application.temporaryCachePath, Application.dataPath })
+                Directory.CreateDirectory(dir);
+            foreach (string part in Directory.GetDirectories(Root).OrderBy(d => d, StringComparer.Ordinal))
+                if (Directory.Exists(Path.Combine(part, "Resources"))) Engine.ResourceFolders.Add(Path.Combine(part, "Resources"));
+            // Each file in Scenes/ holds a static class with a Register() that adds its builders.
+            foreach (Type t in typeof(Boot).Assembly.GetTypes().Where(t => t.Namespace == "Player.Scenes"))
+                t.GetMethod("Register", BindingFlags.Public | BindingFlags.Static)?.Invoke(null, null);
+        }
+
+        /// <summary>Builds the "Loader" scene and runs one second of frames.</summary>
+        public static void Start()
+        {
+            Engine.LoadSceneNow("Loader");
+            Frames(1f);
+        }
+
+        /// <summary>Runs one typed command, then one second of frames. False ends the program.</summary>
+        public static bool Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            float F(int i) { return float.Parse(words.Length > i ? words[i] : line.Split(' ')[i], CultureInfo.InvariantCulture); }
+            switch (words[0])
+            {
+                case "quit": return false;
+                case "wait": Frames(F(1)); return true;
+                case "show": Console.Write(Show()); return true;
+                case "gyro":
+                    {
+                        string[] v = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Input.gyro.attitude = new Quaternion(P(v[1]), P(v[2]), P(v[3]), P(v[4]));
+                        break;
+                    }
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                    break;
+                case "touch":
+                    {
+                        Vector2 at = new Vector2(F(1), F(2));
+                        Input.mousePosition = at;
+                        Input.AddTouch(new Touch { position = at, phase = TouchPhase.Began, tapCount = 1 });
+                        Engine.Step();
+                        Input.AddTouch(new Touch { position = at, phase = TouchPhase.Ended, tapCount = 1 });
+                        break;
+                    }
+                default:
+                    {
+                        GameObject target = GameObject.Find(words[0]);
+                        if (words.Length < 2) { Console.WriteLine("usage: <object> <method> [argument]"); return true; }
+                        if (target == null) { Console.WriteLine("No active object named " + words[0]); return true; }
+                        target.SendMessage(words[1], words.Length > 2 ? Argument(words[2]) : null);
+                        break;
+                    }
+            }
+            Frames(1f);
+            return true;
+        }
+
+        /// <summary>Runs frames for the given game time, pausing a moment each frame so that the downloads and
+        /// file work running beside the frames (as on a device) move on too.</summary>
+        public static void Frames(float seconds)
+        {
+            for (int i = 0; i < Mathf.Max(1, Mathf.RoundToInt(seconds * 30f)); i++)
+            {
+                Engine.Step();
+                System.Threading.Thread.Sleep(2);
+            }
+        }
+
+        static float P(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        /// <summary>"@path" passes a file's text (relative to the current folder or the repository).</summary>
+        static string Argument(string arg)
+        {
+            if (!arg.StartsWith("@")) return arg;
+            string path = arg.Substring(1);
+            return File.ReadAllText(File.Exists(path) ? path : Path.Combine(Root, path));
+        }
+
+        /// <summary>The screen: the active GameObjects, indented by hierarchy, with their components' texts.</summary>
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.transform.parent == null))
+                Show(go.transform, 0, sb);
+            return sb.ToString();
+        }
+
+        static void Show(Transform t, int depth, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                PropertyInfo p = c.GetType().GetProperty("text", typeof(string));
+                if (p != null && (!(c is Behaviour b) || b.enabled)) sb.Append(" \"").Append(p.GetValue(c)).Append('"');
+            }
+            sb.AppendLine();
+            for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1, sb);
+        }
+    }
+}

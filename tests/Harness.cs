@@ -1,0 +1,55 @@
+// Test helper: boots the player's engine set-up in a fresh data folder, sends commands as a user would, reads the log.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Harness
+{
+    /// <summary>A fresh engine and data folder, the Loader scene built and one second run (as the player starts).</summary>
+    public static void Boot(bool start = true)
+    {
+        // The project's singletons are static: a fresh engine starts with none of them.
+        // The project's singletons and its mutable static lists are static: a fresh engine starts with none.
+        foreach (Type t in typeof(ZallaNo.CyteraLoader).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsInitOnly || f.IsLiteral) continue;
+                if (f.FieldType == t) f.SetValue(null, null);
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) ((IList)f.GetValue(null))?.Clear();
+            }
+        Player.Boot.Setup(Player.Boot.FreshDataFolder());
+        if (start) Player.Boot.Start();
+    }
+
+    /// <summary>A typed command, as the player reads it (then one second of frames).</summary>
+    public static void Send(string line) { Assert.True(Player.Boot.Execute(line)); }
+
+    public static bool Logged(string fragment) { return Engine.Log.Any(l => l.Contains(fragment)); }
+    public static int LogCount(string fragment) { return Engine.Log.Count(l => l.Contains(fragment)); }
+
+    /// <summary>Writes a file in a fresh temp folder and returns its path.</summary>
+    public static string TempFile(string name, string text)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "t-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, name);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    /// <summary>Runs frames until the condition holds (at most the given seconds of game time).</summary>
+    public static bool RunUntil(Func<bool> done, float seconds = 10f)
+    {
+        for (int i = 0; i < seconds * 30 && !done(); i++) Player.Boot.Frames(0f);
+        return done();
+    }
+}
