@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cytera.LaunchPadFramework;
 using Trigger.Service;
 using UnityEngine;
 using UnityEngine.UI;

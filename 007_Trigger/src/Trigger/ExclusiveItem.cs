@@ -1,5 +1,4 @@
 using System.Collections;
-using Cytera.LaunchPadFramework;
 using Trigger.Service;
 using UnityEngine;
 using UnityEngine.UI;

@@ -31,7 +31,7 @@ namespace Trigger {
       Initialize(type, side);
 
       // Reads the sprite just set by the overload above, so that call must come first.
-      SceneLauncher.DisneyEvent("Exclusive_Unlock", side.ToString() + "_" + ProductData.GetExclusiveImageName(_image.sprite.name));
+      SceneLauncher.CyteraEvent("Exclusive_Unlock", side.ToString() + "_" + ProductData.GetExclusiveImageName(_image.sprite.name));
 
     }
 

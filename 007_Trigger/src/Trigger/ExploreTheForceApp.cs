@@ -4,8 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Trigger.Service;
-using Trigger.Service.QuizService;
-using Trigger.Service.Dependency;
+using static Trigger.Service.QuizService;
 using Trigger.UI;
 using Trigger.Native;
 using Trigger.View;
@@ -13,7 +12,6 @@ using Vuforia;
 using Trigger.Service.ExploreTheForceAudioService;
 using UnityEngine.Assertions;
 using ZallaNo;
-using Trigger.Native.DigitalRoute;
 
 namespace Trigger{
     

@@ -166,7 +166,7 @@ namespace Trigger
 			{
 				NativeCamera.ShowAlert("Camera access is required to use this feature. Please go to Settings to re-enable.");
 
-				SceneLauncher.DisneyEvent("Error_CameraRestricted");
+				SceneLauncher.CyteraEvent("Error_CameraRestricted");
 
 				// Short delay before exiting, giving the alert time to appear first.
 				yield return new WaitForSeconds(1.0f);
@@ -203,7 +203,7 @@ namespace Trigger
             _tracking = true;
             _trackingTimeout = 0.0f;
             _trackingSuppress = 0.0f;
-            SceneLauncher.DisneyEvent("Tracking_Found");
+            SceneLauncher.CyteraEvent("Tracking_Found");
         }
 
         private void PosterTarget_TrackingLost()
@@ -211,7 +211,7 @@ namespace Trigger
             _tracking = false;
             _trackingTimeout = 5.0f;
             _trackingSuppress = 0.0f;
-            SceneLauncher.DisneyEvent("Tracking_Lost");
+            SceneLauncher.CyteraEvent("Tracking_Lost");
             if (gameObject.activeSelf)
             {
                 // Moves the camera rig far behind and facing away from the targets, so characters
@@ -246,7 +246,7 @@ namespace Trigger
 			// loader check keeps shutdown to a single run.
 			if (FindObjectOfType<CyteraLoader>() != null) // make sure some other misbehaving component hasn't already invoked close
 			{
-				SceneLauncher.DisneyEvent("Button_Exit");
+				SceneLauncher.CyteraEvent("Button_Exit");
 
 				CancelCapture();
 				gameObject.SetActive(false);
@@ -290,7 +290,7 @@ namespace Trigger
 			{
 				CharacterIndex = 0;
 				CancelCapture();
-				SceneLauncher.DisneyEvent("Character_Back");
+				SceneLauncher.CyteraEvent("Character_Back");
 			}
 		}
 
@@ -305,7 +305,7 @@ namespace Trigger
 
 			if (IsHelp)
 			{
-				SceneLauncher.DisneyEvent("Button_Help");
+				SceneLauncher.CyteraEvent("Button_Help");
 			}
 		}
 
@@ -375,7 +375,7 @@ namespace Trigger
 			Service<AudioService>.I.PlayShutter();
 
 			DoShare();
-			SceneLauncher.DisneyEvent("Photo_Taken", CharacterIndex);
+			SceneLauncher.CyteraEvent("Photo_Taken", CharacterIndex);
 
 			_enableFlash = false;
 		}
@@ -412,7 +412,7 @@ namespace Trigger
 					{
 						VideoView.Load(Config.CaptureVideoPlaybackPath);
 						DoShare();
-						SceneLauncher.DisneyEvent("Video_Record", CharacterIndex, videoLength);
+						SceneLauncher.CyteraEvent("Video_Record", CharacterIndex, videoLength);
 					}
 					else
 					{
@@ -455,7 +455,7 @@ namespace Trigger
 
 				if (!granted)
 				{
-					SceneLauncher.DisneyEvent("Error_MicrophoneRestricted");
+					SceneLauncher.CyteraEvent("Error_MicrophoneRestricted");
 				}
 			});
 		}
@@ -466,11 +466,11 @@ namespace Trigger
 			{
 				case PhotoMode:
 					UseFlash = !UseFlash;
-					SceneLauncher.DisneyEvent("Photo_Flash", UseFlash);
+					SceneLauncher.CyteraEvent("Photo_Flash", UseFlash);
 					break;
 				case VideoMode:
 					UseTorch = !UseTorch;
-					SceneLauncher.DisneyEvent("Video_Torch", UseTorch);
+					SceneLauncher.CyteraEvent("Video_Torch", UseTorch);
 					break;
 			}
 		}
@@ -483,17 +483,17 @@ namespace Trigger
 				// In video mode the action starts 1.5 s later, which leaves time to start
 				// recording first.
 				CharacterViews[CharacterIndex - 1].PlayAction(ModeIndex == VideoMode ? 1.5f : 0.0f);
-				SceneLauncher.DisneyEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
+				SceneLauncher.CyteraEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
 			}
 			else if (IsPlay)
 			{
 				IsPlay = false;
-				SceneLauncher.DisneyEvent("Character_Pause", CharacterIndex, true);
+				SceneLauncher.CyteraEvent("Character_Pause", CharacterIndex, true);
 			}
 			else
 			{
 				IsPlay = true;
-				SceneLauncher.DisneyEvent("Character_Pause", CharacterIndex, false);
+				SceneLauncher.CyteraEvent("Character_Pause", CharacterIndex, false);
 			}
 		}
 
@@ -505,7 +505,7 @@ namespace Trigger
 			{
 				IsPlay = true;
 				CharacterViews[CharacterIndex - 1].PlayAction(ModeIndex == VideoMode ? 1.5f : 0.0f);
-				SceneLauncher.DisneyEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
+				SceneLauncher.CyteraEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
 			}
 		}
 
@@ -518,7 +518,7 @@ namespace Trigger
 				case MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED:
 				case MediaPlayerCtrl.MEDIAPLAYER_STATE.STOPPED:
 					VideoView.Play();
-					SceneLauncher.DisneyEvent("Video_Replay", CharacterIndex);
+					SceneLauncher.CyteraEvent("Video_Replay", CharacterIndex);
 					break;
 				case MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING:
 					VideoView.Pause();
@@ -551,7 +551,7 @@ namespace Trigger
 				PrepareCaptureSession();
 			}
 
-			SceneLauncher.DisneyEvent("Character_Select", CharacterIndex);
+			SceneLauncher.CyteraEvent("Character_Select", CharacterIndex);
 		}
 
 		public void ButtonEvent_ChangeCharacter(int characterIndexDelta)
@@ -563,11 +563,11 @@ namespace Trigger
 
 			if (characterIndexDelta > 0)
 			{
-				SceneLauncher.DisneyEvent("Character_Next");
+				SceneLauncher.CyteraEvent("Character_Next");
 			}
 			else
 			{
-				SceneLauncher.DisneyEvent("Character_Previous");
+				SceneLauncher.CyteraEvent("Character_Previous");
 			}
 		}
 
@@ -593,7 +593,7 @@ namespace Trigger
 				if (success)
 				{
 					DoBack();
-					SceneLauncher.DisneyEvent("Photo_Save", CharacterIndex);
+					SceneLauncher.CyteraEvent("Photo_Save", CharacterIndex);
 				}
 				else
 				{
@@ -601,7 +601,7 @@ namespace Trigger
 					if (status == NativeShare.AuthorizationStatus.Restricted || status == NativeShare.AuthorizationStatus.Denied)
 					{
 						NativeCamera.ShowAlert("Photo album access is required to save. Please go to Settings to re-enable.");
-						SceneLauncher.DisneyEvent("Error_PhotosRestricted");
+						SceneLauncher.CyteraEvent("Error_PhotosRestricted");
 					}
 				}
 			});
@@ -623,7 +623,7 @@ namespace Trigger
 					}
 
 					DoBack();
-					SceneLauncher.DisneyEvent("Video_Save", CharacterIndex);
+					SceneLauncher.CyteraEvent("Video_Save", CharacterIndex);
 				}
 				else
 				{
@@ -661,32 +661,32 @@ namespace Trigger
 		public void ButtonEvent_GoToInRoom()
 		{
 			Service<AudioService>.I.PlayTransmitting();
-			SceneLauncher.DisneyEvent("Button_GoToInRoom");
+			SceneLauncher.CyteraEvent("Button_GoToInRoom");
 			DoInRoom();
 		}
 
 		public void ButtonEvent_ShareAppPoster()
 		{
 			NativeShare.SharePhoto(AppPosterJpg.bytes, "Scan this image to unlock the Star Wars Augmented Reality experience.");
-			SceneLauncher.DisneyEvent("Poster_Share");
+			SceneLauncher.CyteraEvent("Poster_Share");
 		}
 
 		public void ButtonEvent_ShareRogueOneBlurayPoster()
 		{
 			NativeShare.SharePhoto(RogueOneBlurayPosterJpg.bytes, "Scan this image to unlock the Star Wars Augmented Reality experience.");
-			SceneLauncher.DisneyEvent("Poster_Share");
+			SceneLauncher.CyteraEvent("Poster_Share");
 		}
 
 		public void ButtonEvent_ShareRogueOnePoster()
 		{
 			NativeShare.SharePhoto(RogueOnePosterJpg.bytes, "Scan this image to unlock the Star Wars Augmented Reality experience.");
-			SceneLauncher.DisneyEvent("Poster_Share");
+			SceneLauncher.CyteraEvent("Poster_Share");
 		}
 
 		public void ButtonEvent_ShareMoviePoster()
 		{
 			NativeShare.SharePhoto(MoviePosterJpg.bytes, "Scan this image to unlock the Star Wars Augmented Reality experience.");
-			SceneLauncher.DisneyEvent("Poster_Share");
+			SceneLauncher.CyteraEvent("Poster_Share");
 		}
 
 		public void ButtonEvent_SharePhoto()
@@ -694,7 +694,7 @@ namespace Trigger
 			CheckUserIsLoggedIn(() =>
 			{
 				NativeShare.SharePhoto(PhotoView.Texture, "From the Star Wars app");
-				SceneLauncher.DisneyEvent("Photo_Share", CharacterIndex);
+				SceneLauncher.CyteraEvent("Photo_Share", CharacterIndex);
 			});
 		}
 
@@ -704,14 +704,14 @@ namespace Trigger
 			{
 				VideoView.Pause();
 				NativeShare.ShareVideo(Config.CaptureVideoPath, "From the Star Wars app");
-				SceneLauncher.DisneyEvent("Video_Share", CharacterIndex);
+				SceneLauncher.CyteraEvent("Video_Share", CharacterIndex);
 			});
 		}
 
 		public void ButtonEvent_DeletePhoto()
 		{
 			DoBack();
-			SceneLauncher.DisneyEvent("Photo_Delete", CharacterIndex);
+			SceneLauncher.CyteraEvent("Photo_Delete", CharacterIndex);
 		}
 
 		public void ButtonEvent_DeleteVideo()
@@ -724,7 +724,7 @@ namespace Trigger
 			}
 
 			DoBack();
-			SceneLauncher.DisneyEvent("Video_Delete", CharacterIndex);
+			SceneLauncher.CyteraEvent("Video_Delete", CharacterIndex);
 		}
 
 		private void PrepareCaptureSession()

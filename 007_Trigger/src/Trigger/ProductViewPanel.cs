@@ -84,7 +84,7 @@ namespace Trigger
             }
 
             // This is reported each time the panel is shown.
-            SceneLauncher.DisneyEvent("Product_LargeImage", ProductData.GetNameOfItem(item));
+            SceneLauncher.CyteraEvent("Product_LargeImage", ProductData.GetNameOfItem(item));
         }
     }
 }

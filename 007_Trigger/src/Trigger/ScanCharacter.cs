@@ -104,9 +104,9 @@ namespace Trigger
                     // counts a pin. Later sightings skip to the poster count and reveal below.
                     if (item.isUnlocked == false)
                     {
-                        SceneLauncher.DisneyEvent("Character_Unlock",
+                        SceneLauncher.CyteraEvent("Character_Unlock",
                             item.characterName.Replace(" ", "_"));
-                        SceneLauncher.DisneyEvent("Pin_Unlock",
+                        SceneLauncher.CyteraEvent("Pin_Unlock",
                             item.characterName.Replace(" ", "_") + "_Pin");
                         (Service<AudioService>.I as SolviBexAudioService).PlayPinUnlocked();
                         OnDisplayUnlockedOverlay.Invoke(true);
@@ -129,13 +129,13 @@ namespace Trigger
                             case 1:
                                 CollectibleData.SaveCollectible("FIRST SCAN", "HIDDEN_BONUS_PINS");
                                 CollectibleData.Pins["HIDDEN_BONUS_PINS"][0].isUnlocked = true;
-                                SceneLauncher.DisneyEvent("Pin_Unlock",
+                                SceneLauncher.CyteraEvent("Pin_Unlock",
                                     "FIRST SCAN".Replace(" ", "_") + "_Pin");
                                 break;
                             case 5:
                                 CollectibleData.SaveCollectible("FIFTH SCAN", "HIDDEN_BONUS_PINS");
                                 CollectibleData.Pins["HIDDEN_BONUS_PINS"][1].isUnlocked = true;
-                                SceneLauncher.DisneyEvent("Pin_Unlock",
+                                SceneLauncher.CyteraEvent("Pin_Unlock",
                                     "FIFTH SCAN".Replace(" ", "_") + "_Pin");
 
                                 CollectibleData.Exclusives[CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_4].isUnlocked = true;
@@ -148,16 +148,16 @@ namespace Trigger
 
                                 // The analytics label is the localized reward name with spaces
                                 // turned into underscores.
-                                SceneLauncher.DisneyEvent("Reward_Earned",
+                                SceneLauncher.CyteraEvent("Reward_Earned",
                                     Service<StringService>.I.Get(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_4.ToString()).Replace(" ", "_"));
 
-                                SceneLauncher.DisneyEvent("Reward_Earned",
+                                SceneLauncher.CyteraEvent("Reward_Earned",
                                     Service<StringService>.I.Get(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_1.ToString()).Replace(" ", "_"));
                                 break;
                             case 10:
                                 CollectibleData.SaveCollectible("TENTH SCAN", "HIDDEN_BONUS_PINS");
                                 CollectibleData.Pins["HIDDEN_BONUS_PINS"][2].isUnlocked = true;
-                                SceneLauncher.DisneyEvent("Pin_Unlock",
+                                SceneLauncher.CyteraEvent("Pin_Unlock",
                                     "TENTH SCAN".Replace(" ", "_") + "_Pin");
 
                                 CollectibleData.Exclusives[CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_5].isUnlocked = true;
@@ -166,16 +166,16 @@ namespace Trigger
                                 CollectibleData.Exclusives[CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_2].isUnlocked = true;
                                 CollectibleData.Save(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_2.ToString() + "_unlocked");
 
-                                SceneLauncher.DisneyEvent("Reward_Earned",
+                                SceneLauncher.CyteraEvent("Reward_Earned",
                                     Service<StringService>.I.Get(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_5.ToString()).Replace(" ", "_"));
 
-                                SceneLauncher.DisneyEvent("Reward_Earned",
+                                SceneLauncher.CyteraEvent("Reward_Earned",
                                     Service<StringService>.I.Get(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_2.ToString()).Replace(" ", "_"));
                                 break;
                             case 15:
                                 CollectibleData.SaveCollectible("FIFTEENTH SCAN", "HIDDEN_BONUS_PINS");
                                 CollectibleData.Pins["HIDDEN_BONUS_PINS"][3].isUnlocked = true;
-                                SceneLauncher.DisneyEvent("Pin_Unlock",
+                                SceneLauncher.CyteraEvent("Pin_Unlock",
                                     "FIFTEENTH SCAN".Replace(" ", "_") + "_Pin");
 
                                 CollectibleData.Exclusives[CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_6].isUnlocked = true;
@@ -184,10 +184,10 @@ namespace Trigger
                                 CollectibleData.Exclusives[CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_3].isUnlocked = true;
                                 CollectibleData.Save(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_3.ToString() + "_unlocked");
 
-                                SceneLauncher.DisneyEvent("Reward_Earned",
+                                SceneLauncher.CyteraEvent("Reward_Earned",
                                     Service<StringService>.I.Get(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_6.ToString()).Replace(" ", "_"));
 
-                                SceneLauncher.DisneyEvent("Reward_Earned",
+                                SceneLauncher.CyteraEvent("Reward_Earned",
                                     Service<StringService>.I.Get(CollectibleData.ExclusivseType.EXCLUSIVE_ITEM_3.ToString()).Replace(" ", "_"));
                                 break;
                         }
@@ -220,7 +220,7 @@ namespace Trigger
                     {
                         CollectibleData.SaveCollectible("ALL GRAPHICS SCAN", "HIDDEN_BONUS_PINS");
                         CollectibleData.Pins["HIDDEN_BONUS_PINS"][4].isUnlocked = true;
-                        SceneLauncher.DisneyEvent("Pin_Unlock",
+                        SceneLauncher.CyteraEvent("Pin_Unlock",
                             "ALL GRAPHICS SCAN".Replace(" ", "_") + "_Pin");
                         _multiGridLayout.UpdateGroups();
                     }

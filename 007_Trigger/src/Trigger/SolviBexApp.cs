@@ -9,10 +9,7 @@ namespace Trigger {
 
 	using Trigger.View;
 	using Trigger.Service;
-	using Trigger.Service.SolviBexTrackerService;
 	using Trigger.Service.SolviBexAudioService;
-	using Trigger.Service.SolviBexAssetLoaderService;
-	using Trigger.Service.SolviBexCameraService;
 	using Trigger.Native;
 	using Trigger.Util;
 
@@ -172,7 +169,7 @@ namespace Trigger {
 			// second later.
 			if(cameraStatus != NativeCamera.AuthorizationStatus.Authorized || !NativeShare.CheckHasPermission("android.permission.CAMERA")) {
 				NativeCamera.ShowAlert("Camera access is required to use this feature. Please go to Settings to re-enable.");
-				SceneLauncher.DisneyEvent("Error_CameraRestricted");
+				SceneLauncher.CyteraEvent("Error_CameraRestricted");
 				yield return new WaitForSeconds(1);
 				AnimEvent_ExitFeature();
 				yield break;
@@ -331,7 +328,7 @@ namespace Trigger {
 			// If Awake never ran, _appStartTime is DateTime.MinValue and the reported length is
 			// huge.
 			TimeSpan duration = System.DateTime.Now - _appStartTime;
-			SceneLauncher.DisneyEvent("Session_Length", (float)duration.TotalSeconds);
+			SceneLauncher.CyteraEvent("Session_Length", (float)duration.TotalSeconds);
 		}
 
 		private void OnOverwriteShare(bool flag) {
@@ -404,7 +401,7 @@ namespace Trigger {
 							_landmarkTriggered = location;
 							IsLandmarkAR = true;
 							Debug.Log("Triggering landmark for location: " + location.name + ".");
-							SceneLauncher.DisneyEvent("Landmark_Activated",location.name);
+							SceneLauncher.CyteraEvent("Landmark_Activated",location.name);
 							break;
 						}
 					}
@@ -415,7 +412,7 @@ namespace Trigger {
 		}
 
 		public void AnimEvent_PlaySound(AudioClip audioClip) {
-			Service<AudioService>.I.PlaySound(audioClip);
+			Service<AudioService>.I.PlaySound(audioClip, false);
 		}
 
 		public void AnimEvent_CheckFirstRun() {
@@ -433,7 +430,7 @@ namespace Trigger {
 		public void AnimEvent_ExitFeature() {
 			if(FindObjectOfType<ZallaNo.CyteraLoader>() != null) {
 				((SolviBexAudioService)Service<AudioService>.I).PlayBackToSWApp();
-				SceneLauncher.DisneyEvent("Button_Exit");
+				SceneLauncher.CyteraEvent("Button_Exit");
 				CancelCapture(null);
 				gameObject.SetActive(false);
 				SceneLauncher.HandleFeatureShutdown();
@@ -550,7 +547,7 @@ namespace Trigger {
 			// The character name goes into the event with spaces turned to underscores, for
 			// example "Name Two" becomes "Name_Two".
 			if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
-				SceneLauncher.DisneyEvent("Photo_Taken",_targetPanel.CurrentCharacter.Replace(" ","_"));
+				SceneLauncher.CyteraEvent("Photo_Taken",_targetPanel.CurrentCharacter.Replace(" ","_"));
 			}
 		}
 
@@ -586,7 +583,7 @@ namespace Trigger {
 						VideoView.Load(Config.CaptureVideoPlaybackPath);
 						IsReplay = true;
 						if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
-							SceneLauncher.DisneyEvent("Video_Taken",_targetPanel.CurrentCharacter.Replace(" ","_"));
+							SceneLauncher.CyteraEvent("Video_Taken",_targetPanel.CurrentCharacter.Replace(" ","_"));
 						}
 
 					} else {
@@ -622,7 +619,7 @@ namespace Trigger {
 				PrepareCaptureSession();
 				ModeIndex = VideoMode;
 				if(!granted) {
-					SceneLauncher.DisneyEvent("Error_MicrophoneRestricted");
+					SceneLauncher.CyteraEvent("Error_MicrophoneRestricted");
 				}
 			});
 		}
@@ -675,12 +672,12 @@ namespace Trigger {
 				if(success) {
 					if(Service<AssetLoader_Images>.I.MediaPinSprite != null) {
 						if(_collectibleItemPanel.CurrentUnlockedPin != null) {
-							SceneLauncher.DisneyEvent("Media_Save",_collectibleItemPanel.CurrentUnlockedPin.Item.characterName.Replace(" ","_") + "_Pin");
+							SceneLauncher.CyteraEvent("Media_Save",_collectibleItemPanel.CurrentUnlockedPin.Item.characterName.Replace(" ","_") + "_Pin");
 						}
 						Service<AssetLoader_Images>.I.MediaPinSprite = null;
 						Service<LoaderService>.I.Cleanup();
 					} else if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
-						SceneLauncher.DisneyEvent("Media_Save",_targetPanel.CurrentCharacter.Replace(" ","_"));
+						SceneLauncher.CyteraEvent("Media_Save",_targetPanel.CurrentCharacter.Replace(" ","_"));
 					}
 					DoToast(ToastType.Saved);
 				} else {
@@ -694,7 +691,7 @@ namespace Trigger {
 					case NativeShare.AuthorizationStatus.Restricted:
 					case NativeShare.AuthorizationStatus.Denied:
 						NativeCamera.ShowAlert("Photo album access is required to save. Please go to Settings to re-enable.");
-						SceneLauncher.DisneyEvent("Error_PhotosRestricted");
+						SceneLauncher.CyteraEvent("Error_PhotosRestricted");
 						break;
 					}
 				}
@@ -707,7 +704,7 @@ namespace Trigger {
 				if(success) {
 					DoToast(ToastType.Saved);
 					if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
-						SceneLauncher.DisneyEvent("Media_Save",_targetPanel.CurrentCharacter.Replace(" ","_") + "_Video");
+						SceneLauncher.CyteraEvent("Media_Save",_targetPanel.CurrentCharacter.Replace(" ","_") + "_Video");
 					}
 				} else {
 					switch(NativeShare.GetAuthorizationStatus()) {
@@ -781,9 +778,9 @@ namespace Trigger {
 					Service<LoaderService>.I.Cleanup();
 				}
 				if(_collectibleItemPanel.CurrentUnlockedPin != null) {
-					SceneLauncher.DisneyEvent("Media_Share",_collectibleItemPanel.CurrentUnlockedPin.Item.characterName.Replace(" ","_") + "_Pin");
+					SceneLauncher.CyteraEvent("Media_Share",_collectibleItemPanel.CurrentUnlockedPin.Item.characterName.Replace(" ","_") + "_Pin");
 				} else if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
-					SceneLauncher.DisneyEvent("Media_Share",_targetPanel.CurrentCharacter.Replace(" ","_"));
+					SceneLauncher.CyteraEvent("Media_Share",_targetPanel.CurrentCharacter.Replace(" ","_"));
 				}
 			});
 		}
@@ -798,12 +795,12 @@ namespace Trigger {
 							(string path) => {
 								NativeShare.ShareVideo(path, "From the Star Wars app");
 								Service<AssetLoader_Images>.I.MediaMovPath = string.Empty;
-							});
+							}, null);
 					} else {
 						VideoView.Pause();
 						NativeShare.ShareVideo(Config.CaptureVideoPath, "From the Star Wars app");
 						if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
-							SceneLauncher.DisneyEvent("Media_Share",_targetPanel.CurrentCharacter.Replace(" ","_") + "_Video");
+							SceneLauncher.CyteraEvent("Media_Share",_targetPanel.CurrentCharacter.Replace(" ","_") + "_Video");
 						}
 					}
 				});

@@ -1,4 +1,4 @@
-using CollectibleData;
+using static Trigger.CollectibleData;
 using UnityEngine;
 using UnityEngine.UI;
 

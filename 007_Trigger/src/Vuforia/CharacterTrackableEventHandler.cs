@@ -134,9 +134,9 @@ namespace Vuforia
             }
         }
 
-        SceneLauncher.DisneyEvent("Target_Scan", _posterName);
+        SceneLauncher.CyteraEvent("Target_Scan", _posterName);
 
-        SceneLauncher.DisneyEvent("Tracking_Found");
+        SceneLauncher.CyteraEvent("Tracking_Found");
         Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
     }
 
@@ -167,7 +167,7 @@ namespace Vuforia
         // is lost, including on focus changes.
         _targetTrackedPanel.Reset();
 
-        SceneLauncher.DisneyEvent("Tracking_Lost");
+        SceneLauncher.CyteraEvent("Tracking_Lost");
         Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");
     }
 

@@ -66,7 +66,7 @@ namespace Vuforia
             // The game object name is passed on as the tracker name.
             if (OnTrackingIsFound != null) OnTrackingIsFound(ProductType, ProductItem, gameObject.name);
 
-            SceneLauncher.DisneyEvent("Tracking_Found");
+            SceneLauncher.CyteraEvent("Tracking_Found");
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
         }
 
@@ -83,7 +83,7 @@ namespace Vuforia
 
             if (OnTrackingIsLost != null) OnTrackingIsLost();
 
-            SceneLauncher.DisneyEvent("Tracking_Lost");
+            SceneLauncher.CyteraEvent("Tracking_Lost");
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");
         }
     }

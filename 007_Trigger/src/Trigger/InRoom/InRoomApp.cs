@@ -55,7 +55,7 @@ namespace Trigger.InRoom
 			if (cameraStatus != NativeCamera.AuthorizationStatus.Authorized)
 			{
 				NativeCamera.ShowAlert("Camera access is required to use this feature. Please go to Settings to re-enable.");
-				SceneLauncher.DisneyEvent("Error_CameraRestricted");
+				SceneLauncher.CyteraEvent("Error_CameraRestricted");
 				yield return new WaitForSeconds(1);
 				AnimEvent_ExitFeature();
 				yield break;

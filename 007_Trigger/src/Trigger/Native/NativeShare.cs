@@ -219,7 +219,7 @@ namespace Trigger.Native
             #elif !UNITY_EDITOR && UNITY_IOS
             return _checkPermission(permissionStr);
             #else
-
+            return true;
             #endif
 
             return false;

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DisneyMobile.CoreUnitySystems;
-using DisneyMobile.TriggerScripts;
-using DisneyMobile.TriggerScripts.Utils;
 using Trigger.UI;
 using Trigger.Utils;
 using Trigger.Dalradex;

@@ -7,7 +7,7 @@ namespace Trigger.Utils
 {
 	public static class Extensions
 	{
-	    private static readonly Random Rng = new Random();
+	    private static readonly System.Random Rng = new System.Random();
 
 	    /// <summary>
 	    /// In-place Fisher–Yates shuffle: each slot n swaps with a random index in 0..n. Lists with
