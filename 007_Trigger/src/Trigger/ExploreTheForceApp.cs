@@ -10,7 +10,6 @@ using Trigger.Native;
 using Trigger.View;
 using Vuforia;
 using Trigger.Service.ExploreTheForceAudioService;
-using UnityEngine.Assertions;
 using ZallaNo;
 
 namespace Trigger{

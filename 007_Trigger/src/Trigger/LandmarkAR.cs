@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Trigger.Service;
 using UnityEngine;
-using UnityEngine.Experimental.Director;
 using Trigger.Service.SolviBexAudioService;
 
 namespace Trigger

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Trigger.Curves;
-using Quarenex.CAVE;
 
 namespace Trigger.Dalradex
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using UnityEngine;
-using UnityEngine.Experimental.Networking;
 using Debug = UnityEngine.Debug;
 
 namespace Trigger.Service
