@@ -676,7 +676,7 @@ namespace Trigger
 		
 		IEnumerator Coroutine_PrepareCaptureSession()
 		{
-			if (NativeCapture.StartSession(Config.CaptureVideoPath, 720, 720))
+			if (VideoCamera.StartSession())
 			{
 				_captureSession = true;
 			}
@@ -702,9 +702,8 @@ namespace Trigger
 						// 720x720 session.
 						Vector2 corner = new Vector2(0f, 1f - 1.2f * Screen.width / Screen.height);
 						Vector2 size = new Vector2(1f, Screen.width / (float) Screen.height);
-						Camera.main.GetComponent<VideoCamera>().CaptureVideoFrame(corner, size);
 						
-						if (NativeCapture.SubmitFrame())
+						if (NativeCapture.RecordFrame())
 						{
 							CaptureTrackbarView.SetPosition(videoLength / 15f);
 						}
@@ -735,10 +734,11 @@ namespace Trigger
 				return;
 			}
 		
-			NativeCapture.EndSession((videoLength) =>
+			NativeCapture.StopRecording((videoLength) =>
 			{
 				// The flag is cleared before the handler runs, so a handler that calls
 				// PrepareCaptureSession gets a fresh session instead of an early return.
+				VideoCamera.EndSession();
 				_captureSession = false;
 				completionHandler(videoLength);
 			});
