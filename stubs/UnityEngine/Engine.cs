@@ -20,6 +20,8 @@ namespace UnityEngine
         public static readonly List<string> Log = new List<string>();
         /// <summary>Called once a frame after LateUpdate (e.g. the audio mix).</summary>
         public static event Action FrameEnding;
+        /// <summary>Called by Reset: other products' stand-ins drop their state with the world.</summary>
+        public static event Action WorldReset;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -45,6 +47,7 @@ namespace UnityEngine
             suspended = 0; BuildingAsset = false; CurrentScene = "";
             Time.Reset();
             Input.Reset();
+            WorldReset?.Invoke();
         }
 
         /// <summary>Runs one frame.</summary>

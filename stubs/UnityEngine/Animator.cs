@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.Animator (Unity engine): keeps its parameters and the state last played;
+// no clips run.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly Dictionary<int, string> states = new Dictionary<int, string>();
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void ResetTrigger(string name) { parameters[name] = false; }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
+        public void Play(string stateName) { Play(stateName, 0); }
+        public void Play(string stateName, int layer) { states[layer < 0 ? 0 : layer] = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            string s; states.TryGetValue(layerIndex, out s);
+            return new AnimatorStateInfo(s);
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        readonly string stateName;
+        internal AnimatorStateInfo(string stateName) { this.stateName = stateName; }
+        public bool IsName(string name) { return stateName != null && (stateName == name || stateName.EndsWith("." + name)); }
+        public float normalizedTime { get { return 0f; } }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.AudioSource (Unity engine): a state holder; isPlaying stays true for the
+// clip's length (or until stopped, when looping). No sound is made.
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        float startedAt = -1f;
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float time { get { return startedAt < 0 ? 0f : Time.time - startedAt; } set { startedAt = Time.time - value; } }
+        public bool isPlaying
+        {
+            get { return startedAt >= 0f && clip != null && (loop || Time.time - startedAt < clip.length); }
+        }
+        public void Play() { startedAt = Time.time; }
+        public void Play(ulong delay) { Play(); }
+        public void Stop() { startedAt = -1f; }
+        public void Pause() { startedAt = -1f; }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (clip == null) clip = oneShot; startedAt = Time.time; }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.ScriptableObject (Unity engine): a data asset object.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type); }
+    }
+}

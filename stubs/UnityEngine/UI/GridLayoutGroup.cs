@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.UI.GridLayoutGroup (Unity engine UI): layout settings; no layout is done.
+namespace UnityEngine.UI
+{
+    public class GridLayoutGroup : EventSystems.UIBehaviour
+    {
+        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
+        public Vector2 spacing { get; set; }
+    }
+}
