@@ -58,8 +58,8 @@ namespace Trigger.Dalradex
 
             foreach (var trackable in Service<TrackerService>.I.GetTrackableBehaviours())
             {
-                var name = trackable.TrackableName;
-                trackable.gameObject.AddComponent<ARTarget>().TrackingFound += () => OnTargetFound(name);
+                var targetName = trackable.TrackableName;
+                trackable.gameObject.AddComponent<ARTarget>().TrackingFound += () => OnTargetFound(targetName);
             }
 
             _animator.SetTrigger("DoLoaded");
