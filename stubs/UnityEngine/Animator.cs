@@ -10,6 +10,16 @@ namespace UnityEngine
         readonly Dictionary<int, string> states = new Dictionary<int, string>();
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
+        public bool isInitialized { get { return isActiveAndEnabled; } }
+        public void Stop() { states.Clear(); }
+        public int GetLayerIndex(string layerName) { return layerNames.IndexOf(layerName); }
+        /// <summary>Stand-in only: the controller's layer names, set by the scene's builder.</summary>
+        public List<string> layerNames = new List<string> { "Base Layer" };
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            string s; states.TryGetValue(layerIndex, out s);
+            return s == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = s } } };
+        }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
@@ -37,6 +47,11 @@ namespace UnityEngine
     }
 
     public class RuntimeAnimatorController : Object { }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; set; }
+    }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {

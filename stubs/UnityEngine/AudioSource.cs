@@ -20,6 +20,17 @@ namespace UnityEngine
         public void Play(ulong delay) { Play(); }
         public void Stop() { startedAt = -1f; }
         public void Pause() { startedAt = -1f; }
+        public void UnPause() { if (clip != null && startedAt < 0f) startedAt = Time.time; }
+        /// <summary>Plays the clip on a new "One shot audio" object, destroyed when the clip ends.</summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            GameObject go = new GameObject("One shot audio");
+            go.transform.position = position;
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Object.Destroy(go, clip != null ? clip.length : 0f);
+        }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (clip == null) clip = oneShot; startedAt = Time.time; }
     }

@@ -67,6 +67,25 @@ namespace UnityEngine
             if (original - current > 0f == output > original) { output = original; currentVelocity = (output - original) / deltaTime; }
             return output;
         }
+        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            return SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime);
+        }
+        /// <summary>2D gradient noise in about 0..1, smooth in x and y.</summary>
+        public static float PerlinNoise(float x, float y)
+        {
+            int xi = (int)Math.Floor(x), yi = (int)Math.Floor(y);
+            float xf = x - xi, yf = y - yi, u = xf * xf * (3 - 2 * xf), v = yf * yf * (3 - 2 * yf);
+            Func<int, int, float, float, float> grad = (ix, iy, dx, dy) =>
+            {
+                int h = (ix * 374761393 + iy * 668265263) * 1274126177;
+                double a = ((h >> 8) & 0xffff) / 65536.0 * 2 * Math.PI;
+                return (float)(Math.Cos(a) * dx + Math.Sin(a) * dy);
+            };
+            float n0 = Lerp(grad(xi, yi, xf, yf), grad(xi + 1, yi, xf - 1, yf), u);
+            float n1 = Lerp(grad(xi, yi + 1, xf, yf - 1), grad(xi + 1, yi + 1, xf - 1, yf - 1), u);
+            return LerpUnclamped(n0, n1, v) * 0.7071f + 0.5f;
+        }
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);

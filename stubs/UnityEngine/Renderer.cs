@@ -59,6 +59,7 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
         public int renderQueue { get; set; } = 2000;
+        public int passCount { get; set; } = 1;
         T Get<T>(string key, T def) { return values.TryGetValue(key, out object v) && v is T t ? t : def; }
         public bool SetPass(int pass) { return true; }
         public bool HasProperty(string name) { return true; }
@@ -96,5 +97,8 @@ namespace UnityEngine
         public static void Color(Color c) { }
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
         public static void IssuePluginEvent(int eventID) { }
+        public static void InvalidateState() { }
+        public static void MultiTexCoord(int unit, Vector3 v) { }
+        public static void MultiTexCoord2(int unit, float x, float y) { }
     }
 }

@@ -5,5 +5,6 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
+        public int constraintCount { get; set; } = 2;
     }
 }

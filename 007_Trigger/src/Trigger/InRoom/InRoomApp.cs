@@ -118,7 +118,7 @@ namespace Trigger.InRoom
 			// Otherwise only a log line is written.
 			if (FindObjectOfType<CyteraLoader>() != null)
 			{
-				SceneLauncher.DisneyEvent ("Button_Exit");
+				SceneLauncher.CyteraEvent ("Button_Exit");
 				gameObject.SetActive (false);
 				CyteraLoader.Instance.CloseFeature ();
 				NativeWrapper.QcarRendererEnd ();
