@@ -85,6 +85,7 @@ namespace FeatureVR
 		public void closeFeature()
 		{
             Debug.Log("Feature: closeFeature()");
+            AnalyticsManager.sendFeatureStopEvent();
 			CyteraLoader.Instance.CloseFeature();
 		}
 
