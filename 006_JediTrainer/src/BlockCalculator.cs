@@ -1,7 +1,6 @@
 using UnityEngine;
 using JediTrainer.Internal;
 using System;
-using DisneySA.Scripting;
 using JediTrainer;
 
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DisneySA.Events;
-using DisneySA.Scripting;
 using UnityEngine.UI;
 
 

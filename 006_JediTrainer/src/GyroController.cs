@@ -1,5 +1,4 @@
 using UnityEngine;
-using DisneySA.Scripting;
 
 namespace JediTrainer
 {

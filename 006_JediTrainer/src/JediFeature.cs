@@ -76,7 +76,7 @@ namespace JediTrainer
             string difficultyJson = json;
             if (string.IsNullOrEmpty(difficultyJson))
             {
-                ResourceRequest request = Resources.LoadAsync<TextAsset>("Difficulty");
+                UnityEngine.ResourceRequest request = Resources.LoadAsync<TextAsset>("Difficulty");
 
                 while (!request.isDone)
                 {

@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DisneySA.Events;
-using DisneySA.Scripting;
 
 namespace JediTrainer
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using JediTrainer.Internal;
 using UnityEngine;
-using DisneySA.Scripting;
 
 namespace JediTrainer
 {

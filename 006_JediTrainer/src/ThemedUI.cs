@@ -2,12 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace JediTrainer {
-	public enum UI_TYPE
-	{
-        IMAGE,
-        TEXT
-	}
-	
     /// <summary>
     /// Fills an Image or Text from the current theme, optionally recoloured with theme colours.
     /// </summary>
@@ -60,7 +54,7 @@ namespace JediTrainer {
 		private void setImage()
 		{
 			//don't bother for None
-			if(asset != THEME_ASSET.IMAGE_NONE)
+			if(asset != THEME_ASSET.NONE)
 			{
 				Sprite spite = controller.GetSpriteAsset(asset);
 				GetComponent<Image>().sprite = spite;
@@ -83,8 +77,8 @@ namespace JediTrainer {
 		private void setText()
 		{
 			Text text = GetComponent<Text>();
-			// IMAGE_NONE also serves as the "no text asset" marker for text elements.
-			if(asset != THEME_ASSET.IMAGE_NONE)
+			// NONE also serves as the "no text asset" marker for text elements.
+			if(asset != THEME_ASSET.NONE)
 			{
 				string message = controller.GetMessage(asset);
 				text.text = message;
