@@ -15,7 +15,7 @@ namespace JediTrainer.Internal
 		/// </summary>
 		public float GetRotation ()
 		{
-			Vector3 angles = (target != null ? target : transform).localEulerAngles;
+			Vector3 angles = (target != null ? target : transform).eulerAngles;
 			switch (axis) {
 			case MATCH_AXIS.X:
 				return angles.x;
