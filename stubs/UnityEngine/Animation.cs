@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animation (Unity engine, legacy): clips by name with their states; Sample
-// applies nothing, since no clip has curves here.
+// applies nothing, since no clip has curves here. A state keeps its wrap mode and length.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,7 +15,11 @@ namespace UnityEngine
         public float time { get; set; }
         public bool enabled { get; set; }
         public float speed { get; set; } = 1f;
+        public WrapMode wrapMode { get; set; }
+        public float length { get; set; } = 1f;
     }
+
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public class Animation : Behaviour
     {

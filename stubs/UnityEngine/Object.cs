@@ -63,7 +63,10 @@ namespace UnityEngine
                 if (type.IsAssignableFrom(typeof(GameObject))) { found.Add(go); continue; }
                 foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
             }
-            return found.ToArray();
+            // As in Unity, the array is of the type asked for, so "as T[]" works on it.
+            Object[] typed = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity engine): plays, pauses and stops; no particles are
-// emitted.
+// simulated (Emit only counts them).
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -20,5 +20,8 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; isPaused = false; }
         public bool IsAlive() { return isPlaying; }
         public int GetParticles(Particle[] particles) { return 0; }
+        /// <summary>Particles emitted so far.</summary>
+        public int particleCount { get; private set; }
+        public void Emit(int count) { particleCount += count; }
     }
 }

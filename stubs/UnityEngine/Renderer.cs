@@ -16,7 +16,21 @@ namespace UnityEngine
         }
         public Material[] materials { get { return new[] { material }; } set { materialValue = value.Length > 0 ? value[0] : null; } }
         public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        /// <summary>Drawn by some enabled camera: active, enabled, and its position within that camera's view.</summary>
+        public bool isVisible
+        {
+            get
+            {
+                if (!enabled || !gameObject.activeInHierarchy) return false;
+                foreach (Camera cam in Object.FindObjectsOfType<Camera>())
+                {
+                    if (!cam.isActiveAndEnabled) continue;
+                    Vector3 v = cam.WorldToViewportPoint(transform.position);
+                    if (v.z > cam.nearClipPlane && v.z < cam.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f) return true;
+                }
+                return false;
+            }
+        }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
     }

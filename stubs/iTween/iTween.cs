@@ -188,7 +188,7 @@ public class iTween : MonoBehaviour
 				object value;
 				if (valueFrom is Color)
 				{
-					value = Color.LerpUnclamped((Color)valueFrom, (Color)valueTo, e);
+					value = Color.Lerp((Color)valueFrom, (Color)valueTo, e);
 				}
 				else
 				{

@@ -12,5 +12,7 @@ namespace UnityEngine.UI
         public bool preserveAspect { get; set; }
         public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
         public void SetNativeSize() { }
+        public float preferredWidth { get { return sprite != null ? sprite.rect.width : 0f; } }
+        public float preferredHeight { get { return sprite != null ? sprite.rect.height : 0f; } }
     }
 }
