@@ -214,11 +214,22 @@ namespace UnityEngine
                 foreach (Component c in go.components.ToArray())
                 {
                     if (!(c is MonoBehaviour m) || m.started || !m.enabled || !m.awoken || m.destroyed || !go.activeInHierarchy) continue;
+                    // A behaviour destroyed before its first frame never starts.
+                    if (PendingDestroy(m)) continue;
                     m.started = true;
                     object r = Call(m, "Start", null);
                     if (r is IEnumerator e) m.StartCoroutine(e);
                 }
             }
+        }
+
+        static bool PendingDestroy(Component c)
+        {
+            if (destroyQueue.Count == 0) return false;
+            if (destroyQueue.Any(o => ReferenceEquals(o, c))) return true;
+            for (Transform t = c.transform; t != null; t = t.parent)
+                if (destroyQueue.Any(o => ReferenceEquals(o, t.gameObject))) return true;
+            return false;
         }
 
         static void ForEachBehaviour(string message)
