@@ -87,7 +87,7 @@ namespace Player.Scenes
             Transform medalRoot = Go("Medals", world.transform).transform;
             foreach (string pin in Characters.Concat(BonusPins))
             {
-                GameObject medal = Go(pin, medalRoot);
+                GameObject medal = Go(pin.Replace(" ", "-").ToLower() + "-medal", medalRoot);
                 medal.AddComponent<MedalGyro>();
                 Medal3D medal3D = medal.AddComponent<Medal3D>();
                 Set(medal3D, "_characterName", pin);
@@ -157,9 +157,11 @@ namespace Player.Scenes
             List<GridLayoutGroup> gridGroups = new List<GridLayoutGroup>();
             foreach (CollectibleSection.CollectibleType type in new[] { CollectibleSection.CollectibleType.AVAILABLE, CollectibleSection.CollectibleType.UNLOCKED, CollectibleSection.CollectibleType.LOCKED })
             {
+                // The section (its header and message) and its group of pins are siblings: the panel
+                // hides the section while it fills the grid, and the layout hides an empty group.
                 GameObject sectionGo = Ui(type + "Section", sectionsGo.transform);
                 CollectibleSection section = sectionGo.AddComponent<CollectibleSection>();
-                GridLayoutGroup grid = Ui("Grid", sectionGo.transform).AddComponent<GridLayoutGroup>();
+                GridLayoutGroup grid = Ui("Grid", Ui(type + "Group", sectionsGo.transform).transform).AddComponent<GridLayoutGroup>();
                 grid.constraintCount = 4;
                 Set(section, "type", type);
                 Set(section, "gridLayout", grid);
@@ -534,7 +536,6 @@ namespace Player.Scenes
         {
             Animation animation = go.AddComponent<Animation>();
             animation.clip = new AnimationClip { name = go.name };
-            animation.AddClip(animation.clip, animation.clip.name);
         }
 
         static Material Mat()
