@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static AssetBundle Open(string path)
         {
             if (path.StartsWith("file://")) path = new Uri(path).LocalPath;
-            return Directory.Exists(path) ? new AssetBundle { folder = path, name = Path.GetFileName(path) } : null;
+            return Directory.Exists(path) ? new AssetBundle { folder = path, name = Path.GetFileNameWithoutExtension(path) } : null;
         }
 
         public static AssetBundle LoadFromFile(string path) { return Open(path); }
