@@ -23,6 +23,8 @@ public static class Harness
                 if (f.IsInitOnly || f.IsLiteral) continue;
                 if (f.FieldType == t) f.SetValue(null, null);
                 else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) ((IList)f.GetValue(null))?.Clear();
+                // Public static handler fields (not events) hold the last scene's listeners.
+                else if (f.IsPublic && typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             }
         Player.Boot.Setup(Player.Boot.FreshDataFolder());
         if (start) Player.Boot.Start();
