@@ -12,6 +12,8 @@ using Xunit;
 
 public static class Harness
 {
+    static readonly Dictionary<FieldInfo, object[]> initialLists = new Dictionary<FieldInfo, object[]>();
+
     /// <summary>A fresh engine and data folder, the Loader scene built and one second run (as the player starts).</summary>
     public static void Boot(bool start = true)
     {
@@ -22,7 +24,13 @@ public static class Harness
             {
                 if (f.IsInitOnly || f.IsLiteral) continue;
                 if (f.FieldType == t) f.SetValue(null, null);
-                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) ((IList)f.GetValue(null))?.Clear();
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(null) is IList list)
+                {
+                    // Back to what the list held at the first boot (a table such as TriggerData's factions stays).
+                    if (!initialLists.TryGetValue(f, out object[] first)) initialLists[f] = first = list.Cast<object>().ToArray();
+                    list.Clear();
+                    foreach (object o in first) list.Add(o);
+                }
                 // Public static handler fields (not events) hold the last scene's listeners.
                 else if (f.IsPublic && typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             }

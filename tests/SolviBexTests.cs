@@ -90,7 +90,7 @@ public class SolviBexTests
         Assert.Equal(1, TriggerData.PinUnlockCount);
         Assert.Equal(1, TriggerData.PosterScanCount);
         Assert.Equal("Blue BB", TextOf("CharacterTag"));
-        Assert.Equal("You unlocked a new pin", TextOf("TargetTrackedPanel/Header"));
+        Assert.Equal("You unlocked a hidden pin", TextOf("TargetTrackedPanel/Header"));
 
         // The other characters on today's poster, one arrow away.
         Send("TargetTrackedPanel ButtonEvent_RightArrow");

@@ -41,7 +41,7 @@ namespace UnityEngine
         /// <summary>Drops the whole world: every object, coroutine, timer, log line and clock.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); sceneQueue.Clear(); Log.Clear();
             FrameEnding = null;
             suspended = 0; BuildingAsset = false; CurrentScene = "";

@@ -76,6 +76,14 @@ namespace Vuforia
             return trackables.ToArray();
         }
 
+        internal void EnableBehaviours(bool enable)
+        {
+            foreach (TrackableBehaviour behaviour in behaviours)
+            {
+                if (behaviour != null) behaviour.enabled = enable;
+            }
+        }
+
         internal void DestroyBehaviours()
         {
             foreach (TrackableBehaviour behaviour in behaviours)

@@ -79,12 +79,18 @@ namespace Vuforia
             if (dataSet == null || !dataSets.Contains(dataSet) || activeDataSets.Contains(dataSet)) return false;
 
             activeDataSets.Add(dataSet);
+            dataSet.EnableBehaviours(true);
             return true;
         }
 
+        /// <summary>
+        /// As the SDK does, a data set's trackable behaviours are enabled with it and disabled with it.
+        /// </summary>
         public bool DeactivateDataSet(DataSet dataSet)
         {
-            return activeDataSets.Remove(dataSet);
+            if (!activeDataSets.Remove(dataSet)) return false;
+            dataSet.EnableBehaviours(false);
+            return true;
         }
 
         public IEnumerable<DataSet> GetActiveDataSets()
