@@ -204,6 +204,36 @@ public class JediTrainerTests
     }
 
     [Fact]
+    public void LastLevelsOfAPhaseAndOfTheGameEndWithTheirMessages()
+    {
+        Launch(s => { s["startingPhase"] = 1; s["startingLevel"] = 3; s["difficultyLevels"][2]["chanceOfMovementBetweenAttacks"] = 0.0; });
+        StartLevel();
+        Assert.True(Play(Ended));
+        Assert.Equal("Phase one complete. The droid grows faster.", Find<LevelComplete>().message.text);
+        Assert.Null(Find<GameComplete>());
+
+        Launch(s =>
+        {
+            s["startingPhase"] = 4;
+            s["startingLevel"] = 2;
+            foreach (string chance in new[] { "chanceOfMovementBetweenShots", "chanceOfMovementBetweenAttacks", "chanceOfMovementAfterPattern" })
+                s["difficultyLevels"][8][chance] = 0.0;
+            s["difficultyLevels"][8]["attackCount"] = 1;
+        });
+        StartLevel();
+        Assert.True(Find<BlastShield>().shieldObject.activeSelf);
+        Assert.Equal(1f, Find<BlastShield>().shieldObject.GetComponent<Renderer>().material.color.a);
+        Assert.True(Play(Ended));
+        Assert.False(Find<BlastShield>().active);
+        Assert.Equal("Training complete. You have mastered the droid.", Find<LevelComplete>().message.text);
+        Assert.False(Find<LevelComplete>().nextButton.gameObject.activeSelf);
+        Assert.Contains("\\\"game_complete_status\\\":\\\"complete\\\",\\\"stars_game\\\":5,\\\"stars_best\\\":5,\\\"level_next\\\":0,\\\"phase_next\\\":0", Event("GAME_END"));
+        Assert.NotNull(Find<GameComplete>());
+        Send("GameCompleteLight(Clone) OnContinueButton");
+        Assert.IsType<LevelSelectState>(Game.State);
+    }
+
+    [Fact]
     public void TutorialRunsItsScriptAndEndsOnTheResultScreen()
     {
         Launch(s => Stars(s, 0, 0, 0, 0, 0, 0, 0, 0, 0));
@@ -280,7 +310,7 @@ public class JediTrainerTests
         Send("DroidChooser(Clone) OnDroidChoice light");
         Send("StartScreen(Clone) OnBackButton");
         Assert.Contains("light_side", Event("APPLICATION_QUIT"));
-        Assert.True(Logged("Releasing 0 shaders"));
+        Assert.True(Logged("Releasing 1 shaders"));
         Assert.Equal("Loader", Engine.CurrentScene);
         Assert.True(Logged("EditorNativeInterface - Closed the feature"));
     }

@@ -153,6 +153,7 @@ namespace JediTrainer
             {
                 //this level is a pass and is the last level of the game
                 message.text = manager.theme.GetMessage(THEME_ASSET.GAME_COMPLETE);
+                completionMessage = true;
                 nextButton.gameObject.SetActive(false);
             }
             else if (score >= 0 && score <= 2)

@@ -61,6 +61,15 @@ namespace Player.Scenes
             return text;
         }
 
+        /// <summary>The screen's backdrop: the theme's sprite, recoloured with the theme's colours.</summary>
+        static void Backdrop(GameObject screen)
+        {
+            ThemedUI themed = Node<Image>("Background", screen).gameObject.AddComponent<ThemedUI>();
+            themed.type = UI_TYPE.IMAGE;
+            themed.asset = THEME_ASSET.CONTAINER_BACKGROUND;
+            themed.colorized = true;
+        }
+
         static AudioClip Clip(string name, float length) { return new AudioClip { name = name, length = length }; }
 
         static void Build()
@@ -228,6 +237,7 @@ namespace Player.Scenes
         {
             DroidChooser chooser = Node<DroidChooser>("DroidChooser", null);
             chooser.parentObject = chooser.gameObject;
+            Backdrop(chooser.gameObject);
             Themed("Message", chooser.gameObject, THEME_ASSET.START_WELCOME);
             Button("LightButton", chooser.gameObject);
             Button("DarkButton", chooser.gameObject);
@@ -238,6 +248,7 @@ namespace Player.Scenes
         {
             StartGame start = Node<StartGame>("StartScreen", null);
             start.parentObject = start.gameObject;
+            Backdrop(start.gameObject);
             start.levelText = Node<Text>("Level", start.gameObject);
             start.messageText = Node<Text>("Message", start.gameObject);
             Button("StartButton", start.gameObject);
