@@ -15,12 +15,28 @@ namespace UnityEngine
         public int GetLayerIndex(string layerName) { return layerNames.IndexOf(layerName); }
         /// <summary>Stand-in only: the controller's layer names, set by the scene's builder.</summary>
         public List<string> layerNames = new List<string> { "Base Layer" };
+        /// <summary>Stand-in only: the controller's state machine behaviours, set by the scene's builder. A change of
+        /// state on a layer sends them OnStateExit for the old state, then OnStateEnter for the new one.</summary>
+        public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        /// <summary>Stand-in only: the controller's transitions, set by the scene's builder: on the layer, from the
+        /// state, the trigger moves to the next state (and is used up).</summary>
+        public List<(int layer, string from, string trigger, string to)> transitions = new List<(int, string, string, string)>();
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             string s; states.TryGetValue(layerIndex, out s);
             return s == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = s } } };
         }
-        public void SetTrigger(string name) { parameters[name] = true; }
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            foreach (var t in transitions.ToArray())
+            {
+                string s; states.TryGetValue(t.layer, out s);
+                if (t.trigger != name || t.from != s || !GetBool(name)) continue;
+                parameters[name] = false;
+                Play(t.to, t.layer);
+            }
+        }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
@@ -29,7 +45,17 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void Play(string stateName) { Play(stateName, 0); }
-        public void Play(string stateName, int layer) { states[layer < 0 ? 0 : layer] = stateName; }
+        public void Play(string stateName, int layer)
+        {
+            layer = layer < 0 ? 0 : layer;
+            string old; states.TryGetValue(layer, out old);
+            states[layer] = stateName;
+            if (old == stateName) return;
+            foreach (StateMachineBehaviour b in behaviours.ToArray())
+                if (old != null) b.OnStateExit(this, new AnimatorStateInfo(old), layer);
+            foreach (StateMachineBehaviour b in behaviours.ToArray())
+                b.OnStateEnter(this, new AnimatorStateInfo(stateName), layer);
+        }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

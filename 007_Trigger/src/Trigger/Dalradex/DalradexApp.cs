@@ -10,7 +10,8 @@ namespace Trigger.Dalradex
     /// The Dalradex app. Its Animator's "dalradex" layer runs load, scan, ar and end, moved on by
     /// the triggers DoLoaded (tracking ready), DoAR (the target found) and DoEnd (the battle
     /// over); DalradexAppStateBehaviour reports each state here, which starts and stops that
-    /// state's parts.
+    /// state's parts: the instructions in load, tracking in scan, and in ar the hotspots with
+    /// their prompt, the battle, its explosions and its sound.
     /// </summary>
     [RequireComponent(typeof(Animator))]
     public class DalradexApp : MonoBehaviour
@@ -20,6 +21,7 @@ namespace Trigger.Dalradex
         public DalradexHotspotController Hotspots;
         public DalradexHotspotPromptController HotspotPrompt;
         public DalradexBattleSequence BattleSequence;
+        public DalradexExplosionController Explosions;
 
         private Animator _animator;
         private DalradexAppState _state;
@@ -70,7 +72,9 @@ namespace Trigger.Dalradex
             if (_state != DalradexAppState.AR)
                 return;
 
-            BattleSequence.UpdateBattleSequence(Time.time - _battleStartTime);
+            var battleTime = Time.time - _battleStartTime;
+            BattleSequence.UpdateBattleSequence(battleTime);
+            Explosions.UpdateExperienceTime(battleTime);
             if (BattleSequence.IsSequenceFinished())
             {
                 _state = DalradexAppState.Transition;
@@ -98,6 +102,7 @@ namespace Trigger.Dalradex
                     HotspotPrompt.gameObject.SetActive(true);
                     BattleSequence.Reset();
                     _battleStartTime = Time.time;
+                    Explosions.StartExplosions(false);
                     break;
                 case DalradexAppState.End:
                     Service<DalradexAudioService>.I.PlaySFX(SFXType.Dalradex_Evt_EndCard);
@@ -118,6 +123,7 @@ namespace Trigger.Dalradex
                     break;
                 case DalradexAppState.AR:
                     Service<DalradexAudioService>.I.StopLoop(LoopingSFXType.Dalradex_AR_Battle);
+                    Explosions.StopExplosions();
                     Hotspots.gameObject.SetActive(false);
                     HotspotPrompt.gameObject.SetActive(false);
                     break;
@@ -128,7 +134,8 @@ namespace Trigger.Dalradex
         {
             Service<DalradexScreenshotService>.I.TakePhoto(success =>
             {
-                SceneLauncher.CyteraEvent(success ? "Photo_Take" : "Error_PhotosRestricted");
+                Debug.Log("DalradexApp: photo saved: " + success);
+                SceneLauncher.CyteraEventGeneric(success ? "Photo_Take" : "Error_PhotosRestricted");
             });
         }
 
@@ -137,7 +144,7 @@ namespace Trigger.Dalradex
             // Without a loader in the scene, the exit only logs.
             if (FindObjectOfType<CyteraLoader>() != null)
             {
-                SceneLauncher.CyteraEvent("Button_Exit");
+                SceneLauncher.CyteraEventGeneric("Button_Exit");
                 gameObject.SetActive(false);
                 SceneLauncher.HandleFeatureShutdown();
                 CyteraLoader.Instance.CloseFeature();
@@ -153,7 +160,7 @@ namespace Trigger.Dalradex
             if (_state != DalradexAppState.Scan)
                 return;
 
-            SceneLauncher.CyteraEvent("Tracking_Found", targetName);
+            SceneLauncher.CyteraEventGeneric("Tracking_Found", "target", targetName);
             _animator.SetTrigger("DoAR");
         }
 
