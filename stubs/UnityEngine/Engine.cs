@@ -41,7 +41,11 @@ namespace UnityEngine
         /// <summary>Drops the whole world: every object, coroutine, timer, log line and clock.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in objects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); sceneQueue.Clear(); Log.Clear();
             FrameEnding = null;
             suspended = 0; BuildingAsset = false; CurrentScene = "";
@@ -189,7 +193,11 @@ namespace UnityEngine
         {
             if (go.destroyed) return;
             foreach (Transform child in go.transform.Children()) DestroyGameObject(child.gameObject);
-            foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+            // As in Unity, the components still see each other in their OnDisable and OnDestroy.
+            Component[] all = go.components.ToArray();
+            foreach (Component c in all) if (!c.destroyed) Disable(c);
+            foreach (Component c in all) if (!c.destroyed && c.awoken) { c.awoken = false; Call(c, "OnDestroy", null); }
+            foreach (Component c in all) DestroyComponent(c);
             go.destroyed = true;
             Transform p = go.transform.parent;
             if (p != null) p.children.Remove(go.transform);
@@ -199,11 +207,16 @@ namespace UnityEngine
         internal static void DestroyComponent(Component c)
         {
             if (c.destroyed) return;
-            if (c is Behaviour b && b.enableFired) { b.enableFired = false; Call(c, "OnDisable", null); }
+            Disable(c);
             if (c.awoken) Call(c, "OnDestroy", null);
             if (c is MonoBehaviour m) { StopCoroutines(m); CancelInvoke(m, null); }
             c.destroyed = true;
             if (!(c is Transform)) c.gameObject.components.Remove(c);
+        }
+
+        static void Disable(Component c)
+        {
+            if (c is Behaviour b && b.enableFired) { b.enableFired = false; Call(c, "OnDisable", null); }
         }
 
         static void RunStarts()
