@@ -152,7 +152,9 @@ public class JediTrainerTests
         Assert.False(open("Level_2_2"));
         Assert.Equal(Game.theme.Primary, GameObject.Find("Level_1_2/Star_Group/Star4").GetComponent<UnityEngine.UI.Image>().color);
         Assert.NotEqual(Game.theme.Primary, GameObject.Find("Level_1_2/Star_Group/Star5").GetComponent<UnityEngine.UI.Image>().color);
-        Send("Level_1_3 onButtonPress");
+        Send("Level_2_1 OnPointerClick");
+        Assert.Null(Event("LEVEL_SELECT"));
+        Send("Level_1_3 OnPointerClick");
         Assert.Contains("\\\"level_next\\\":3,\\\"phase_next\\\":1,\\\"stars_next\\\":2", Event("LEVEL_SELECT"));
         Assert.Equal(3, Game.difficulty.current.level);
         Assert.Contains("Level \"NOVICE LEVEL 2\"", Screen());
@@ -296,7 +298,7 @@ public class JediTrainerTests
         Assert.True(Play(() => Find<PauseGame>() != null));
         Send("PauseScreen(Clone) OnExitGame");
         Assert.IsType<LevelSelectState>(Game.State);
-        Send("Level_1_2 onButtonPress");
+        Send("Level_1_2 OnPointerClick");
         Send("StartScreen(Clone) OnStartGame");
         Assert.True(Play(() => Find<GameHUD>() != null));
         Send("HUD(Clone) OnApplicationPause true");
