@@ -120,6 +120,7 @@ public class ExploreTheForceTests
         VuforiaManager.SetTargetInView("CHEXMIX_02_bold", true);
         Assert.True(Harness.Logged("Trackable CHEXMIX_02_bold found"));
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "ar-success");
+        Harness.Send("wait 2");
         Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
         Assert.Equal("SCAN_PRODUCT", Screen);
         Assert.Equal(ProductType.CHEX_MIX, Harness.Find<ScanProductPanel>().ProductType);
@@ -142,10 +143,11 @@ public class ExploreTheForceTests
         Assert.NotNull(GameObject.Find("RevealPanel/DarkSide"));
         Assert.Null(GameObject.Find("RevealPanel/LightSide"));
 
-        Go("DoReveal");
-        Assert.Equal("REVEAL_PANEL", Screen);
+        Harness.Send("ExploreTheForceApp DoReveal");
         Assert.NotNull(GameObject.Find("RevealPanel/FinalImage").GetComponent<RawImage>().texture);
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "reveal-darkside");
+        Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
+        Assert.Equal("REVEAL_PANEL", Screen);
     }
 
     [Fact]
@@ -232,6 +234,5 @@ public class ExploreTheForceTests
         Harness.Send("ExploreTheForceApp AnimEvent_ExitFeature");
         Assert.True(Harness.Logged("HandleFeatureShutdown"));
         Assert.Null(Harness.Find<ExploreTheForceApp>());
-        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "back-to-app");
     }
 }

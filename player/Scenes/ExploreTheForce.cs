@@ -45,8 +45,9 @@ namespace Player.Scenes
             Transform targets = Obj("TargetGroup", null).transform;
 
             // The screen.
-            Transform canvas = Obj("Canvas", root.transform).transform;
-            canvas.gameObject.AddComponent<Canvas>();
+            GameObject canvasGo = Obj("Canvas", root.transform);
+            canvasGo.AddComponent<Canvas>();
+            Transform canvas = canvasGo.AddComponent<RectTransform>();
             GameObject scan = Obj("ScanPanel", canvas);
             scan.AddComponent<CanvasGroup>();
             PanelAlpha panelAlpha = scan.AddComponent<PanelAlpha>();
@@ -130,7 +131,7 @@ namespace Player.Scenes
             Animation pages = carouselGo.AddComponent<Animation>();
             pages.clip = new AnimationClip { name = "quiz-pages", length = 4f };
             carousel = carouselGo.AddComponent<QuizCarousel>();
-            carousel.PageSpacing = 100;
+            carousel.PageSpacing = 1536;
             carousel.IsBookEnded = true;
             Transform dots = Obj("PageIndicator", panel.transform).transform;
             Set(carousel, "_pageIndicatorRoot", dots, "_disableDrag", true);
@@ -164,7 +165,7 @@ namespace Player.Scenes
             GameObject scroller = Obj("ProductScroller", panel.transform);
             ScrollView scrollView = scroller.AddComponent<ScrollView>();
             GameObject content = Obj("Content", scroller.transform);
-            scrollView.ScrollContent = content.AddComponent<RectTransform>();
+            scrollView.ScrollContent = (RectTransform)content.transform;
             List<Product> sections = new List<Product>();
             foreach (ProductType type in new[] { ProductType.CEREAL, ProductType.CHEX_MIX, ProductType.GOGURT })
             {
@@ -222,6 +223,8 @@ namespace Player.Scenes
         {
             GameObject go = new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
+            // The screen's objects are laid out in rectangles.
+            if (parent is RectTransform) go.AddComponent<RectTransform>();
             return go;
         }
 
