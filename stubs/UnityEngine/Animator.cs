@@ -18,9 +18,16 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             string s; states.TryGetValue(layerIndex, out s);
-            return s == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = s } } };
+            AnimationClip clip = s == null || runtimeAnimatorController == null ? null : runtimeAnimatorController.Clip(layerIndex, s);
+            return s == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip ?? new AnimationClip { name = s } } };
         }
-        public void SetTrigger(string name) { parameters[name] = true; }
+        /// <summary>A trigger also moves its layer into the controller's state of that name, if it has one.</summary>
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            int layer = runtimeAnimatorController == null ? -1 : runtimeAnimatorController.LayerOf(name);
+            if (layer >= 0) states[layer] = name;
+        }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
@@ -46,7 +53,17 @@ namespace UnityEngine
         public float normalizedTime { get { return 0f; } }
     }
 
-    public class RuntimeAnimatorController : Object { }
+    /// <summary>Holds the states (each with its clip, on a layer) that a scene's builder gives it.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        readonly List<KeyValuePair<int, AnimationClip>> states = new List<KeyValuePair<int, AnimationClip>>();
+        public AnimationClip[] animationClips { get { return states.ConvertAll(s => s.Value).ToArray(); } }
+        /// <summary>Stand-in only, for a scene's builder: a state named after its clip, on that layer, entered by
+        /// the trigger of its name.</summary>
+        public void AddState(int layer, AnimationClip clip) { states.Add(new KeyValuePair<int, AnimationClip>(layer, clip)); }
+        internal int LayerOf(string state) { int i = states.FindIndex(s => s.Value.name == state); return i < 0 ? -1 : states[i].Key; }
+        internal AnimationClip Clip(int layer, string state) { return states.Find(s => s.Key == layer && s.Value.name == state).Value; }
+    }
 
     public struct AnimatorClipInfo
     {
