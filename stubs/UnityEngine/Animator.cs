@@ -57,7 +57,6 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         readonly List<KeyValuePair<int, AnimationClip>> states = new List<KeyValuePair<int, AnimationClip>>();
-        public AnimationClip[] animationClips { get { return states.ConvertAll(s => s.Value).ToArray(); } }
         /// <summary>Stand-in only, for a scene's builder: a state named after its clip, on that layer, entered by
         /// the trigger of its name.</summary>
         public void AddState(int layer, AnimationClip clip) { states.Add(new KeyValuePair<int, AnimationClip>(layer, clip)); }
