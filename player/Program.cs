@@ -102,13 +102,6 @@ namespace Player
                         Input.AddTouch(new Touch { position = at, phase = TouchPhase.Ended, tapCount = 1 });
                         break;
                     }
-                case "click":
-                    {
-                        UnityEngine.UI.Button button = GameObject.Find(words[1])?.GetComponent<UnityEngine.UI.Button>();
-                        if (button == null) { Console.WriteLine("No active button named " + words[1]); return true; }
-                        button.onClick.Invoke();
-                        break;
-                    }
                 default:
                     {
                         GameObject target = GameObject.Find(words[0]);

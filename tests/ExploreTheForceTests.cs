@@ -57,7 +57,7 @@ public class ExploreTheForceTests
             int button = Field<System.Collections.Generic.List<Transform>>(section, "_buttons")
                 .FindIndex(b => b.GetComponentInChildren<Text>().text == answer);
             Assert.True(Harness.RunUntil(() => !Harness.Find<QuizCarousel>().IsTransitioning, 3));
-            Harness.Send("click QuizPanel/QuizCarousel/Question" + page + "/Answer" + (button + 1));
+            Harness.Send("QuizPanel/QuizCarousel/Question" + page + "/Answer" + (button + 1) + " OnPointerClick");
             Harness.Send("QuizPanel ButtonEvent_Answered");
         }
     }
@@ -186,7 +186,7 @@ public class ExploreTheForceTests
         Launch();
         ProductData.SetSideChosenForSection(ProductType.GOGURT, QuizService.Side.DARK);
         Go("DoProducts");
-        Harness.Send("click ProductGOGURT/GOGURT_10");
+        Harness.Send("ProductGOGURT/GOGURT_10 OnPointerClick");
         Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
         Assert.Equal("PRODUCT_VIEW", Screen);
         Image image = GameObject.Find("ProductViewPanel/ProductImage").GetComponent<Image>();
@@ -198,7 +198,7 @@ public class ExploreTheForceTests
         Harness.Send("key Escape");
         Harness.Send("ExploreTheForceApp AnimEvent_TransitionSlideComplete");
         Assert.Null(GameObject.Find("ProductGOGURT/GOGURT_LIGHT/button-anim"));
-        Harness.Send("click ProductGOGURT/GOGURT_DARK/button-anim");
+        Harness.Send("ProductGOGURT/GOGURT_DARK/button-anim OnPointerClick");
         Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
         Assert.Equal("PRODUCT_TO_EXCLUSIVE", Screen);
         Assert.Equal("EP8-349060", GameObject.Find("ExclusivePanel").GetComponent<Image>().sprite.name);

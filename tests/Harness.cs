@@ -35,11 +35,6 @@ public static class Harness
                 else if (f.IsPublic && typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             }
         Player.Boot.Setup(Player.Boot.FreshDataFolder());
-        // Static delegates drop the handlers of the last world's (now destroyed) objects.
-        foreach (Type t in typeof(ZallaNo.CyteraLoader).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsInitOnly && typeof(Delegate).IsAssignableFrom(f.FieldType) && f.GetValue(null) is Delegate d)
-                    f.SetValue(null, d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o) || o != null).Aggregate((Delegate)null, Delegate.Combine));
         if (start) Player.Boot.Start();
     }
 
