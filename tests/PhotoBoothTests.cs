@@ -230,7 +230,11 @@ public class PhotoBoothTests
         Send("wait 2");
         Assert.DoesNotContain(sections[1].Substring(0, 3), text.text);
         Send("message-content AnimEvent_ContentRevealed");
+        Assert.True(RunUntil(() => text.rectTransform.anchoredPosition.y > 0f));
+        Send("message-container OnBeginDrag");
+        float scrolled = text.rectTransform.anchoredPosition.y;
         Assert.True(RunUntil(() => view.ContinueButton.interactable));
+        Assert.Equal(scrolled, text.rectTransform.anchoredPosition.y);
         Assert.EndsWith(sections[1], text.text);
         Assert.Equal(1, PlayerPrefs.GetInt("photobooth-questsread"));
 
@@ -308,6 +312,7 @@ public class PhotoBoothTests
         Assert.True(app.GetBool("IsCapture"));
         Send("MobileApp ButtonEvent_StopCaptureVideo");
         Assert.True(app.GetBool("DoHold"));
+        Application.platform = RuntimePlatform.OSXEditor;
         Send("MobileApp ButtonEvent_SavePhoto");
         Send("MobileApp ButtonEvent_ShareVideo");
         Send("MobileApp AnimEvent_ExitFeature");

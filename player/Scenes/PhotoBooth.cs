@@ -289,6 +289,7 @@ namespace Player.Scenes
             GameObject services = new GameObject("Services");
             services.AddComponent<CameraService>();
             TrackerService tracker = services.AddComponent<TrackerService>();
+            tracker.DoTrack = true;
             tracker.DataSetXml = new System.Collections.Generic.List<TextAsset> { DataFile(dataSet + ".xml") };
             tracker.DataSetDat = new System.Collections.Generic.List<TextAsset> { DataFile(dataSet + ".dat") };
             AudioService audio = services.AddComponent<AudioService>();
