@@ -128,6 +128,40 @@ public class ExploreTheForceTests
     }
 
     [Fact]
+    public void LosingTheProductBeforeTheSuccessClipEndsKeepsTheScanner()
+    {
+        Launch();
+        BehindCheck();
+        Go("DoScan");
+        VuforiaManager.SetTargetInView("CEREAL_02_cheerios", true);
+        VuforiaManager.SetTargetInView("CEREAL_02_cheerios", false);
+        Harness.Send("wait 2");
+        Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
+        Assert.Equal("SCAN", Screen);
+        Assert.True(Anim.GetBool("reticleOn"));
+    }
+
+    [Fact]
+    public void BackOnALaterQuizPageTurnsThePageAndOnTheFirstLeavesTheQuiz()
+    {
+        Launch();
+        Go("DoScanProduct");
+        Harness.Send("ScanProductPanel ButtonEvent_QuizPressed");
+        Go("DoQuizPanel");
+        Harness.Send("QuizPanel/QuizCarousel/Question1/Answer1 OnPointerClick");
+        Harness.Send("QuizPanel ButtonEvent_Answered");
+        Assert.True(Harness.RunUntil(() => !Harness.Find<QuizCarousel>().IsTransitioning, 3));
+        Assert.Equal(1, Harness.Find<QuizCarousel>().CurrentPage);
+        Harness.Send("key Escape");
+        Assert.True(Harness.RunUntil(() => !Harness.Find<QuizCarousel>().IsTransitioning, 3));
+        Assert.Equal(0, Harness.Find<QuizCarousel>().CurrentPage);
+        Harness.Send("wait 1");
+        Harness.Send("key Escape");
+        Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
+        Assert.Equal("SCAN_PRODUCT", Screen);
+    }
+
+    [Fact]
     public void TheQuizLeadsToThePhotoConfirmAndTheRevealShowsTheSideOfTheScore()
     {
         Launch();
