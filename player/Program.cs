@@ -95,13 +95,29 @@ namespace Player
                     break;
                 case "touch":
                     {
-                        Vector2 at = new Vector2(F(1), F(2));
-                        Input.mousePosition = at;
-                        Input.AddTouch(new Touch { position = at, phase = TouchPhase.Began, tapCount = 1 });
+                        // Several points are fingers touching down together.
+                        string[] v = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Input.mousePosition = new Vector2(P(v[1]), P(v[2]));
+                        for (int i = 1; i + 1 < v.Length; i += 2)
+                            Input.AddTouch(new Touch { fingerId = i / 2, position = new Vector2(P(v[i]), P(v[i + 1])), phase = TouchPhase.Began, tapCount = 1 });
                         Engine.Step();
-                        Input.AddTouch(new Touch { position = at, phase = TouchPhase.Ended, tapCount = 1 });
+                        for (int i = 1; i + 1 < v.Length; i += 2)
+                            Input.AddTouch(new Touch { fingerId = i / 2, position = new Vector2(P(v[i]), P(v[i + 1])), phase = TouchPhase.Ended, tapCount = 1 });
                         break;
                     }
+                case "type":
+                    {
+                        // The user types into a text field: "type <object> <text>".
+                        GameObject field = words.Length > 1 ? GameObject.Find(words[1]) : null;
+                        if (field == null || field.GetComponent<UnityEngine.UI.InputField>() == null) { Console.WriteLine("No active text field named " + (words.Length > 1 ? words[1] : "")); return true; }
+                        field.GetComponent<UnityEngine.UI.InputField>().text = words.Length > 2 ? words[2] : "";
+                        break;
+                    }
+                case "location":
+                    // The user allows the device's location, and the device is at <latitude> <longitude>.
+                    Input.location.isEnabledByUser = true;
+                    Input.location.lastData = new LocationInfo { latitude = F(1), longitude = F(2) };
+                    break;
                 default:
                     {
                         GameObject target = GameObject.Find(words[0]);

@@ -302,7 +302,7 @@ namespace Player.Scenes
             DataService data = services.AddComponent<DataService>();
             // The landmark list's address points at this machine's copy.
             data.WebPath = new Uri(Path.Combine(Application.streamingAssetsPath, "solvibex_locations.json")).AbsoluteUri;
-            services.AddComponent<GpsService>();
+            services.AddComponent<GpsService>().SyncToDevice = true;
             services.AddComponent<TimeService>();
             SolviBexAudioService audio = services.AddComponent<SolviBexAudioService>();
             foreach (string clip in new[] { "_arRevealedSound", "_backToSWAppSound", "_buttonClickSound", "_cameraSound", "_hologramOpenSound", "_landmarkARActiveSound", "_landmarkARAmbience", "_pinUnlockedSound", "_swipeLeftSound", "_swipeRightSound", "_landmarkShipSound" })

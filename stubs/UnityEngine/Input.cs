@@ -25,7 +25,7 @@ namespace UnityEngine
         /// <summary>Stand-in only: a touch at a screen point for this frame.</summary>
         public static void AddTouch(Touch t) { touchList.Add(t); }
 
-        internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); touchList.Clear(); gyro.attitude = Quaternion.identity; acceleration = new Vector3(0, -1, 0); }
+        internal static void Reset() { LocationService.Reset(); down.Clear(); held.Clear(); up.Clear(); touchList.Clear(); gyro.attitude = Quaternion.identity; acceleration = new Vector3(0, -1, 0); }
         internal static void EndFrame()
         {
             foreach (KeyCode k in down) up.Add(k);
@@ -75,14 +75,19 @@ namespace UnityEngine
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
     public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
 
+    /// <summary>The device's one location service: every instance reads and sets the same state.</summary>
     public class LocationService
     {
-        public bool isEnabledByUser { get; set; }
-        public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
-        public LocationInfo lastData { get; set; }
-        public void Start() { status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
+        static bool enabledByUser;
+        static LocationServiceStatus state;
+        static LocationInfo data;
+        public bool isEnabledByUser { get { return enabledByUser; } set { enabledByUser = value; } }
+        public LocationServiceStatus status { get { return state; } }
+        public LocationInfo lastData { get { return data; } set { data = value; } }
+        public void Start() { state = enabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
         public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { Start(); }
-        public void Stop() { status = LocationServiceStatus.Stopped; }
+        public void Stop() { state = LocationServiceStatus.Stopped; }
+        internal static void Reset() { enabledByUser = false; state = LocationServiceStatus.Stopped; data = new LocationInfo(); }
     }
 
     public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }

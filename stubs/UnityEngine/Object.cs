@@ -154,10 +154,25 @@ namespace UnityEngine
                     f.SetValue(dst, Remap(f.GetValue(src), map));
         }
 
+        static bool IsEvent(Type t)
+        {
+            for (; t != null; t = t.BaseType) if (t.Namespace == "UnityEngine.Events") return true;
+            return false;
+        }
+
         static object Remap(object value, Dictionary<object, object> map)
         {
             if (value == null) return null;
             if (value is Object && map.TryGetValue(value, out object mapped)) return mapped;
+            if (IsEvent(value.GetType()))
+            {
+                // A UnityEvent is serialized with its object: the clone gets its own copy of the listeners.
+                object copy = Activator.CreateInstance(value.GetType());
+                for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, f.GetValue(value) is IList l ? Activator.CreateInstance(l.GetType(), l) : f.GetValue(value));
+                return copy;
+            }
             if (value is Array arr && !(arr.GetType().GetElementType().IsPrimitive))
             {
                 Array copy = (Array)arr.Clone();
