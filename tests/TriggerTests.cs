@@ -180,7 +180,7 @@ public class TriggerTests
         Assert.InRange(new Gps(51.501, -0.125).Distance(new Gps(51.501, -0.115)), 690, 700);
         gps.ClearDebugGps();
         Assert.True(Logged("User did not give access to use device location!"));
-        Assert.Equal(37.758, gps.Origin.Latitude);
+        Assert.False(gps.UsingDebugGps);
     }
 
     [Fact]
