@@ -22,6 +22,8 @@ public class JediTrainerTests
     static void Launch(Action<LitJson.JsonData> edit = null)
     {
         Boot();
+        // The droid's moves and sides are random: a fixed seed makes each run the same.
+        UnityEngine.Random.InitState(5);
         Send("gyro 0.7071 0 0 0.7071");
         Send("SampleButton CallQuit");
         string launch = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "configs/launch_jeditrainer.json"));
@@ -52,7 +54,7 @@ public class JediTrainerTests
             Quaternion tilt = laser == null || !block ? Upright : laser.position == SHOT_POSITION.LEFT ? TiltLeft : TiltRight;
             Input.gyro.attitude = (facing ?? Quaternion.identity) * tilt;
             Prompt prompt = Find<Prompt>();
-            if (prompt.panel.activeSelf && prompt.panel.transform.localScale.x >= 1f && prompt.transitionOutOnDismiss) prompt.SendMessage("Dismiss");
+            if (prompt.panel.activeSelf && prompt.transitionOutOnDismiss) prompt.SendMessage("Dismiss");
             return done();
         }, seconds);
     }
@@ -303,6 +305,19 @@ public class JediTrainerTests
         Assert.True(Play(() => Find<GameHUD>() != null));
         Send("HUD(Clone) OnApplicationPause true");
         Assert.IsType<PauseState>(Game.State);
+    }
+
+    [Fact]
+    public void OnAPhoneTheEventsGoToTheHostActivity()
+    {
+        Boot();
+        Send("SampleButton CallQuit");
+        Application.platform = RuntimePlatform.Android;
+        Send("CyteraLoader LaunchFeature @StreamingAssets/configs/launch_jeditrainer.json");
+        Send("DroidChooser(Clone) OnDroidChoice light");
+        Assert.True(Logged("Calling external event: FORCE_SIDE_SELECT"));
+        Assert.True(Logged("mContext.CallEvent({\"eventType\":\"FORCE_SIDE_SELECT\",\"eventData\":\"{\\\"level_current\\\":2"));
+        Assert.False(Logged("Event Json Parsed To"));
     }
 
     [Fact]

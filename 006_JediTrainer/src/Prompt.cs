@@ -25,6 +25,11 @@ namespace JediTrainer
 
 		public float transitionSeconds = 0.3f;
 
+		/// <summary>
+		/// In and fully shown: only then does the button dismiss it.
+		/// </summary>
+		private bool shown;
+
 		public void setText (string message)
 		{
 			text.text = message;
@@ -68,6 +73,7 @@ namespace JediTrainer
 
 		public void hide ()
 		{
+			shown = false;
 			transition (panel.transform.localScale.x, 0, "onHidden");
 		}
 
@@ -76,7 +82,7 @@ namespace JediTrainer
 		/// </summary>
 		public void Dismiss ()
 		{
-			if (transitionOutOnDismiss && panel.activeSelf) {
+			if (transitionOutOnDismiss && shown) {
 				hide ();
 			}
 		}
@@ -104,6 +110,7 @@ namespace JediTrainer
 
 		private void onShown ()
 		{
+			shown = true;
 			if (OnTransitionInComplete != null) {
 				OnTransitionInComplete ();
 			}
