@@ -13,6 +13,7 @@ using Xunit;
 public static class Harness
 {
     static readonly Dictionary<FieldInfo, object[]> initialLists = new Dictionary<FieldInfo, object[]>();
+    static readonly Dictionary<object, object[]> initialObjects = new Dictionary<object, object[]>(ReferenceEqualityComparer.Instance);
 
     /// <summary>A fresh engine and data folder, the Loader scene built and one second run (as the player starts).</summary>
     public static void Boot(bool start = true)
@@ -22,7 +23,17 @@ public static class Harness
         foreach (Type t in typeof(ZallaNo.CyteraLoader).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (f.IsInitOnly || f.IsLiteral) continue;
+                if (f.IsLiteral) continue;
+                if (f.IsInitOnly)
+                {
+                    // A shared object of the project's own (e.g. a default position) goes back to its first-boot values.
+                    object shared = f.GetValue(null);
+                    if (shared == null || shared.GetType().Assembly != t.Assembly || shared is UnityEngine.Object || shared is Delegate) continue;
+                    FieldInfo[] fields = shared.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (!initialObjects.TryGetValue(shared, out object[] values)) initialObjects[shared] = values = fields.Select(x => x.GetValue(shared)).ToArray();
+                    for (int i = 0; i < fields.Length; i++) fields[i].SetValue(shared, values[i]);
+                    continue;
+                }
                 if (f.FieldType == t) f.SetValue(null, null);
                 else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(null) is IList list)
                 {
