@@ -19,13 +19,19 @@ public class SolviBexTests
     const string Sections = "Canvas/CollectiblesPanel/Scroll/Content/Sections/";
 
     /// <summary>Boots, optionally keeps saved state from earlier sessions, and launches the app.</summary>
-    static SolviBexApp Start(params string[] savedKeys)
+    /// <summary>Boots with the debug panel's date (static, as in the app) back at its start.</summary>
+    static void BootFresh()
     {
         DebugPanel.IsDebug = false;
         DebugPanel.debugDateTime = TriggerData.PreSolviBexWeekStart;
         Boot();
+    }
+
+    static SolviBexApp Start(params string[] savedKeys)
+    {
+        BootFresh();
         foreach (string key in savedKeys) PlayerPrefs.SetInt(key, 1);
-        Send(savedKeys.Length > 0 && savedKeys[0] == "debug" ? DebugLaunch : Launch);
+        Send(Launch);
         Send("wait 1");
         return Find<SolviBexApp>();
     }
@@ -291,9 +297,8 @@ public class SolviBexTests
     [Fact]
     public void ALandmarkInRangeAndTimeTurnsOnLandmarkModeAndItsShipsFlyOnceThePhonePitchesDown()
     {
-        Boot();
+        BootFresh();
         Send("location 51.501 -0.124");
-        DebugPanel.IsDebug = false;
         Send(Launch);
         Send("SolviBex ButtonEvent_Back");
         VuforiaRuntime.InitForTests();
@@ -315,7 +320,7 @@ public class SolviBexTests
     [Fact]
     public void TheLandmarkCheckRunsEveryThirtySecondsAndSkipsExpiredLandmarks()
     {
-        Boot();
+        BootFresh();
         Send("location 48.862 2.288");
         Send(Launch);
         Send("SolviBex ButtonEvent_Back");
@@ -332,7 +337,8 @@ public class SolviBexTests
     [Fact]
     public void TheDebugPanelOpensWithThreeFingersStepsTheDateUnlocksAndSetsTheGps()
     {
-        Start("debug");
+        BootFresh();
+        Send(DebugLaunch);
         Send("SolviBex ButtonEvent_Back");
         Send("touch 100 100 200 200 300 300");
         Assert.True(Flag("debugPanel"));
