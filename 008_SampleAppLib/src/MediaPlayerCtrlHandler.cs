@@ -41,9 +41,9 @@ public class MediaPlayerCtrlHandler : MonoBehaviour, IVideoHandler {
 	}
 
 	/// <summary>
-	/// Load is a no-op here.
+	/// Loads the current video's downloaded file.
 	/// </summary>
-	public void Load(){}
+	public void Load(){ target.Load(Settings.CurrentVideo.VideoPath); }
 
 	public void Pause ()
 	{

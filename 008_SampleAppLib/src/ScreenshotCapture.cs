@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.MediaLibrary;
+using static VoxelBusters.NativePlugins.MediaLibrary;
 
 public class ScreenshotCapture : MonoBehaviour {
 	public Camera cam;

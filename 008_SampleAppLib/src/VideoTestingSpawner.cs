@@ -6,8 +6,8 @@ public class VideoTestingSpawner : MonoBehaviour {
 
 	public void Start () 
 	{
-		// Spawns the tester only in Auto or Fail quality mode.
-		if(Settings.QualityMode == Settings.QualityModeType.Auto || Settings.QualityMode == Settings.QualityModeType.Fail)
+		// Spawns the tester only while the quality mode is not set yet, or failed.
+		if(Settings.QualityMode == Settings.QualityModeType.NotSet || Settings.QualityMode == Settings.QualityModeType.Fail)
 			Instantiate(VideoTesterPrefab, transform.position, transform.rotation);
 	}
 }
