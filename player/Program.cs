@@ -118,6 +118,19 @@ namespace Player
                     Input.location.isEnabledByUser = true;
                     Input.location.lastData = new LocationInfo { latitude = F(1), longitude = F(2) };
                     break;
+                case "hold":
+                    {
+                        // A touch held at a screen point for the given seconds, then lifted.
+                        string[] v = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Vector2 at = new Vector2(P(v[1]), P(v[2]));
+                        int frames = Mathf.Max(1, Mathf.RoundToInt(P(v[3]) * 30f));
+                        for (int i = 0; i <= frames; i++)
+                        {
+                            Input.AddTouch(new Touch { position = at, phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : TouchPhase.Stationary, tapCount = 1 });
+                            Engine.Step();
+                        }
+                        break;
+                    }
                 default:
                     {
                         GameObject target = GameObject.Find(words[0]);

@@ -5,7 +5,7 @@ using ZallaNo;
 
 /// <summary>
 /// Asks the host's resource service, through ResourceManagerHelper, for the videos not yet on the
-/// device. A successful RESOURCE_AVAILABLE reply for a video's group makes that video available.
+/// device, whenever asked and whenever the catalogue loads. A successful RESOURCE_AVAILABLE reply for a video's group makes that video available.
 /// </summary>
 public class DownloadMgr {
 	private static DownloadMgr _instance;
@@ -25,15 +25,16 @@ public class DownloadMgr {
 
 	DownloadMgr() {
 		ResourceManagerHelper.Instance.EventUpdate += OnResourceEvent;
+		// The catalogue may still be loading at the first request: each load asks again.
+		DataProvider.Instance.Loaded += RequestAll;
 	}
 
 	public void RequestAll() {
 		foreach (VideoData video in DataProvider.Instance.GetVideos()) {
 			if (video.CurrentState != VideoData.State.NotAvailableYet || pending.ContainsValue(video))
 				continue;
-			Directory.CreateDirectory(Path.GetDirectoryName(video.VideoPath));
 			string group = ResourceManagerHelper.Instance.sendResourceGetRequest(null,
-				new string[] { video.VideoUrl }, new string[] { video.VideoPath + ".part" }, null, null, new bool[] { false });
+				new string[] { video.VideoUrl }, new string[] { Path.GetFileName(video.VideoPath) }, null, null, new bool[] { false });
 			Debug.Log("DownloadMgr: requested " + video.ID + " as " + group);
 			if (group != null)
 				pending[group] = video;
@@ -47,11 +48,12 @@ public class DownloadMgr {
 		if (args.eventName == "RESOURCE_PROGRESS")
 			return;
 		pending.Remove(args.id);
+		Directory.CreateDirectory(Path.GetDirectoryName(video.VideoPath));
 		bool success = args.eventName == "RESOURCE_AVAILABLE" && args.resources.Count > 0 && args.resources.TrueForAll(r => r.success);
 		Debug.Log("DownloadMgr: " + video.ID + " " + args.eventName + (success ? "" : " failed " + args.error));
 		if (success) {
-			File.Delete(video.VideoPath);
-			File.Move(video.VideoPath + ".part", video.VideoPath);
+			// The service keeps the file where it chose; the video is moved to its own place.
+			File.Move(args.resources[0].file, video.VideoPath, true);
 			video.OnStateChanged();
 		}
 	}

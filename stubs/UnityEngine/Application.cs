@@ -30,12 +30,27 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name, SceneManagement.LoadSceneMode.Additive); }
         public static void Quit() { Debug.Log("Application.Quit"); quitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        static LogCallback logCallback, logCallbackThreaded;
+        public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
+        public static void RegisterLogCallbackThreaded(LogCallback handler) { logCallbackThreaded = handler; }
+        /// <summary>Stand-in only: hands a logged message to the registered callbacks (Debug calls it).</summary>
+        internal static void CallLogCallbacks(string condition, LogType type)
+        {
+            if (logCallback == null && logCallbackThreaded == null) return;
+            string stackTrace = new System.Diagnostics.StackTrace(2).ToString();
+            logCallback?.Invoke(condition, stackTrace, type);
+            logCallbackThreaded?.Invoke(condition, stackTrace, type);
+        }
     }
 
     public enum RuntimePlatform
     {
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, XboxOne = 27
     }
+
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 

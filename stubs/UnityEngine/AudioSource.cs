@@ -19,10 +19,12 @@ namespace UnityEngine
         public float time { get { return startedAt < 0 ? 0f : Time.time - startedAt; } set { startedAt = Time.time - value; } }
         public bool isPlaying
         {
-            get { return startedAt >= 0f && clip != null && (loop || Time.time - startedAt < clip.length); }
+            get { return startedAt >= 0f && clip != null && Time.time >= startedAt && (loop || Time.time - startedAt < clip.length); }
         }
         public void Play() { startedAt = Time.time; AudioListener.StartMixing(); }
         public void Play(ulong delay) { Play(); }
+        /// <summary>Plays from the given audio clock time (AudioSettings.dspTime) on.</summary>
+        public void PlayScheduled(double time) { startedAt = (float)time; AudioListener.StartMixing(); }
         public void Stop() { startedAt = -1f; }
         public void Pause() { startedAt = -1f; }
         public void UnPause() { if (clip != null && startedAt < 0f) startedAt = Time.time; }

@@ -106,6 +106,7 @@ namespace UnityEngine
             finally { suspended--; }
             foreach (GameObject go in objects.ToArray())
                 if (!old.Contains(go) && go.transform.parent == null) Activate(go);
+            if (!additive) Broadcast("OnLevelWasLoaded", SceneBuilders.Keys.ToList().IndexOf(name));
         }
 
         internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToArray(); }

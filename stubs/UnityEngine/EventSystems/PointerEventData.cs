@@ -14,6 +14,7 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public int pointerId { get; set; }
+        public float clickTime { get; set; }
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public InputButton button { get; set; }
         public Camera pressEventCamera { get; set; }

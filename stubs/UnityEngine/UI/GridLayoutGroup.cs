@@ -5,6 +5,8 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
+        public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
+        public Constraint constraint { get; set; }
         public int constraintCount { get; set; } = 2;
     }
 }
