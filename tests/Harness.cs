@@ -14,12 +14,14 @@ public static class Harness
 {
     static readonly Dictionary<FieldInfo, object[]> initialLists = new Dictionary<FieldInfo, object[]>();
     static readonly Dictionary<object, object[]> initialObjects = new Dictionary<object, object[]>(ReferenceEqualityComparer.Instance);
+    static readonly Dictionary<FieldInfo, object> initialValues = new Dictionary<FieldInfo, object>();
 
     /// <summary>A fresh engine and data folder, the Loader scene built and one second run (as the player starts).</summary>
     public static void Boot(bool start = true)
     {
         // The project's singletons are static: a fresh engine starts with none of them.
         // The project's singletons and its mutable static lists are static: a fresh engine starts with none.
+        // Other statics (flags, counters, current objects) go back to the values they had at the first boot.
         foreach (Type t in typeof(ZallaNo.CyteraLoader).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
@@ -34,6 +36,7 @@ public static class Harness
                     for (int i = 0; i < fields.Length; i++) fields[i].SetValue(shared, values[i]);
                     continue;
                 }
+                if (!initialValues.ContainsKey(f)) initialValues[f] = f.GetValue(null);
                 if (f.FieldType == t) f.SetValue(null, null);
                 else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(null) is IList list)
                 {
@@ -44,6 +47,7 @@ public static class Harness
                 }
                 // Public static handler fields (not events) hold the last scene's listeners.
                 else if (f.IsPublic && typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+                else if (!(f.GetValue(null) is IList)) f.SetValue(null, initialValues[f]);
             }
         Player.Boot.Setup(Player.Boot.FreshDataFolder());
         if (start) Player.Boot.Start();

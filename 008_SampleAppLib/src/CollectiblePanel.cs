@@ -14,6 +14,7 @@ public class CollectiblePanel : MonoBehaviour {
 	public Text Name;
 
 	DataProvider provider;
+	VideoData shown;
 	readonly List<GameObject> built = new List<GameObject>();
 
 	void Awake() {
@@ -51,9 +52,19 @@ public class CollectiblePanel : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The page is usually opened right after this call: the carousel turns once it is shown.
+	/// </summary>
 	public void SetCollectible(VideoData video) {
+		shown = video;
 		ShowName(video);
-		Carousel.SnapTo(video);
+		if (Carousel.gameObject.activeInHierarchy)
+			Carousel.SnapTo(video);
+	}
+
+	void OnEnable() {
+		if (shown != null)
+			Carousel.SnapTo(shown);
 	}
 
 	public void ShowName(VideoData video) {

@@ -134,6 +134,7 @@ public class ScreenshotCapture : MonoBehaviour {
 				QuitMessage.gameObject.SetActive(true);
 				targetAlpha = 1f;
 				if ( touchLength > 3f && !exiting ) {
+					exiting = true;
 					RalvevikAnalyticsManager.sendVideoExitLongPressSelectEvent(Settings.CurrentVideo.ID, Settings.QualityMode, Settings.VRMode );
 					FindObjectOfType<VideoManager>().FinishAndExit();
 				}

@@ -35,6 +35,7 @@ namespace Player.Scenes
         static GameObject Obj(string name, Transform parent, bool active = true)
         {
             GameObject go = new GameObject(name);
+            go.AddComponent<RectTransform>();
             if (parent != null) go.transform.SetParent(parent, false);
             go.SetActive(active);
             return go;

@@ -89,7 +89,7 @@ namespace UnityEngine
 
         static void DoLoadScene(string name, bool additive)
         {
-            if (!SceneBuilders.TryGetValue(name, out Action builder))
+            if (name == null || !SceneBuilders.TryGetValue(name, out Action builder))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                 return;
