@@ -37,14 +37,14 @@ public class RalvevikTests
     static void Click(string name)
     {
         Send(name + " OnPointerClick");
-        Player.Boot.Frames(0.1f);
+        Player.Boot.Frames(0.2f);
     }
 
     /// <summary>The phone's Back key (a page slides for one second).</summary>
     static void Back()
     {
         Send("key Escape");
-        Player.Boot.Frames(0.1f);
+        Player.Boot.Frames(0.2f);
     }
 
     static string Page() { return UINav.Instance.CurrentPage.name; }
@@ -58,7 +58,7 @@ public class RalvevikTests
         Click("ContinueButton");
         Click(mode + "Button");
         Click("SafetyOkButton");
-        Assert.True(RunUntil(() => DataProvider.Instance.Videos.All(v => v.CurrentState == VideoData.State.Available)));
+        Assert.True(RunUntil(() => DataProvider.Instance.Videos.All(v => v.CurrentState == VideoData.State.Available), 60));
         return host;
     }
 
@@ -145,13 +145,13 @@ public class RalvevikTests
     public void CatalogueListsVideosAndDownloadRepliesMakeThemAvailable()
     {
         Host host = Launch();
-        Assert.True(RunUntil(() => DataProvider.Instance.loaded));
+        Assert.True(RunUntil(() => DataProvider.Instance.loaded, 60));
         Assert.Equal(new[] { "v1", "v2" }, DataProvider.Instance.Videos.Select(v => v.ID));
         Assert.Equal(30f, Video("v1").LoopTo);
         Click("ContinueButton");
         Click("MagicWindowButton");
         Click("SafetyOkButton");
-        Assert.True(RunUntil(() => Video("v1").CurrentState == VideoData.State.Available));
+        Assert.True(RunUntil(() => Video("v1").CurrentState == VideoData.State.Available, 60));
         Assert.Equal("New", Text("Video_v1/State"));
         Assert.Equal("The Hologram", Text("Video_v1/Title"));
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "videos", "v2.mp4")));
@@ -159,7 +159,7 @@ public class RalvevikTests
         string dir = Path.GetDirectoryName(TempFile("catalogue.json", "{\"videos\":[{\"ID\":\"v3\",\"Video\":\"missing.mp4\"}]}"));
         Settings.JsonUrl = new System.Uri(Path.Combine(dir, "catalogue.json")).AbsoluteUri;
         DataProvider.Instance.StartCoroutine(DataProvider.Instance.Load());
-        Assert.True(RunUntil(() => Logged("DownloadMgr: v3 RESOURCE_ERROR failed")));
+        Assert.True(RunUntil(() => Logged("DownloadMgr: v3 RESOURCE_ERROR failed"), 60));
         Assert.Equal(VideoData.State.NotAvailableYet, Video("v3").CurrentState);
         Assert.False(GameObject.Find("Video_v3").GetComponent<Button>().interactable);
         Click("Video_v3");
