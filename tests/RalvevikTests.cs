@@ -174,7 +174,8 @@ public class RalvevikTests
         Play("v1");
         Assert.Equal("videoplayback", Engine.CurrentScene);
         Assert.True(Logged("Cardboard: Recenter"));
-        Assert.True(Find<VideoManager>().AudioSources[0].isPlaying);
+        // Audio and video started on the same frame.
+        Assert.InRange(Find<VideoManager>().AudioSources[0].time - Find<VideoManager>().CurrentTime, -0.05f, 0.05f);
         RunTo(37.9f);
         Player.Boot.Frames(0.5f);
         Assert.True(Logged("Warning: DO LOOP!"));
