@@ -14,6 +14,7 @@ using Trigger.Util;
 using Trigger.Utils;
 using UnityEngine;
 using UnityEngine.UI;
+using static Player.Scenes.Fields;
 
 namespace Player.Scenes
 {
@@ -256,19 +257,6 @@ namespace Player.Scenes
         {
             string path = Path.Combine(Application.streamingAssetsPath, Config.DalradexResourceBundle + ".unity3d", file);
             return new TextAsset(File.ReadAllText(path)) { name = file };
-        }
-
-        /// <summary>Sets inspector fields (serialized, of any visibility) by name: name, value, name, value, ….</summary>
-        static T Set<T>(T component, params object[] fields) where T : Component
-        {
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                FieldInfo field = null;
-                for (System.Type t = component.GetType(); field == null && t != null; t = t.BaseType)
-                    field = t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                field.SetValue(component, fields[i + 1]);
-            }
-            return component;
         }
     }
 }

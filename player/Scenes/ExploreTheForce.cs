@@ -13,6 +13,7 @@ using UnityEngine.UI;
 using Vuforia;
 using AudioServiceEtf = Trigger.Service.ExploreTheForceAudioService.ExploreTheForceAudioService;
 using Side = Trigger.Service.QuizService.Side;
+using static Player.Scenes.Fields;
 
 namespace Player.Scenes
 {
@@ -249,19 +250,6 @@ namespace Player.Scenes
         {
             string path = Path.Combine(Application.streamingAssetsPath, "exploretheforce_assets.unity3d", file);
             return new TextAsset(File.ReadAllText(path)) { name = file };
-        }
-
-        /// <summary>Sets inspector fields (serialized, of any visibility) by name: name, value, name, value, ….</summary>
-        static T Set<T>(T component, params object[] fields) where T : Component
-        {
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                FieldInfo field = null;
-                for (System.Type t = component.GetType(); field == null && t != null; t = t.BaseType)
-                    field = t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                field.SetValue(component, fields[i + 1]);
-            }
-            return component;
         }
     }
 }

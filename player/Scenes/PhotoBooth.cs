@@ -15,6 +15,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Vuforia;
+using static Player.Scenes.Fields;
 
 namespace Player.Scenes
 {
@@ -356,11 +357,5 @@ namespace Player.Scenes
         }
 
         static T Ui<T>(string name, Transform parent) where T : Component { return Go(name, parent, true).AddComponent<T>(); }
-
-        /// <summary>A private inspector field ([SerializeField]).</summary>
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
     }
 }

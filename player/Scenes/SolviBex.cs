@@ -14,6 +14,7 @@ using Trigger.Utils;
 using Trigger.View;
 using UnityEngine;
 using UnityEngine.UI;
+using static Player.Scenes.Fields;
 
 namespace Player.Scenes
 {
@@ -547,19 +548,6 @@ namespace Player.Scenes
         static TextAsset DataSetFile(string file)
         {
             return new TextAsset(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Vuforia", file))) { name = file };
-        }
-
-        /// <summary>Sets an inspector field (serialized, of any visibility) as the scene file does.</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f == null) continue;
-                f.SetValue(target, value);
-                return;
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 
