@@ -52,6 +52,9 @@ namespace Player
             Engine.ResourceFolders.Clear();
             Application.quitRequested = false;
             Application.platform = RuntimePlatform.OSXEditor;
+            // This machine has no way out: web requests to other hosts go to a closed port here and fail at once,
+            // without leaving the machine (not even a name lookup); requests to this machine go straight through.
+            System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:9", true);
             Application.streamingAssetsPath = Path.Combine(Root, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Application.temporaryCachePath = Path.Combine(dataFolder, "cache");
