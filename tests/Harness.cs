@@ -19,7 +19,6 @@ public static class Harness
     /// <summary>A fresh engine and data folder, the Loader scene built and one second run (as the player starts).</summary>
     public static void Boot(bool start = true)
     {
-        // The project's singletons are static: a fresh engine starts with none of them.
         // The project's singletons and its mutable static lists are static: a fresh engine starts with none.
         // Other statics (flags, counters, current objects) go back to the values they had at the first boot.
         foreach (Type t in typeof(ZallaNo.CyteraLoader).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
