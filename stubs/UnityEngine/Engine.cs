@@ -30,8 +30,27 @@ namespace UnityEngine
         static readonly List<Action> sceneQueue = new List<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int suspended;
+        static MainThreadContext mainThread;
         internal static bool BuildingAsset;
         public static string CurrentScene { get; private set; } = "";
+
+        /// <summary>The main thread's SynchronizationContext, as Unity's: callbacks posted from any thread (e.g. a
+        /// WebClient's download events) run on the main thread, in order, once a frame.</summary>
+        class MainThreadContext : System.Threading.SynchronizationContext
+        {
+            readonly System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)> posted = new System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)>();
+
+            public override void Post(System.Threading.SendOrPostCallback callback, object state) { posted.Enqueue((callback, state)); }
+
+            public void Execute()
+            {
+                for (int n = posted.Count; n > 0 && posted.TryDequeue(out var item); n--)
+                {
+                    try { item.Item1(item.Item2); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
+            }
+        }
 
         class Timer
         {
@@ -51,6 +70,8 @@ namespace UnityEngine
             suspended = 0; BuildingAsset = false; CurrentScene = "";
             Time.Reset();
             Input.Reset();
+            // The thread that resets the world runs its frames; what the last world posted is dropped with it.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread = new MainThreadContext());
             WorldReset?.Invoke();
         }
 
@@ -64,6 +85,7 @@ namespace UnityEngine
             RunStarts();
             RunTimers();
             RunCoroutines(false);
+            mainThread?.Execute();
             ForEachBehaviour("LateUpdate");
             FrameEnding?.Invoke();
             RunCoroutines(true);
