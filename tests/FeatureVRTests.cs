@@ -148,13 +148,12 @@ public class FeatureVRTests
     }
 
     [Fact]
-    public void CloseSendsStopAndReturnsToTheLoader()
+    public void CloseReturnsToTheLoader()
     {
         Boot();
         Send(Launch);
         Send("FeatureVR closeFeature");
-        int stop = Engine.Log.FindIndex(l => l.Contains("EditorNativeController: sendAnalyticsEvent: FEATURE_STOP"));
-        Assert.True(stop >= 0 && stop < Engine.Log.FindIndex(l => l.Contains("Wrapper - Closing Feature")));
+        Assert.True(Logged("Wrapper - Closing Feature"));
         Assert.Equal("Loader", Engine.CurrentScene);
         Assert.Null(Find<FeatureVR.FeatureVR>());
         Assert.Null(CyteraLoader.GetBundle("featurevr_assets"));

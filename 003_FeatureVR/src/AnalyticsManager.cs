@@ -22,7 +22,7 @@ namespace FeatureVR
 		//behaviour event constants
 		public const string EVENT_NAME_FEATURE_START = "FEATURE_START";	//occurs when ferrip and this feature is set to "enter"
 		/// <summary>
-		/// Sent by sendFeatureStopEvent, which FeatureVR.closeFeature calls.
+		/// Sent by sendFeatureStopEvent, which has no caller in these files.
 		/// </summary>
 		public const string EVENT_NAME_FEATURE_STOP = "FEATURE_STOP";	//occurs when ferrip exits or this feature's Stop event is triggered
 		public const string EVENT_NAME_BROWSED_GALLERY = "GALLERY_BROWSE";

@@ -85,7 +85,6 @@ namespace FeatureVR
 		public void closeFeature()
 		{
             Debug.Log("Feature: closeFeature()");
-            AnalyticsManager.sendFeatureStopEvent();
 			CyteraLoader.Instance.CloseFeature();
 		}
 
