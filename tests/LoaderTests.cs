@@ -17,6 +17,18 @@ public class LoaderTests
         public override void receiveFeatureMessage(string message) { messages.Add(message); ResourceManagerHelper.Instance.handleEventMessage(message); }
     }
 
+    /// <summary>The host bridge, with what the feature sends it kept.</summary>
+    class Bridge : INativeInterface
+    {
+        public INativeInterface host;
+        public readonly List<string> sent = new List<string>();
+        public void CloseFeature() { host.CloseFeature(); }
+        public void ShowOSStatusBar() { host.ShowOSStatusBar(); }
+        public void HideOSStatusBar() { host.HideOSStatusBar(); }
+        public void sendAnalyticsEvent(string eventName, string jsonPackage) { host.sendAnalyticsEvent(eventName, jsonPackage); }
+        public void sendFeatureMessage(string message) { sent.Add(message); host.sendFeatureMessage(message); }
+    }
+
     static Recorder SwapInRecorder()
     {
         Object.DestroyImmediate(Find<SampleFeature>().gameObject);
@@ -125,8 +137,14 @@ public class LoaderTests
     [Fact]
     public void ResourceServiceDownloadsChecksAndReplies()
     {
-        Boot();
+        Boot(false);
+        // The editor bridge starts with an empty disk cache.
+        string stale = Path.Combine(Application.dataPath, "resourceCache", "stale.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(stale));
+        File.WriteAllText(stale, "old");
+        Player.Boot.Start();
         Recorder recorder = SwapInRecorder();
+        Assert.False(File.Exists(stale));
         string src = TempFile("a.txt", "123456789");
         string url = "file://" + src;
         recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g1\",\"assetList\":[" +
@@ -135,6 +153,21 @@ public class LoaderTests
         string cached = Path.Combine(Application.dataPath, "resourceCache", "ok.txt");
         Assert.Equal("123456789", File.ReadAllText(cached));
         Assert.Contains(recorder.messages, m => m.Contains("RESOURCE_AVAILABLE") && m.Contains("\"success\":true"));
+        // The list names each finished group's assets once; each group was reported once.
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_LIST\",\"contents\":{\"id\":\"l\"}}");
+        Assert.True(RunUntil(() => recorder.messages.Any(m => m.Contains("{\"id\":\"l\""))));
+        string list = recorder.messages.Single(m => m.Contains("{\"id\":\"l\""));
+        Assert.Equal(2, list.Split("{\"id\":\"ok\"").Length);
+        Assert.Single(recorder.messages.Where(m => m.Contains("RESOURCE_AVAILABLE\",\"contents\":{\"id\":\"g1\"")));
+        // A group still followed (its asset has no url, so nothing started) is removed with its cached file, once.
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g4\",\"assetList\":[{\"id\":\"ok\",\"file\":\"ok.txt\"}]}}");
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REMOVE\",\"contents\":{\"id\":\"g4\"}}");
+        Assert.True(RunUntil(() => recorder.messages.Any(m => m.Contains("RESOURCE_REMOVED"))));
+        Engine.Run(1f);
+        Assert.Contains("\"removed\":true", recorder.messages.Single(m => m.Contains("RESOURCE_REMOVED")));
+        Assert.False(File.Exists(cached));
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_CANCEL\",\"contents\":{\"id\":\"nope\"}}");
+        Assert.True(RunUntil(() => recorder.messages.Any(m => m.StartsWith("{\"eventName\":\"ERROR_CANCEL_FAIL\""))));
         recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g2\",\"assetList\":[" +
             "{\"id\":\"bad\",\"url\":\"" + url + "\",\"CRC32CheckSum\":\"1\"}]}}");
         // A checksum failure still travels as a completion: the asset comes back unsuccessful, with the error.
@@ -163,6 +196,15 @@ public class LoaderTests
         ResourceManagerHelper.Instance.sendResourceListRequest("list");
         Assert.True(RunUntil(() => events.Any(e => e.eventName == "RESOURCE_AVAILABLE")));
         Assert.Contains(events[0].resources, r => r.url == "file://" + src);
+        Bridge bridge = new Bridge { host = NativeLayerController.Instance.currentController };
+        NativeLayerController.Instance.currentController = bridge;
+        Assert.Null(ResourceManagerHelper.Instance.sendResourceCancelRequest(null, null, null, null));
+        Assert.Equal("grp", ResourceManagerHelper.Instance.sendResourceCancelRequest("grp", new[] { "a", "b" }, new[] { "u" }, null));
+        Assert.Null(ResourceManagerHelper.Instance.sendResourceRemoveRequest("grp", null, null, null));
+        string removal = ResourceManagerHelper.Instance.sendResourceRemoveRequest(null, null, null, new[] { "f" });
+        Assert.Equal(new[] {
+            "{\"eventName\":\"RESOURCE_CANCEL\",\"contents\":{\"id\":\"grp\",\"assetList\":[{\"id\":\"a\",\"url\":\"u\"},{\"id\":\"b\"}]}}",
+            "{\"eventName\":\"RESOURCE_REMOVE\",\"contents\":{\"id\":\"" + removal + "\",\"assetList\":[{\"file\":\"f\"}]}}" }, bridge.sent);
     }
 
     [Fact]

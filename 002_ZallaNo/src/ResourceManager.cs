@@ -234,8 +234,7 @@ namespace ZallaNo {
                 sendErrorEventWithGroup(null, ERROR_RESOURCES_EMPTY);
                 return;
             }
-            addResourceGroupToLifecycle(lookupGroup);
-            resourceGroupProgressList.Add(lookupGroup);
+            // Found in the progress list, so already listed and followed: following it again sent each reply twice.
             lookupGroup.startDelete();
         }
 
