@@ -77,10 +77,8 @@ public class JediTrainerTests
         Assert.Equal(THEME.DROID, Game.theme.CurrentTheme);
         Assert.Equal(9, Game.difficulty.difficulties.Length);
         Assert.Equal(3, Game.progression.GetProgressionForLevel(1, 1).starScore);
-        Assert.Null(Game.progression.GetProgressionForLevel(5, 1));
         Assert.Equal(2, Game.difficulty.current.level);
         Assert.Contains("{\"eventType\":\"APPLICATION_START\",\"eventData\":\"{\\\"level_current\\\":2,\\\"phase_current\\\":1", Event("APPLICATION_START"));
-        Assert.False(Find<DebugPanel>().DebugMode);
         Assert.Equal(4, Find<CameraViewPlane>().GetComponent<MeshFilter>().mesh.vertexCount);
         Assert.Contains("DroidChooser(Clone)", Screen());
 
@@ -144,7 +142,9 @@ public class JediTrainerTests
     [Fact]
     public void LevelSelectLocksLevelsAfterAFailAndStartsThePickedOne()
     {
-        Launch(s => Stars(s, 3, 4, 2));
+        // Debug mode asked for by the host: the debug panel's Init clears it, so levels still lock.
+        Launch(s => { Stars(s, 3, 4, 2); s["debugMode"] = true; });
+        Assert.False(Find<DebugPanel>().DebugMode);
         Send("DroidChooser(Clone) OnDroidChoice light");
         Send("StartScreen(Clone) OnLevelSelect");
         Assert.NotNull(Event("LEVEL_MENU"));
@@ -184,6 +184,15 @@ public class JediTrainerTests
         Assert.NotNull(Event("GAME_CONTINUE"));
         Assert.Equal(3, Game.difficulty.current.level);
         Assert.Equal(0, Game.player.totalShots);
+    }
+
+    [Fact]
+    public void ALevelMissingFromTheHostsProgressIsPlayedAndSaved()
+    {
+        Launch(s => { s["progress"] = LitJson.JsonMapper.ToObject("[{\"phase\":1,\"level\":1,\"starScore\":3}]"); s["startingPhase"] = 2; s["startingLevel"] = 1; });
+        StartLevel();
+        Assert.True(Play(Ended));
+        Assert.Contains("{\\\"phase\\\":2,\\\"level\\\":1,\\\"starScore\\\":", Event("PROGRESS_SAVE"));
     }
 
     [Fact]

@@ -157,7 +157,7 @@ namespace JediTrainer
 				progress.level = 0;
 				progress.phase = 0;
 			}
-			progress = this.progression.GetProgressionForLevel (progress.phase, progress.level) ?? progress;
+			progress = this.progression.GetProgressionForLevel (progress.phase, progress.level);
 
 
 			Debug.Log (string.Format ("PROGRESS DIFFICULTY INDEX: {0}->{1} ", startLvlDifficultyLoc,index));

@@ -14,7 +14,8 @@ namespace JediTrainer
 		public bool tutorialCompleted;
 
 		/// <summary>
-		/// The stored entry for the level, or null when there is none.
+		/// The stored entry for the level. When the host's progress holds none, a 0-star entry is
+		/// stored for it and returned, so a later save fills it.
 		/// </summary>
 		public LevelProgress GetProgressionForLevel (int phase, int level)
 		{
@@ -23,7 +24,13 @@ namespace JediTrainer
 					return p;
 				}
 			}
-			return null;
+			LevelProgress added = new LevelProgress ();
+			added.phase = phase;
+			added.level = level;
+			List<LevelProgress> all = new List<LevelProgress> (progress);
+			all.Add (added);
+			progress = all.ToArray ();
+			return added;
 		}
 
 		/// <summary>
@@ -32,14 +39,6 @@ namespace JediTrainer
 		public void SetProgression (int phase, int level, int stars)
 		{
 			LevelProgress p = GetProgressionForLevel (phase, level);
-			if (p == null) {
-				p = new LevelProgress ();
-				p.phase = phase;
-				p.level = level;
-				List<LevelProgress> all = new List<LevelProgress> (progress);
-				all.Add (p);
-				progress = all.ToArray ();
-			}
 			if (stars > p.starScore) {
 				p.starScore = stars;
 			}
