@@ -267,6 +267,14 @@ public class RalvevikTests
         Click("SafetyOkButton");
         Assert.Null(GameObject.Find("InfoButton"));
         Assert.Null(GameObject.Find("OtherButton"));
+        // The menu built anew on the return from playback is gated too.
+        Assert.True(RunUntil(() => Video("v2").CurrentState == VideoData.State.Available, 60));
+        Click("Video_v2");
+        Assert.True(RunUntil(() => Logged("Started!")));
+        Back();
+        Send("wait 1");
+        Assert.Equal("VideosPage", Page());
+        Assert.Null(GameObject.Find("InfoButton"));
         Send("key F1");
         Click("DbgNotAgeGated");
         Assert.True(GameObject.Find("InfoButton"));
@@ -299,10 +307,14 @@ public class RalvevikTests
     [Fact]
     public void DebugButtonsActOnTheSettingsAndTheCatalogue()
     {
-        ToVideos();
+        Host host = ToVideos();
         Send("key F1");
         Click("DbgUnlockAll");
         Assert.True(Video("v2").CollectibleUnlocked);
+        // The detail carousel, built while locked, shows the card.
+        Click("OtherButton");
+        Click("Collectible_v2");
+        Assert.Equal("v2", host.Body("RT_CollectibleView")["videoID"].ToString());
         Assert.Contains("VR Mode:MagicWindow", Text("DebugMenu/DebugText"));
         string dir = Path.GetDirectoryName(TempFile("catalogue.json", "{\"videos\":[{\"ID\":\"v9\",\"Video\":\"v9.mp4\"}]}"));
         GameObject.Find("DbgLoadJson").GetComponent<UIButton>().Value = new System.Uri(Path.Combine(dir, "catalogue.json")).AbsoluteUri;

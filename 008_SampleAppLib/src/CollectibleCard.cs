@@ -11,6 +11,16 @@ public class CollectibleCard : MonoBehaviour {
 	public void Setup(VideoData video) {
 		data = video;
 		name = "Card_" + data.ID;
+		data.StateChanged += UpdateState;
+		UpdateState();
+	}
+
+	void OnDestroy() {
+		if (data != null)
+			data.StateChanged -= UpdateState;
+	}
+
+	public void UpdateState() {
 		Image.texture = data.collectibleRes1024;
 		gameObject.SetActive(data.CollectibleUnlocked);
 	}

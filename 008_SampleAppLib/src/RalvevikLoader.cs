@@ -8,6 +8,10 @@ using ZallaNo;
 /// </summary>
 public class RalvevikLoader : AbstractRenneZoFeature {
 
+	void Start() {
+		AgeGateManager.Instance.UpdateGate();
+	}
+
 	public override void HandleFeatureStartup(string json) {
 		Debug.Log("RalvevikLoader - startup: " + json);
 		JsonData config = JsonMapper.ToObject(json);
