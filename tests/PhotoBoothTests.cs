@@ -310,8 +310,11 @@ public class PhotoBoothTests
         Send("MobileApp ButtonEvent_ModeVideo");
         Send("MobileApp ButtonEvent_StartCaptureVideo");
         Assert.True(app.GetBool("IsCapture"));
+        Assert.NotNull(Find<MobileApp>().VideoCamera.PreviewImage.texture);
         Send("MobileApp ButtonEvent_StopCaptureVideo");
         Assert.True(app.GetBool("DoHold"));
+        Send("MobileApp ButtonEvent_ModePhoto");
+        Assert.False(Logged("Error attempting"));
         Application.platform = RuntimePlatform.OSXEditor;
         Send("MobileApp ButtonEvent_SavePhoto");
         Send("MobileApp ButtonEvent_ShareVideo");

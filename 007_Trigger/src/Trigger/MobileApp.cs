@@ -329,7 +329,7 @@ namespace Trigger
 
 			if (IsCapture == false)
 			{
-				IsCapture = true;
+				IsCapture = VideoCamera.StartRecording();
 				Service<AudioService>.I.MuteClick = true;
 			}
 		}
@@ -691,26 +691,12 @@ namespace Trigger
 			{
 				if (this.IsCapture)
 				{
-					float videoLength = NativeCapture.GetSessionLength();
+					float videoLength = VideoCamera.SessionLength;
 					// Recording is capped at 15 s. The trackbar shows the fraction used, so 7.5 s
-					// gives 0.5. A rejected frame also stops the recording.
+					// gives 0.5.
 					if (videoLength < 15f)
 					{
-						// Captures a square band as wide as the screen whose top edge sits 0.2
-						// screen widths below the top. For 1080x1920, w/h = 0.5625, so the corner
-						// y is 1 - 0.675 = 0.325 and the height is 0.5625 (1080 px), matching the
-						// 720x720 session.
-						Vector2 corner = new Vector2(0f, 1f - 1.2f * Screen.width / Screen.height);
-						Vector2 size = new Vector2(1f, Screen.width / (float) Screen.height);
-						
-						if (NativeCapture.RecordFrame())
-						{
-							CaptureTrackbarView.SetPosition(videoLength / 15f);
-						}
-						else
-						{
-							ButtonEvent_StopCaptureVideo();
-						}
+						CaptureTrackbarView.SetPosition(videoLength / 15f);
 					}
 					else
 					{
@@ -724,7 +710,16 @@ namespace Trigger
 
 		void CancelCaptureSession()
 		{
-			FinishCaptureSession((videoLength) => {});
+			if (IsCapture)
+			{
+				FinishCaptureSession((videoLength) => {});
+			}
+			else if (_captureSession == true)
+			{
+				// Outside a recording there is nothing to stop, so the session just ends.
+				VideoCamera.EndSession();
+				_captureSession = false;
+			}
 		}
 
 		void FinishCaptureSession(Action<float> completionHandler)
@@ -734,7 +729,7 @@ namespace Trigger
 				return;
 			}
 		
-			NativeCapture.StopRecording((videoLength) =>
+			VideoCamera.StopRecording((videoLength) =>
 			{
 				// The flag is cleared before the handler runs, so a handler that calls
 				// PrepareCaptureSession gets a fresh session instead of an early return.
