@@ -292,6 +292,7 @@ public class SolviBexTests
         Assert.True(Logged("copied gif to clipboard: " + Application.persistentDataPath + "/bb_9e_final.gif"));
         Assert.True(File.Exists(Application.persistentDataPath + "/bb_9e_final.gif"));
         Assert.Equal("Saved", TextOf("Toast"));
+        Assert.False(Logged("Coroutine couldn't be started"));
     }
 
     [Fact]

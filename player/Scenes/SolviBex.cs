@@ -63,8 +63,6 @@ namespace Player.Scenes
             arCamera.tag = "MainCamera";
             arCamera.AddComponent<Camera>();
             arCamera.AddComponent<Vuforia.VuforiaBehaviour>();
-            GameObject backgroundPlane = Go("BackgroundPlane", arCamera.transform);
-            Vuforia.BackgroundPlaneBehaviour background = backgroundPlane.AddComponent<Vuforia.BackgroundPlaneBehaviour>();
 
             GameObject videoCameraGo = Go("VideoCamera", null);
             videoCameraGo.AddComponent<Camera>();
@@ -158,8 +156,9 @@ namespace Player.Scenes
             List<GridLayoutGroup> gridGroups = new List<GridLayoutGroup>();
             foreach (CollectibleSection.CollectibleType type in new[] { CollectibleSection.CollectibleType.AVAILABLE, CollectibleSection.CollectibleType.UNLOCKED, CollectibleSection.CollectibleType.LOCKED })
             {
-                // The section (its header and message) and its group of pins are siblings: the panel
-                // hides the section while it fills the grid, and the layout hides an empty group.
+                // The section (its header, and for AVAILABLE its "no pins" message) and its group of pins
+                // are siblings: the panel hides the section while it fills the grid, and the layout hides
+                // an empty group.
                 GameObject sectionGo = Ui(type + "Section", sectionsGo.transform);
                 CollectibleSection section = sectionGo.AddComponent<CollectibleSection>();
                 GridLayoutGroup grid = Ui("Grid", Ui(type + "Group", sectionsGo.transform).transform).AddComponent<GridLayoutGroup>();
@@ -168,11 +167,14 @@ namespace Player.Scenes
                 Set(section, "gridLayout", grid);
                 Set(section, "collectibleItemPanel", itemPanel);
                 Set(section, "lockedItemPanel", lockedPanel);
-                GameObject message = Ui("NoPinsMessage", sectionGo.transform);
-                CollectibleMsg collectibleMsg = message.AddComponent<CollectibleMsg>();
-                Set(collectibleMsg, "_headerText", Text("Header", message.transform));
-                Set(collectibleMsg, "_bodyText", Text("Body", message.transform));
-                Set(section, "showMessageGo", message);
+                if (type == CollectibleSection.CollectibleType.AVAILABLE)
+                {
+                    GameObject message = Ui("NoPinsMessage", sectionGo.transform);
+                    CollectibleMsg collectibleMsg = message.AddComponent<CollectibleMsg>();
+                    Set(collectibleMsg, "_headerText", Text("Header", message.transform));
+                    Set(collectibleMsg, "_bodyText", Text("Body", message.transform));
+                    Set(section, "showMessageGo", message);
+                }
                 Set(section, "_textTapForInfoGo", Ui("TapForInfo", sectionGo.transform, false));
                 sections.Add(section);
                 gridGroups.Add(grid);
@@ -198,7 +200,6 @@ namespace Player.Scenes
                 exclusiveItems.Add(item);
             }
             Set(exclusiveSection, "_collectibleItemPanel", itemPanel);
-            Set(exclusiveSection, "_exclusiveRoot", exclusiveGrid.transform);
             Set(exclusiveSection, "_exclusiveItems", exclusiveItems);
             Set(grids, "_gridGroups", gridGroups);
             Set(collectibles, "collectibleSections", sections);
@@ -277,10 +278,9 @@ namespace Player.Scenes
             GameObject captureBar = Ui("CaptureTrackbar", scan.transform);
             Clip(captureBar);
             TrackbarView captureTrackbar = captureBar.AddComponent<TrackbarView>();
-            GameObject replayBar = Ui("ReplayTrackbar", replayGo.transform);
-            Clip(replayBar);
-            TrackbarView replayTrackbar = replayBar.AddComponent<TrackbarView>();
-            GameObject toastGo = Ui("Toast", canvas.transform, false);
+            GameObject toastGo = Ui("Toast", canvas.transform);
+            CanvasGroup toastGroup = toastGo.AddComponent<CanvasGroup>();
+            toastGroup.alpha = 0f;
             toastGo.AddComponent<Text>();
             LocalizationText toast = toastGo.AddComponent<LocalizationText>();
             WaterMark waterMark = Go("WaterMark", null).AddComponent<WaterMark>();
@@ -335,30 +335,23 @@ namespace Player.Scenes
             Animator animator = app.AddComponent<Animator>();
             SolviBexApp solviBex = app.AddComponent<SolviBexApp>();
             Set(solviBex, "TargetGroup", targetGroup);
-            Set(solviBex, "WorldCamera", worldCamera);
             Set(solviBex, "VideoCamera", videoCamera);
-            Set(solviBex, "BackgroundPlane", background);
             Set(solviBex, "CaptureTrackbarView", captureTrackbar);
-            Set(solviBex, "ReplayTrackbarView", replayTrackbar);
             Set(solviBex, "PhotoView", photoView);
             Set(solviBex, "VideoView", videoView);
             Set(solviBex, "ToastText", toast);
             Set(solviBex, "_groupTrackers", groupTrackers);
             Set(solviBex, "_targetPanel", targetPanel);
-            Set(solviBex, "_collectiblePanel", collectibles);
             Set(solviBex, "_collectibleItemPanel", itemPanel);
-            Set(solviBex, "videoPlayImage", Ui("VideoPlay", replayGo.transform).AddComponent<Image>());
             Set(solviBex, "_landmarkGyro", landmarkGyro);
             Set(solviBex, "_introCarousel", intro);
             Set(solviBex, "_landmarkRoot", landmarkRoot);
             Set(solviBex, "_panelScanAlpha", scanAlpha);
-            Set(solviBex, "_shareSpriteAndroid", new Sprite { name = "share-android" });
 
             // The debug panel.
             GameObject debugGo = Ui("DebugPanel", canvas.transform, false);
             DebugPanel debug = debugGo.AddComponent<DebugPanel>();
             Set(debug, "ffa", solviBex);
-            Set(debug, "collectiblePanel", collectibles);
             Set(debug, "collectibleItemPanel", itemPanel);
             Set(debug, "dayText", Text("Day", debugGo.transform));
             Set(debug, "landmarkText", Text("Landmark", debugGo.transform));
@@ -379,7 +372,7 @@ namespace Player.Scenes
             screens.Debug = debugGo;
             screens.Review = photoGo;
             screens.Replay = replayGo;
-            screens.Toast = toastGo;
+            screens.Toast = toastGroup;
         }
 
         static ScanListCharacters BuildScanList(Transform parent, LockedItemPanel lockedPanel, CollectibleItemPanel itemPanel)
@@ -559,8 +552,8 @@ namespace Player.Scenes
     public class SolviBexScreens : MonoBehaviour
     {
         public Animator Animator;
-        public CanvasGroup Scan, Item, Hologram;
-        public GameObject Intro, Collectibles, Locked, Debug, Review, Replay, Toast;
+        public CanvasGroup Scan, Item, Hologram, Toast;
+        public GameObject Intro, Collectibles, Locked, Debug, Review, Replay;
 
         static readonly Dictionary<string, string> Transitions = new Dictionary<string, string>
         {
@@ -599,13 +592,13 @@ namespace Player.Scenes
             Scan.alpha = _state == "app-scan" || _state == "app-targetTracked" ? 1f : 0f;
             Item.alpha = Animator.GetBool("IsCollectibleItem") ? 1f : 0f;
             Hologram.alpha = Animator.GetBool("IsHologram") ? 1f : 0f;
+            Toast.alpha = _toastTime > 0f ? 1f : 0f;
             Show(Intro, _state.StartsWith("app-intro"));
             Show(Collectibles, _state == "app-collectibles");
             Show(Locked, Animator.GetBool("IsLockedItem"));
             Show(Debug, Animator.GetBool("debugPanel"));
             Show(Review, Animator.GetBool("IsReview"));
             Show(Replay, Animator.GetBool("IsReplay"));
-            Show(Toast, _toastTime > 0f);
         }
 
         static void Show(GameObject go, bool show)

@@ -7,6 +7,6 @@ namespace Trigger
     {
         private static string _current = Config.DefaultLanguage;
 
-        public static string Current { get { return _current; } set { _current = value; } }
+        public static string Current { get { return _current; } }
     }
 }
