@@ -5,7 +5,6 @@
 // folder; art and sounds are blank placeholders.
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Trigger;
 using Trigger.Dalradex;
 using Trigger.Service;

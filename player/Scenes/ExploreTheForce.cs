@@ -3,7 +3,6 @@
 // tracking dataset and the quiz) ship beside it in its bundle folder; art and sounds are blank placeholders.
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Trigger;
 using Trigger.Service;
 using Trigger.Utils;
