@@ -171,6 +171,29 @@ public class DalradexTests
 
     [Fact]
     public void PhotoRendersTheCamerasAndReportsTheSave()
+    [Fact]
+    public void LoopsFadeInAndOutAndOneShotsPlayTheirClip()
+    {
+        LaunchIntoAR();
+        AudioSource reveal = GameObject.Find("SoundEmitter_ar-reveal").GetComponent<AudioSource>();
+        Assert.True(reveal.isPlaying);
+        Assert.Equal("ar-reveal", reveal.clip.name);
+
+        AudioSource loop = GameObject.Find("SoundEmitter_loop-battle").GetComponent<AudioSource>();
+        Engine.Step();
+        Assert.True(loop.loop && loop.isPlaying && loop.volume < 0.5f);
+        Send("wait 1");
+        Assert.Equal(1f, loop.volume);
+
+        Find<DalradexAudioService>().StopLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Engine.Step();
+        Assert.True(loop.volume > 0.5f && loop.volume < 1f);
+        Assert.True(RunUntil(() => loop == null, 1f));
+        Assert.Equal(0f, loop.volume);
+        Find<DalradexAudioService>().PlayLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Assert.NotSame(loop, GameObject.Find("SoundEmitter_loop-battle").GetComponent<AudioSource>());
+    }
+
     {
         Launch();
         Camera main = Camera.main;
