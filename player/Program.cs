@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Player
 {
@@ -134,6 +135,36 @@ namespace Player
                         }
                         break;
                     }
+                case "drag":
+                    {
+                        // A swipe: the finger goes down at (x0, y0), moves to (x1, y1) over six frames and lifts. As the event
+                        // system does, begin, drag and end go to the drag handlers of the object or of its nearest parent with them.
+                        string[] v = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        GameObject target = v.Length > 1 ? GameObject.Find(v[1]) : null;
+                        if (v.Length < 6) { Console.WriteLine("usage: drag <object> <x0> <y0> <x1> <y1>"); return true; }
+                        if (target == null) { Console.WriteLine("No active object named " + v[1]); return true; }
+                        Vector2 from = new Vector2(P(v[2]), P(v[3])), to = new Vector2(P(v[4]), P(v[5]));
+                        Canvas canvas = target.GetComponentInParent<Canvas>();
+                        PointerEventData data = new PointerEventData(EventSystem.current)
+                        {
+                            position = from, pressPosition = from, clickTime = Time.unscaledTime, button = PointerEventData.InputButton.Left,
+                            pressEventCamera = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main
+                        };
+                        const int moves = 6;
+                        for (int i = 0; i <= moves + 1; i++)
+                        {
+                            Vector2 at = Vector2.Lerp(from, to, Mathf.Min(i, moves) / (float)moves);
+                            data.delta = at - data.position;
+                            data.position = at;
+                            Input.mousePosition = at;
+                            Input.AddTouch(new Touch { position = at, deltaPosition = data.delta, phase = i == 0 ? TouchPhase.Began : i > moves ? TouchPhase.Ended : TouchPhase.Moved, tapCount = 1 });
+                            if (i == 1) Handle<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+                            if (i > 0 && i <= moves) Handle<IDragHandler>(target, h => h.OnDrag(data));
+                            if (i > moves) Handle<IEndDragHandler>(target, h => h.OnEndDrag(data));
+                            Engine.Step();
+                        }
+                        break;
+                    }
                 default:
                     {
                         GameObject target = GameObject.Find(words[0]);
@@ -159,6 +190,19 @@ namespace Player
         }
 
         static float P(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        /// <summary>A pointer event, as the event system sends it: to the enabled handlers on the object, or else on its
+        /// nearest parent that has any; a handler's exception is logged.</summary>
+        static void Handle<T>(GameObject go, Action<T> send)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+                foreach (T handler in handlers)
+                    try { send(handler); } catch (Exception e) { Debug.LogException(e); }
+                if (handlers.Length > 0) return;
+            }
+        }
 
         /// <summary>"@path" passes a file's text (relative to the current folder or the repository).</summary>
         static string Argument(string arg)

@@ -158,9 +158,11 @@ public class DalradexTests
         Assert.Equal("CAPTURE", Front());
         Send("InstructionsCarousel ButtonEvt_Previous");
         Assert.Equal("EXPLORE", Front());
-        carousel.OnBeginDrag(new PointerEventData(null) { position = new Vector2(500, 100) });
-        carousel.OnEndDrag(new PointerEventData(null) { position = new Vector2(100, 100) });
-        Assert.NotNull(GameObject.Find("SoundEmitter_swipe-left"));
+        GameObject swipeSound = null;
+        carousel.OnSwipeLeft += _ => swipeSound = GameObject.Find("SoundEmitter_swipe-left");
+        Send("drag InstructionsCarousel/page-1 600 1000 500 1000");
+        Assert.NotNull(swipeSound);
+        Assert.NotEqual("EXPLORE", Front());
 
         TriggerButton next = GameObject.Find("button-next").GetComponent<TriggerButton>();
         next.OnPointerDown(new PointerEventData(null));
@@ -169,8 +171,6 @@ public class DalradexTests
         Assert.Null(GameObject.Find("SoundEmitter_ui-down"));
     }
 
-    [Fact]
-    public void PhotoRendersTheCamerasAndReportsTheSave()
     [Fact]
     public void LoopsFadeInAndOutAndOneShotsPlayTheirClip()
     {
@@ -194,6 +194,8 @@ public class DalradexTests
         Assert.NotSame(loop, GameObject.Find("SoundEmitter_loop-battle").GetComponent<AudioSource>());
     }
 
+    [Fact]
+    public void PhotoRendersTheCamerasAndReportsTheSave()
     {
         Launch();
         Camera main = Camera.main;

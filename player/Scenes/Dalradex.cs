@@ -68,7 +68,7 @@ namespace Player.Scenes
             // The screen: buttons, the instructions carousel and the hotspot prompt.
             Transform canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
             canvas.SetParent(root.transform, false);
-            canvas.gameObject.AddComponent<Canvas>();
+            canvas.gameObject.AddComponent<Canvas>().worldCamera = TriggerApps.UiCamera();
             GameObject scanLaser = Obj("ScanLaser", canvas);
             scanLaser.AddComponent<RawImage>();
             CameraTexture cameraTexture = scanLaser.AddComponent<CameraTexture>();

@@ -46,7 +46,7 @@ namespace Player.Scenes
 
             // The screen.
             GameObject canvasGo = Obj("Canvas", root.transform);
-            canvasGo.AddComponent<Canvas>();
+            canvasGo.AddComponent<Canvas>().worldCamera = TriggerApps.UiCamera();
             Transform canvas = canvasGo.AddComponent<RectTransform>();
             GameObject scan = Obj("ScanPanel", canvas);
             scan.AddComponent<CanvasGroup>();

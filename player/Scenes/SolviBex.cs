@@ -98,7 +98,7 @@ namespace Player.Scenes
 
             // UI.
             GameObject canvas = Ui("Canvas", null);
-            canvas.AddComponent<Canvas>();
+            canvas.AddComponent<Canvas>().worldCamera = TriggerApps.UiCamera();
 
             // The scan screen, with the scan result panel and the scan list.
             GameObject scan = Ui("ScanPanel", canvas.transform);
