@@ -86,6 +86,7 @@ public class ExploreTheForceTests
     public void RoutingGoesThroughTheIntroOnFirstLaunchAndBackReturnsToTheScanner()
     {
         Launch();
+        Assert.Null(GameObject.Find("QuizPanel") ?? GameObject.Find("RevealPanel") ?? GameObject.Find("ExclusivePanel") ?? GameObject.Find("ProductsPanel"));
         Harness.Send("ExploreTheForceApp AnimEvent_ExitCTA");
         Assert.True(Anim.GetBool("transition-in"));
         Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
@@ -96,9 +97,13 @@ public class ExploreTheForceTests
         Assert.Equal(0, PlayerPrefs.GetInt("FirstLaunched", 1));
         Go("DoProducts");
         Assert.Equal("PRODUCTS", Screen);
+        Assert.NotNull(GameObject.Find("ProductsPanel"));
+        Assert.Equal(0f, GameObject.Find("ScanPanel").GetComponent<CanvasGroup>().alpha);
         Harness.Send("key Escape");
         Harness.Send("ExploreTheForceApp AnimEvent_TransitionChange");
         Assert.Equal("SCAN", Screen);
+        Assert.Null(GameObject.Find("ProductsPanel"));
+        Assert.Equal(1f, GameObject.Find("ScanPanel").GetComponent<CanvasGroup>().alpha);
     }
 
     [Fact]
@@ -243,6 +248,8 @@ public class ExploreTheForceTests
     {
         Launch();
         ExploreTheForceDebugPanel.IsDebug = false;
+        Assert.Null(GameObject.Find("DebugPanel"));
+        Harness.Send("ExploreTheForceApp ToggleDebug");
         Harness.Send("DebugPanel OnIsDebugPressed");
         Assert.Equal("Debug: True", GameObject.Find("DebugPanel/DebugText").GetComponent<Text>().text);
         for (int i = 0; i < 3; i++) Harness.Send("DebugPanel OnSetGMProduct");

@@ -120,11 +120,14 @@ public class PhotoBoothTests
         Application.platform = RuntimePlatform.IPhonePlayer;
         Send("PhotoBoothApp ButtonEvent_ModeVideo");
         Assert.Equal(1, app.GetInteger("ModeIndex"));
+        Assert.Null(GameObject.Find("CaptureTrackbar"));
         Send("PhotoBoothApp ButtonEvent_StartCaptureVideo");
         Assert.True(app.GetBool("IsCapture"));
+        Assert.NotNull(GameObject.Find("CaptureTrackbar"));
         Assert.NotNull(Find<PhotoBoothApp>().VideoCamera.PreviewImage.texture);
         Send("PhotoBoothApp ButtonEvent_StopCaptureVideo");
         Assert.False(app.GetBool("IsCapture"));
+        Assert.Null(GameObject.Find("CaptureTrackbar"));
         Assert.True(app.GetBool("DoHold"));
         Assert.False(app.GetBool("DoShare"));
 

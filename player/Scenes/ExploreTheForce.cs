@@ -121,6 +121,28 @@ namespace Player.Scenes
             photoCamera.AddComponent<Camera>();
             Set(photoCamera.AddComponent<ExploreTheForcePictureService>(), "_photoView", photoView);
             BuildProductData(Obj("ProductData", null));
+
+            // The screens (the base layer of the app's controller): the state each trigger leads to shows its panels and
+            // hides the others (the call to action, the intro and a back from the scanner show none of these); the quiz
+            // and the product view are already up under the screens whose buttons fill them. The debug panel shows by
+            // its flag.
+            AnimatorScreens screens = root.AddComponent<AnimatorScreens>();
+            screens.Animator = animator;
+            screens.Flags["debugPanel"] = debugGo;
+            GameObject productsGo = products.gameObject, quizGo = quiz.gameObject;
+            foreach ((string trigger, GameObject[] panels) in new (string, GameObject[])[]
+            {
+                ("DoLoaded", null), ("DoIntro", null), ("DoBack", null), ("DoScan", new[] { scan }),
+                ("DoScanProduct", new[] { scanProductGo, quizGo }), ("DoQuiz", new[] { quizGo }),
+                ("DoProducts", new[] { productsGo, viewGo }), ("DoProductViewToProducts", new[] { productsGo, viewGo }),
+                ("DoProductView", new[] { viewGo }), ("DoProductToProductView", new[] { viewGo }),
+                ("DoPhotoConfirm", new[] { revealGo }), ("DoPhotoReview", new[] { photo }), ("DoReveal", new[] { revealGo }),
+                ("DoExclusive", new[] { exclusiveGo }), ("product-to-exclusive", new[] { exclusiveGo })
+            })
+            {
+                controller.AddState(0, new AnimationClip { name = trigger });
+                if (panels != null) screens.States[trigger] = panels;
+            }
         }
 
         /// <summary>The quiz: a carousel of five question sections of three answer buttons, and its page dots.</summary>

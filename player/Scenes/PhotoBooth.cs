@@ -62,6 +62,11 @@ namespace Player.Scenes
             app.MoviePosterJpg = Blank("poster_movie.jpg");
             app.RogueOnePosterJpg = Blank("poster_rogueone.jpg");
             app.RogueOneBlurayPosterJpg = Blank("poster_rogueone_bluray.jpg");
+            // The screens of the app's controller that its flags alone show: the capture and the replay trackbars.
+            AnimatorScreens screens = app.gameObject.AddComponent<AnimatorScreens>();
+            screens.Animator = app.GetComponent<Animator>();
+            screens.Flags["IsCapture"] = booth.CaptureTrackbar.gameObject;
+            screens.Flags["IsReplay"] = booth.ReplayTrackbar.gameObject;
         }
 
         static void BuildMobileApp()
