@@ -158,15 +158,40 @@ public class DalradexTests
         Assert.Equal("CAPTURE", Front());
         Send("InstructionsCarousel ButtonEvt_Previous");
         Assert.Equal("EXPLORE", Front());
-        carousel.OnBeginDrag(new PointerEventData(null) { position = new Vector2(500, 100) });
-        carousel.OnEndDrag(new PointerEventData(null) { position = new Vector2(100, 100) });
-        Assert.NotNull(GameObject.Find("SoundEmitter_swipe-left"));
+        GameObject swipeSound = null;
+        carousel.OnSwipeLeft += _ => swipeSound = GameObject.Find("SoundEmitter_swipe-left");
+        Send("drag InstructionsCarousel/page-1 600 1000 500 1000");
+        Assert.NotNull(swipeSound);
+        Assert.NotEqual("EXPLORE", Front());
 
         TriggerButton next = GameObject.Find("button-next").GetComponent<TriggerButton>();
         next.OnPointerDown(new PointerEventData(null));
         Assert.NotNull(GameObject.Find("SoundEmitter_ui-down"));
         Send("wait 2");
         Assert.Null(GameObject.Find("SoundEmitter_ui-down"));
+    }
+
+    [Fact]
+    public void LoopsFadeInAndOutAndOneShotsPlayTheirClip()
+    {
+        LaunchIntoAR();
+        AudioSource reveal = GameObject.Find("SoundEmitter_ar-reveal").GetComponent<AudioSource>();
+        Assert.True(reveal.isPlaying);
+        Assert.Equal("ar-reveal", reveal.clip.name);
+
+        AudioSource loop = GameObject.Find("SoundEmitter_loop-battle").GetComponent<AudioSource>();
+        Engine.Step();
+        Assert.True(loop.loop && loop.isPlaying && loop.volume < 0.5f);
+        Send("wait 1");
+        Assert.Equal(1f, loop.volume);
+
+        Find<DalradexAudioService>().StopLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Engine.Step();
+        Assert.True(loop.volume > 0.5f && loop.volume < 1f);
+        Assert.True(RunUntil(() => loop == null, 1f));
+        Assert.Equal(0f, loop.volume);
+        Find<DalradexAudioService>().PlayLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Assert.NotSame(loop, GameObject.Find("SoundEmitter_loop-battle").GetComponent<AudioSource>());
     }
 
     [Fact]

@@ -3,7 +3,6 @@
 // tracking dataset and the quiz) ship beside it in its bundle folder; art and sounds are blank placeholders.
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Trigger;
 using Trigger.Service;
 using Trigger.Utils;
@@ -47,7 +46,7 @@ namespace Player.Scenes
 
             // The screen.
             GameObject canvasGo = Obj("Canvas", root.transform);
-            canvasGo.AddComponent<Canvas>();
+            canvasGo.AddComponent<Canvas>().worldCamera = TriggerApps.UiCamera();
             Transform canvas = canvasGo.AddComponent<RectTransform>();
             GameObject scan = Obj("ScanPanel", canvas);
             scan.AddComponent<CanvasGroup>();
@@ -122,6 +121,28 @@ namespace Player.Scenes
             photoCamera.AddComponent<Camera>();
             Set(photoCamera.AddComponent<ExploreTheForcePictureService>(), "_photoView", photoView);
             BuildProductData(Obj("ProductData", null));
+
+            // The screens (the base layer of the app's controller): the state each trigger leads to shows its panels and
+            // hides the others (the call to action, the intro and a back from the scanner show none of these); the quiz
+            // and the product view are already up under the screens whose buttons fill them. The debug panel shows by
+            // its flag.
+            AnimatorScreens screens = root.AddComponent<AnimatorScreens>();
+            screens.Animator = animator;
+            screens.Flags["debugPanel"] = debugGo;
+            GameObject productsGo = products.gameObject, quizGo = quiz.gameObject;
+            foreach ((string trigger, GameObject[] panels) in new (string, GameObject[])[]
+            {
+                ("DoLoaded", null), ("DoIntro", null), ("DoBack", null), ("DoScan", new[] { scan }),
+                ("DoScanProduct", new[] { scanProductGo, quizGo }), ("DoQuiz", new[] { quizGo }),
+                ("DoProducts", new[] { productsGo, viewGo }), ("DoProductViewToProducts", new[] { productsGo, viewGo }),
+                ("DoProductView", new[] { viewGo }), ("DoProductToProductView", new[] { viewGo }),
+                ("DoPhotoConfirm", new[] { revealGo }), ("DoPhotoReview", new[] { photo }), ("DoReveal", new[] { revealGo }),
+                ("DoExclusive", new[] { exclusiveGo }), ("product-to-exclusive", new[] { exclusiveGo })
+            })
+            {
+                controller.AddState(0, new AnimationClip { name = trigger });
+                if (panels != null) screens.States[trigger] = panels;
+            }
         }
 
         /// <summary>The quiz: a carousel of five question sections of three answer buttons, and its page dots.</summary>
