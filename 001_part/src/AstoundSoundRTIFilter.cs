@@ -240,7 +240,7 @@ public class AstoundSoundRTIFilter : MonoBehaviour
             else
             if (_gFull3dCullingType == AstoundSoundRTIListener.Full3dCullingType.ByVolume)
             {
-                float distancePara = _distance > _minDistance ? (_distance - _minDistance) / (_maxDistance - _minDistance) : 0;
+                float distancePara = _distance / 100;
                 if (distancePara > 1)
                     distancePara = 1;
 
@@ -305,6 +305,8 @@ public class AstoundSoundRTIFilter : MonoBehaviour
             }
             // data.Length must not exceed 2048 floats, the size of both the native buffer and
             // _rtiBuf.
+            if (data.Length > _rtiBuf.Length)
+                return;
             Marshal.Copy(data, 0, _rtiFilter.m_tempBuf, data.Length);
             // The native side receives the number of frames per channel, not the number of floats.
             _rtiParameter.totalsamples = data.Length / channels;
