@@ -52,7 +52,9 @@ public class AstoundSoundRTIListener : MonoBehaviour
 
     public void OnDisable()
     {
-        // Disabling clears the static state, which makes every filter bypass processing.
+        // Disabling the active listener clears the static state, which makes every filter bypass processing.
+        if (globalListener != this)
+            return;
         listnerExist = false;
         globalListener = null;
     }
