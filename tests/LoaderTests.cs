@@ -83,11 +83,13 @@ public class LoaderTests
     {
         Boot();
         string bundle = Path.Combine(Application.streamingAssetsPath, "sample_app.unity3d");
-        Send("CyteraLoader LoadStartupConfig {\"wrapper_config\":{\"app_configs\":[{\"id\":\"s\",\"bundle_ids\":[\"other\"],\"version\":1,\"start_scene\":\"sample\",\"bundle_paths\":[\"" + bundle + "\"]}]}}");
+        Send("CyteraLoader LoadStartupConfig {\"wrapper_config\":{\"app_configs\":[{\"id\":\"s\",\"bundle_ids\":[\"other\"],\"version\":1,\"start_scene\":\"sample\",\"bundle_paths\":[\"" + bundle + ".missing\",\"" + bundle + "\"]}]}}");
         Send("SampleButton CallQuit");
         Send("CyteraLoader LaunchFeature {\"launch_config\":{\"app_id\":\"s\",\"startup_json\":{}}}");
         Assert.True(Logged("Loading bundle from: " + bundle));
         Assert.NotNull(CyteraLoader.GetBundle("other"));
+        Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception:"));
+        Assert.True(Logged("Got the feature startup!!!"));
     }
 
     [Fact]

@@ -254,6 +254,11 @@ namespace ZallaNo {
 			yield return webRequest;
 	
 			AssetBundle loaded = webRequest.assetBundle;
+			if (loaded == null)
+			{
+				Debug.LogError("Failed to load bundle from: " + toLoad + " " + webRequest.error);
+				yield break;
+			}
 			// Naming the bundle after its id is what GetBundle matches on later.
 			loaded.name = bundle_id;
 			loadedBundles.Add(loaded);
