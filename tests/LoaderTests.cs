@@ -161,8 +161,9 @@ public class LoaderTests
         string list = recorder.messages.Single(m => m.Contains("{\"id\":\"l\""));
         Assert.Equal(2, list.Split("{\"id\":\"ok\"").Length);
         Assert.Single(recorder.messages.Where(m => m.Contains("RESOURCE_AVAILABLE\",\"contents\":{\"id\":\"g1\"")));
-        // A group still followed (its asset has no url, so nothing started) is removed with its cached file, once.
-        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g4\",\"assetList\":[{\"id\":\"ok\",\"file\":\"ok.txt\"}]}}");
+        // A group still followed (its asset has no url, so nothing started) is removed with its cached file, named as
+        // the reply gave it, once.
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g4\",\"assetList\":[{\"file\":\"" + cached + "\"}]}}");
         recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REMOVE\",\"contents\":{\"id\":\"g4\"}}");
         Assert.True(RunUntil(() => recorder.messages.Any(m => m.Contains("RESOURCE_REMOVED"))));
         Engine.Run(1f);

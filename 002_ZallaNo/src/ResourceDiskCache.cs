@@ -136,10 +136,10 @@ namespace ZallaNo
             {
                 CacheEntry entry = this.cacheEntries[i];
                 if (matchedByFileEntry == null && entry.file == file) matchedByFileEntry = entry;
-                // Entries without a url are skipped here. File and id use ==, so a null id still
-                // matches an entry whose id is null.
+                // Entries without a url are skipped here. File and id use ==, and a null id
+                // matches no entry.
                 if (matchedByUrlEntry == null && entry.url != null && entry.url.Equals (url)) matchedByUrlEntry = entry;
-                if (matchedByIdEntry == null && entry.id == id) matchedByIdEntry = entry;
+                if (matchedByIdEntry == null && id != null && entry.id == id) matchedByIdEntry = entry;
             }
 
             if (matchedByUrlEntry != null) return matchedByUrlEntry;
@@ -225,11 +225,9 @@ namespace ZallaNo
 
         public Boolean isCacheFile (String filename)
         {
-            String slash = "/";
-
             UnityEngine.RuntimePlatform platform = UnityEngine.Application.platform;
 
-            return filename.StartsWith(this.getAbsoluteCacheDirectory() + slash);
+            return filename.StartsWith(this.getAbsoluteCacheDirectory());
         }
 
         // ---------- Return a filename that is in the cache directory, or the filename
