@@ -168,6 +168,8 @@ namespace ZallaNo
                 return -1;
             }
             this.requestExpectCount = 0;
+            this.isDone = false;
+            setOperationType(ResourceRequest.ResourceOperationType.ResourceOperationTypeGet);
             int i = 0;
             int max = this.requests.Count;
             ResourceRequest request;
@@ -243,7 +245,8 @@ namespace ZallaNo
             args.eventName = EVENT_TYPE_DELETE_ALL_COMPLETE;
             args.totalAffectedCount = this.deleteResultCount;
             // Runs on the callback's thread, not Unity's main thread.
-            EventDeleteAllComplete(this, args);
+            EventHandler handler = EventDeleteAllComplete;
+            if (handler != null) handler(this, args);
         }
 
         public Boolean startDelete()
@@ -254,6 +257,8 @@ namespace ZallaNo
             }
             this.requestExpectCount = this.requests.Count;
             this.deleteResultCount = 0;
+            this.isDone = false;
+            setOperationType(ResourceRequest.ResourceOperationType.ResourceOperationTypeRemove);
             // Deleting runs on a delegate thread so file removal does not stall the caller;
             // completeDelete raises the event when it finishes.
             System.Threading.Tasks.Task.Run(() => doDelete(0)).ContinueWith(done => completeDelete(done));
@@ -277,21 +282,21 @@ namespace ZallaNo
                 // not.
                 this.requestExpectCount--;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_ERROR;
-                EventDownloadError(this, groupArgs);
+                if (EventDownloadError != null) EventDownloadError(this, groupArgs);
                 break;
                 case ResourceRequest.EVENT_TYPE_CANCELLED:
                 this.requestExpectCount--;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_CANCELLED;
-                EventDownloadCancelled(this, groupArgs);
+                if (EventDownloadCancelled != null) EventDownloadCancelled(this, groupArgs);
                 break;
                 case ResourceRequest.EVENT_TYPE_PROGRESS:
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_PROGRESS;
-                EventDownloadProgress(this, groupArgs);
+                if (EventDownloadProgress != null) EventDownloadProgress(this, groupArgs);
                 break;
                 case ResourceRequest.EVENT_TYPE_COMPLETE:
                 this.requestExpectCount--;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_COMPLETE;
-                EventDownloadComplete(this, groupArgs);
+                if (EventDownloadComplete != null) EventDownloadComplete(this, groupArgs);
                 break;
             }
 
@@ -302,7 +307,7 @@ namespace ZallaNo
                 this.isDone = true;
                 groupArgs.eventName = EVENT_TYPE_DOWNLOAD_ALL_COMPLETE;
                 groupArgs.request = null;
-                EventDownloadAllComplete(this, groupArgs);
+                if (EventDownloadAllComplete != null) EventDownloadAllComplete(this, groupArgs);
             }
         }
     }
