@@ -232,9 +232,9 @@ namespace ZallaNo{
 			bytesTotal = args.TotalBytesToReceive;
             RequestArgs reqargs = new RequestArgs();
             reqargs.eventName = ResourceRequest.EVENT_TYPE_PROGRESS;
-            // Throws NullReferenceException if no listener is attached; this handler is called on
+            // Raised only when a listener is attached; this handler is called on
             // every progress change.
-            EventProgress(this, reqargs);
+            if (EventProgress != null) EventProgress(this, reqargs);
 		}
 
         public class RequestArgs : EventArgs
@@ -262,12 +262,12 @@ namespace ZallaNo{
                 UnityEngine.Debug.Log("ERROR: + " + ex.Message + " + " + ex.ToString() + " + " + ex.StackTrace);
                 errorName = "ERROR_REQUEST_FAIL";
                 reqargs.eventName = ResourceRequest.EVENT_TYPE_ERROR;
-                EventError(this, reqargs);
+                if (EventError != null) EventError(this, reqargs);
             }
             else if (cancelled == true)
             {
                 reqargs.eventName = ResourceRequest.EVENT_TYPE_CANCELLED;
-                EventCancelled(this, reqargs);
+                if (EventCancelled != null) EventCancelled(this, reqargs);
             }
             else if (complete == true)
             {
@@ -278,14 +278,14 @@ namespace ZallaNo{
                 if (ok)
                 {
                     errorName = null;
-                    EventComplete(this, reqargs);
+                    if (EventComplete != null) EventComplete(this, reqargs);
                 }
                 else
                 {
                     errorName = "ERROR_INVALID_CHECKSUM";
                     // A checksum failure raises EventError with eventName still COMPLETE, so
                     // listeners must check getError.
-                    EventError(this, reqargs);
+                    if (EventError != null) EventError(this, reqargs);
                 }
             }
         }
