@@ -160,11 +160,10 @@ namespace JediTrainer
 			Image [] images = this.GetComponentsInChildren<Image>();
 			foreach( Image image in images )
 			{
-				// This changes the material's color rather than the Image's own color, so every
-				// Image that uses the same material shows the change.
-				Color c = image.material.color;
+				// This changes the Image's own color, so only Images under this button show the change.
+				Color c = image.color;
 				Color newColor = new Color( c.r, c.g, c.b, alpha );
-				image.material.color = newColor;
+				image.color = newColor;
 			}
 		}
 
