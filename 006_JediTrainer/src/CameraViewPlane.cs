@@ -83,7 +83,7 @@ namespace JediTrainer {
 				GetComponent<MeshFilter> ().mesh = mesh;
 			}
 
-			transform.localRotation = new Quaternion (0, 0, 0, 0);
+			transform.localRotation = Quaternion.identity;
 			transform.localPosition = new Vector3 (0, 0, 10);
 		}
 	}
