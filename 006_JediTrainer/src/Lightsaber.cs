@@ -108,7 +108,8 @@ namespace JediTrainer
 			tween.Add("y", 0f);
 			tween.Add("time", RETRACT_SECONDS);
 			tween.Add("name", BLADE_TWEEN_NAME);
-			tween.Add("oncomplete", "OnRetractComplete");
+			tween.Add("oncompletetarget", this.gameObject);
+			tween.Add("oncomplete", "OnRetractTweenComplete");
 			iTween.ScaleTo(blade, tween);			
 
 			// The hum stops as the retract begins, not after the tween.
@@ -161,7 +162,8 @@ namespace JediTrainer
 		}
 
 		private void OnRetractTweenComplete() {
-			OnRetractComplete();
+			// Unlike the extend event, nothing in the game listens for this one.
+			if (OnRetractComplete != null) OnRetractComplete();
 		}
 	}
 }
