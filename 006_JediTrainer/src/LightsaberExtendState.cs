@@ -32,7 +32,7 @@ namespace JediTrainer
 			Vector3 vfoPos = new Vector3 (droidPos.x, camPos.y, droidPos.z);
 			// Unsubscribe before SetState, because the state change destroys this component.
 			fxManager.lightsaberWieldAnim.OnAnimComplete -= HandleOnAnimComplete;
-			StartCoroutine (manager.trainer.locomotion.MoveTo (vfoPos));
+			manager.trainer.StartCoroutine (manager.trainer.locomotion.MoveTo (vfoPos));
 			manager.trainer.SetState<DroidFollow> ();
 			manager.SetState<PlayState> ();
 		}
