@@ -22,7 +22,7 @@ public class DalradexLazerDetonator : MonoBehaviour {
 
         yield return new WaitForSeconds(waitTime);
 
-        if(Explosions != null) {
+        if(Explosions != null && Explosions.Length > 0) {
             Instantiate(Explosions[Random.Range(0, Explosions.Length)], transform.position, Quaternion.identity);
         }
 
