@@ -49,11 +49,11 @@ public class TimeService : Service<TimeService>
 			yield return request.Send();
 
 
-			if (!request.isError)
+			var timeString = request.isError ? null : Regex.Match(request.downloadHandler.text, TimeDataRegex).Value;
+			long epochMiliseconds;
+			if (!request.isError && long.TryParse(timeString, out epochMiliseconds))
 			{
-				var timeString = Regex.Match(request.downloadHandler.text, TimeDataRegex).Value;
 
-				var epochMiliseconds = Convert.ToInt64(timeString);
 				var preciseEpochMiliseconds = Convert.ToInt64(epochMiliseconds) / 1000.0;
 
 				var epochTime = new DateTime(1970, 1, 1);
