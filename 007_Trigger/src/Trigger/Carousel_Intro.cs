@@ -7,7 +7,7 @@ namespace Trigger {
         [SerializeField] GameObject infoBtn;
 
         #region "Properties"
-        public bool IsTransitioning { get { return Mathf.Abs(Mathf.Floor(_dragVel)) > 0.0f; } }
+        public bool IsTransitioning { get { return Mathf.Floor(Mathf.Abs(_dragVel)) > 0.0f; } }
         #endregion
 
         [SerializeField] Transform pageIndicatorRoot;
