@@ -334,20 +334,19 @@ namespace Trigger
             // passed in.
             if (day == TriggerData.PostSolviBexIndex)
             {
-                int dayOfCurrentDate;
+                DateTime currentDate;
                 if (DebugPanel.IsDebug)
                 {
-                    dayOfCurrentDate = DebugPanel.debugDateTime.Day;
+                    currentDate = DebugPanel.debugDateTime;
                 }
                 else
                 {
-                    dayOfCurrentDate = Service<TimeService>.I.Time.Day;
+                    currentDate = Service<TimeService>.I.Time;
                 }
 
-                // Subtracts day-of-month values only, so the count is correct only while the
-                // current date and the post-event week start fall in the same month. Example:
-                // start on the 10th and today the 14th gives 4 days passed.
-                int daysPassedSinceFirstPostSolviBex = dayOfCurrentDate - TriggerData.PostSolviBexWeekStart.Day;
+                // Counts whole calendar days between the post-event week start and the current
+                // date. Example: start on the 10th and today the 14th gives 4 days passed.
+                int daysPassedSinceFirstPostSolviBex = (currentDate.Date - TriggerData.PostSolviBexWeekStart.Date).Days;
                 // Rotates the post-event days through matrix keys 1, 2, 3 and back to 1. Example:
                 // 4 days passed gives 4 % 3 + 1 = 2. A negative difference makes % return a
                 // negative value, and that key is not in the matrix.
@@ -434,15 +433,15 @@ namespace Trigger
             {
 
                 int daysPassedSinceFirstPostSolviBex = -1;
-                // Same-month day arithmetic as in IsCharacterAvailable, but taken as an absolute
+                // Whole calendar days as in IsCharacterAvailable, but taken as an absolute
                 // difference, so a date before the week start is never negative here.
-                if (currentDate.Day > TriggerData.PostSolviBexWeekStart.Day)
+                if (currentDate.Date > TriggerData.PostSolviBexWeekStart.Date)
                 {
-                    daysPassedSinceFirstPostSolviBex = currentDate.Day - TriggerData.PostSolviBexWeekStart.Day;
+                    daysPassedSinceFirstPostSolviBex = (currentDate.Date - TriggerData.PostSolviBexWeekStart.Date).Days;
                 }
                 else
                 {
-                    daysPassedSinceFirstPostSolviBex = TriggerData.PostSolviBexWeekStart.Day - currentDate.Day;
+                    daysPassedSinceFirstPostSolviBex = (TriggerData.PostSolviBexWeekStart.Date - currentDate.Date).Days;
                 }
 
                 int postSolviBexDayToUse = 1;
@@ -516,12 +515,12 @@ namespace Trigger
                 else
                     dateTime = TriggerData.OnGoingSolviBexStart;
 
-                // Turns the time span into a DateTime, so .Day is the span's whole days plus 1.
-                // Example: a 2.5-day span gives Day 3, and 2 is returned after the final
+                // Counts the span's whole days plus 1 (not its day of month, which wraps after a
+                // month). Example: a 2.5-day span gives 3, and 2 is returned after the final
                 // subtraction. A negative span makes the DateTime constructor throw
                 // ArgumentOutOfRangeException.
                 DateTime dateDiff = new DateTime((dateTime - currentDate).Ticks);
-                nextDayToUnlock = dateDiff.Day;
+                nextDayToUnlock = (int)(dateDiff.Ticks / TimeSpan.TicksPerDay) + 1;
                 
             }
 
