@@ -233,9 +233,9 @@ namespace Trigger
                 // Set new state
                 if (type == CollectibleType.UNLOCKED)
                 {
-                    // Updates the badge from the seen state after GoToItem; this uses child 2
-                    // while AddingCollectible sets the badge on child 3.
-                    pin.transform.GetChild(2).gameObject.SetActive(!CollectibleData.IsPinSeen(item.characterName, item.factionName));
+                    // Updates the badge from the seen state after GoToItem; this uses child 3,
+                    // the same badge AddingCollectible sets.
+                    pin.transform.GetChild(3).gameObject.SetActive(!CollectibleData.IsPinSeen(item.characterName, item.factionName));
                 }
 
                 if(OnUnlockedCollectibleItemPressed != null)
