@@ -66,6 +66,7 @@ namespace Trigger
                         if (hiddenCarouselItems[i].isUnlocked)
                         {
                             section.AddCollectible(hiddenCarouselItems[i]);
+                            section.gameObject.SetActive(true);
                         }
                     }
                 }
