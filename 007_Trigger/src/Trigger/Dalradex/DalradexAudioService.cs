@@ -53,6 +53,8 @@ namespace Trigger.Dalradex {
         /// </summary>
         Dictionary<LoopingSFXType, AudioSource> _loopingSources;
 
+        Dictionary<AudioSource, Coroutine> _fades = new Dictionary<AudioSource, Coroutine>();
+
         protected override void InitService() {
             _loopingSources = new Dictionary<LoopingSFXType, AudioSource>();
         }
@@ -123,7 +125,7 @@ namespace Trigger.Dalradex {
                 var activeSource = _loopingSources[loopType];
                 activeSource.time = Mathf.Clamp(activeSource.time - SFXFadeTime, 0f, activeSource.clip.length);
                 activeSource.UnPause();
-                StartCoroutine(FadeSource(activeSource, SFXFadeTime, true, () => { }));
+                StartFade(activeSource, true, () => { });
                 return;
             }
 
@@ -145,7 +147,7 @@ namespace Trigger.Dalradex {
             }
 
             var source = PlaySound(clip, true);
-            StartCoroutine(FadeSource(source, SFXFadeTime, true, () => { }));
+            StartFade(source, true, () => { });
             // The source is added at once, so a repeat PlayLoop during the fade-in takes the
             // resume path.
             _loopingSources.Add(loopType, source);
@@ -155,26 +157,27 @@ namespace Trigger.Dalradex {
             if(!_loopingSources.ContainsKey(loopType)) { return; }
             // The check is repeated in the callback because a StopLoop during the fade may already
             // have removed the entry.
-            StartCoroutine(FadeSource(_loopingSources[loopType], SFXFadeTime, false, () => {
+            StartFade(_loopingSources[loopType], false, () => {
                 if(_loopingSources.ContainsKey(loopType)) {
                     _loopingSources[loopType].Pause();
                 }
-            }));
+            });
         }
 
         public void StopLoop(LoopingSFXType loopType, bool withFade = true) {
             if(!_loopingSources.ContainsKey(loopType)) { return; }
             var source = _loopingSources[loopType];
 
-            // The entry is removed only after the fade, so PlayLoop within the fade resumes the
-            // dying source. Without a fade it is removed at once.
+            // The entry is removed at once, so PlayLoop within the fade starts a new source while
+            // the dying one fades out.
+            _loopingSources.Remove(loopType);
             Action callback = () => {
-                _loopingSources.Remove(loopType);
+                _fades.Remove(source);
                 Destroy(source.gameObject);
             };
 
             if(withFade) {
-                StartCoroutine(FadeSource(source, SFXFadeTime, false, callback));
+                StartFade(source, false, callback);
             } else {
                 callback();
             }
@@ -203,6 +206,12 @@ namespace Trigger.Dalradex {
             }
 
             return source;
+        }
+
+        void StartFade(AudioSource source, bool fadeIn, Action onComplete) {
+            Coroutine running;
+            if(_fades.TryGetValue(source, out running) && running != null) { StopCoroutine(running); }
+            _fades[source] = StartCoroutine(FadeSource(source, SFXFadeTime, fadeIn, onComplete));
         }
 
         AudioClip GetRandomClip(AudioClip[] clipGroup) {
