@@ -89,7 +89,7 @@ namespace Trigger.Dalradex
         public void Editor_Populate()
         {
 			// The array is one shorter than the child count because the first child is skipped.
-			// Inactive children leave their slot null.
+			// Inactive children get a curve with no control point container.
 			VehicleCurves = new VehicleCurve[transform.childCount-1];
 
 			// Create a new curve group object for each child transform
@@ -104,7 +104,10 @@ namespace Trigger.Dalradex
 					continue;
 				
 				if (!childTransform.gameObject.activeInHierarchy)
+				{
+					VehicleCurves[childId] = new VehicleCurve();
 					continue;
+				}
 				
 				var curveGroup = new VehicleCurve();
 				curveGroup.ControlPointContainer = childTransform;
