@@ -30,6 +30,12 @@ namespace Trigger.Dalradex
 
         private IEnumerator Co_TakePhoto(Action<bool> successAction)
         {
+            if (_photoBuffer.width != Screen.width || _photoBuffer.height != Screen.height)
+            {
+                _photoBuffer.Release();
+                Destroy(_photoBuffer);
+                _photoBuffer = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.Default);
+            }
             for (var i = 0; i < _visibleCameras.Length; i++)
             {
                 _visibleCameras[i].targetTexture = _photoBuffer;
@@ -50,7 +56,8 @@ namespace Trigger.Dalradex
             screenshot.Apply();
 
             var success = false;
-            NativeShare.SavePhoto(screenshot, succeeded => success = succeeded);
+            var saveDone = false;
+            NativeShare.SavePhoto(screenshot, succeeded => { success = succeeded; saveDone = true; });
             GL.Clear(true, true, new Color(0,0,0,0));
             RenderTexture.active = previousBuffer;
             for (var i = 0; i < _visibleCameras.Length; i++)
@@ -58,8 +65,13 @@ namespace Trigger.Dalradex
                 _visibleCameras[i].targetTexture = null;
                 _visibleCameras[i].cullingMask = _masks[i];
             }
-            // success stays false unless the save callback has run by now.
+            // On the phones, wait for the save callback to report its result; elsewhere SavePhoto
+            // never calls back, so success stays false.
+            #if (UNITY_IOS || UNITY_ANDROID) && !UNITY_EDITOR
+            yield return new WaitUntil(() => saveDone);
+            #else
             yield return null;
+            #endif
             successAction.Invoke(success);
         }
     }
