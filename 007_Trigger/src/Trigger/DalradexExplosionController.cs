@@ -285,7 +285,7 @@ namespace Trigger
                 var mesh = Meshes[Random.Range(0, Meshes.Length)];
 
                 int numTris = mesh.triangles.Length/3;
-                var triIndex = Random.Range(0, numTris-3);
+                var triIndex = Random.Range(0, numTris)*3;
                 Vector3 p1 = mesh.vertices[mesh.triangles[triIndex]];
                 Vector3 p2 = mesh.vertices[mesh.triangles[triIndex+1]];
                 Vector3 p3 = mesh.vertices[mesh.triangles[triIndex+2]];
