@@ -19,7 +19,7 @@ namespace Trigger
         /// </summary>
         void Update()
         {
-            var direction = Camera.main.transform.position - transform.position;
+            var direction = Camera.main.transform.position;
             direction.y = transform.position.y;
             transform.LookAt(direction, Vector3.up);
         }
