@@ -20,10 +20,14 @@ namespace Trigger.Native
 
         public static string GetDeviceLanguage()
         {
+            #if UNITY_ANDROID && !UNITY_EDITOR
             using (var nativeShare = new AndroidJavaClass(ClassName))
             {
                 return nativeShare.CallStatic<string>("getDeviceLanguage");
             }
+            #else
+            return Config.DefaultLanguage;
+            #endif
         }
 
         public static AuthorizationStatus GetAuthorizationStatus()
