@@ -103,6 +103,7 @@ namespace Trigger.Native
 		public static void RequestRegistrationOrLogin(Action loginHandler)
 		{
 			#if UNITY_IOS && !UNITY_EDITOR
+			Service<CallbackService>.I.RegisterHandler("OnLoginWindowClosed", (message) => {loginHandler();} );
 			_requestRegistrationOrLogin(Service<CallbackService>.I.GameObjectName, Service<CallbackService>.I.MethodName);
 			#elif UNITY_ANDROID && !UNITY_EDITOR
 
