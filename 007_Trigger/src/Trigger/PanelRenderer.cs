@@ -113,7 +113,7 @@ namespace Trigger {
             GetComponent<Camera>().Render();
             SafeBlit(null, smallTemp, panelInfo.BlurMat, blitRect.min, blitRect.size);
             GetComponent<Camera>().clearFlags = CameraClearFlags.SolidColor;
-            GetComponent<Camera>().cullingMask = NameToLayerMask(panelInfo.BlurLayerName);
+            GetComponent<Camera>().cullingMask = NameToLayerMask(panelInfo.LayerName);
             GetComponent<Camera>().targetTexture = temp;
             GetComponent<Camera>().Render();
             SafeBlit(null, temp, panelInfo.PostProcessMat, blitRect.min, blitRect.size);
