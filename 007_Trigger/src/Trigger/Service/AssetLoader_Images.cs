@@ -207,7 +207,7 @@ namespace Trigger.Service
 											// is not checked.
 											yield return GetFile(asset, (file, error, errorMsg) =>
 													{
-														onComplete( WriteFileToTempPath( asset, file ) );
+														onComplete( file != null ? WriteFileToTempPath( asset, file ) : null );
 													});			
 										}
 										else
@@ -300,9 +300,8 @@ namespace Trigger.Service
 								{
 									WWW jarFile = new WWW(JARPath + path);
 
-									// Waits only one frame, so the answer reflects whatever state
-									// the request has reached by then.
-									yield return null;
+									// Waits for the request to finish before reporting.
+									yield return jarFile;
 
 									onComplete(jarFile.error == null);
 									jarFile.Dispose();
@@ -434,10 +433,10 @@ namespace Trigger.Service
 											Service<DownloadManagerService>.I.OnFileLoadingProgress(path, file.progress);
 										}
 
-										// progress never reaches last + 1, so this branch always
-										// runs and the timer never resets. Any load that isn't
-										// done within about 10 seconds of frame time stops.
-										if (file.progress < lastProgressMeasure + 1f)
+										// The timer runs while progress stalls and resets when it
+										// advances. A load that makes no progress for about 10
+										// seconds of frame time stops.
+										if (file.progress <= lastProgressMeasure)
 										{
 											timeOut += Time.deltaTime;
 
