@@ -137,7 +137,7 @@ namespace Trigger.Service
 
         /// <summary>
         /// First step. A successful web load also refreshes the cache file, because LoadJsonFromWeb
-        /// writes it before parsing.
+        /// writes it after parsing.
         /// </summary>
         private void LoadLatest()
         {
@@ -206,12 +206,24 @@ namespace Trigger.Service
                 yield break;
             }
 
+            // FromJson builds a new T; fields missing from the JSON keep their default values.
+            T parsed;
+            try
+            {
+                parsed = JsonUtility.FromJson<T>( request.text );
+            }
+            catch (Exception e)
+            {
+                Debug.LogError( "Unable to parse requested json from web! \n" + e.Message );
+                onLoad( default( T ) );
+                yield break;
+            }
+
             //store in cache
             File.WriteAllText( Application.persistentDataPath + "/locations_cache.json", request.text );
 
             Debug.Log( "DATASERVICE Loaded json from web url: " + path + " " + request.text );
-            // FromJson builds a new T; fields missing from the JSON keep their default values.
-            onLoad( JsonUtility.FromJson<T>( request.text ) );
+            onLoad( parsed );
         }
 
         private static IEnumerator LoadJsonFromCache<T>(string path, Action<T> onLoad ) 
@@ -233,7 +245,17 @@ namespace Trigger.Service
 
                 Debug.Log( "DATASERVICE Loaded json from PerPath: " + pat + " " + jsn );
 
-                var deserializedData = JsonUtility.FromJson<T>( jsn );
+                T deserializedData;
+                try
+                {
+                    deserializedData = JsonUtility.FromJson<T>( jsn );
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError( "Unable to parse requested json from cache! \n" + e.Message );
+                    onLoad( default( T ) );
+                    yield break;
+                }
 
                 // The parsed result is passed on even when it has no entries; only null makes the
                 // chain continue.
