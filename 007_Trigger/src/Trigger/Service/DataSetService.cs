@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -165,11 +166,11 @@ namespace Trigger.Service
                 targetName = dataSetName.Substring(dataSetName.LastIndexOf('_') + 1);
                 targetName = targetName.Replace('-', '.');
 
-                // float.Parse uses the current culture and throws on a badly formed name, which
+                // float.Parse uses the invariant culture and throws on a badly formed name, which
                 // stops this setup coroutine.
-                targetWidth = float.Parse(targetSizes[0].Replace('-', '.'));
-                scale = float.Parse(targetSizes[1]);
-                targetHeight = float.Parse(targetName);
+                targetWidth = float.Parse(targetSizes[0].Replace('-', '.'), CultureInfo.InvariantCulture);
+                scale = float.Parse(targetSizes[1], CultureInfo.InvariantCulture);
+                targetHeight = float.Parse(targetName, CultureInfo.InvariantCulture);
                 TrackableSpeckles speckle = _imageTargets[i].gameObject.AddComponent<TrackableSpeckles>();
                 speckle.isSpeclesTarget = isSpeclesTarget;
                 speckle.characterName = CollectibleData.GetTargetPosterNameByDataSetTargetName(tName);
