@@ -25,8 +25,8 @@ namespace Trigger.Service
 
         protected override void InitService()
         {
-            // Sized to the screen at startup, so the capture is read at that size even if the
-            // screen size changes later.
+            // Sized to the screen at startup; recreated at the new size when a photo is taken
+            // after the screen size changes.
             _renderTexture = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.Default);
             _photoCamera = GetComponent<Camera>();
             // Kept off so that this camera renders only when a photo is taken.
@@ -46,6 +46,14 @@ namespace Trigger.Service
             _photoCamera.targetTexture = _renderTexture;
             // Reading pixels is only valid once rendering for the frame has finished.
             yield return new WaitForEndOfFrame();
+
+            if (_renderTexture.width != Screen.width || _renderTexture.height != Screen.height)
+            {
+                _renderTexture.Release();
+                Destroy(_renderTexture);
+                _renderTexture = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.Default);
+                _photoCamera.targetTexture = _renderTexture;
+            }
 
             // The active render texture is saved and then restored so that later rendering is
             // unaffected.
