@@ -69,7 +69,7 @@ namespace Trigger.Service
 		{
 			Debug.Log("Overriding debug GPS to: " + latitude + "," + longitude);
 			// Stored as "lat,lon", the format Gps.Parse reads back.
-			PlayerPrefs.SetString(DebugGpsKey, latitude + "," + longitude);
+			PlayerPrefs.SetString(DebugGpsKey, latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			LoadDeviceLocation();
 		}
 
@@ -236,7 +236,7 @@ namespace Trigger.Service
 				System.Math.Sin(dLat) * System.Math.Sin(dLat2) +
 				System.Math.Cos(dLat) * System.Math.Cos(dLat2) * System.Math.Cos(dLong - dLong2);
 
-			var a = System.Math.Acos(c);
+			var a = System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, c)));
 
 			var d = R * a;
 
@@ -257,7 +257,7 @@ namespace Trigger.Service
 
 			string[] coordinates = location.Trim ().Split (new [] {','});
 
-			return new Gps(double.Parse (coordinates[0]), double.Parse (coordinates[1]));
+			return new Gps(double.Parse (coordinates[0], System.Globalization.CultureInfo.InvariantCulture), double.Parse (coordinates[1], System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }
