@@ -175,6 +175,10 @@ namespace Trigger.Service
             if (bundleToUse == null)
             {
                 bundleToUse = AssetBundle.LoadFromFile(BundleLoadOrigin + "/" + bundle);
+                if (bundleToUse != null)
+                {
+                    _assetBundles.Add(bundleToUse);
+                }
             }
 
             return bundleToUse.LoadAsset<T>( OriginAssetPath + "/" + bundle + "/" + path );
@@ -198,6 +202,10 @@ namespace Trigger.Service
                 }
 
                 bundleToUse = createReq.assetBundle;
+                if ( bundleToUse != null )
+                {
+                    _assetBundles.Add( bundleToUse );
+                }
             }
 
             AssetBundleRequest request = bundleToUse.LoadAssetAsync<T>( OriginAssetPath + "/" + bundle + "/" + path );
