@@ -106,8 +106,9 @@ namespace Trigger.Service
 					break;
 			}
 
-			// This logs and raises the event for every code it receives, including INIT_SUCCESS
-			// with an empty message.
+			// This logs and raises the event for every code it receives except INIT_SUCCESS,
+			// which returns here.
+			if (initError == VuforiaUnity.InitError.INIT_SUCCESS) return;
 			UnityEngine.Debug.LogError("Vuforia initialization failed: " + errorMessage);
 			VuforiaFailedToInitialize.Invoke(initError, errorMessage);
 		}
