@@ -83,7 +83,7 @@ namespace Trigger.SolviBex
 				_defaultCharacterProfile.OnlyGlowSabers = true;
 			}
 
-			CharacterProfile = _defaultCharacterProfile;
+			if (null == CharacterProfile) CharacterProfile = _defaultCharacterProfile;
 		}
 
 		protected void Update( )
@@ -334,8 +334,15 @@ namespace Trigger.SolviBex
 			GL.PopMatrix();
 		}
 
+		private void OnEnable()
+		{
+			VideoCamera.PostRenderHook -= RenderComposite;
+			VideoCamera.PostRenderHook += RenderComposite;
+		}
+
 		private void OnDisable()
 		{						
+			VideoCamera.PostRenderHook -= RenderComposite;
 			_hologramRenderTexture.Release();
 			_bloomBuffer1.Release();
 			_bloomBuffer2.Release();
