@@ -252,10 +252,7 @@ namespace Trigger
 
                     string charStrName = _currentItemName.Replace("_", " ").ToUpper();
                     // Every DROIDS character except C-3PO gets the look-down background.
-                    if (charStrName != "C-3PO" && CollectibleData.GetFactionByCharacterName(charStrName) == "DROIDS")
-                    {
-                        _lookDownBgGo.SetActive(true);
-                    }
+                    _lookDownBgGo.SetActive(charStrName != "C-3PO" && CollectibleData.GetFactionByCharacterName(charStrName) == "DROIDS");
 
                     _loadingCharacter = false;
 
