@@ -191,6 +191,11 @@ public class TriggerCarousel : UIBehaviour, IBeginDragHandler, IEndDragHandler, 
 	List<Image> _indicators;
 
 	/// <summary>
+	/// The off indicators drawn beneath the coloured ones.
+	/// </summary>
+	List<Image> _offIndicators;
+
+	/// <summary>
 	/// The time snap tolerance.
 	/// </summary>
 	const float TimeSnapTolerance = 0.001f;
@@ -695,6 +700,7 @@ public class TriggerCarousel : UIBehaviour, IBeginDragHandler, IEndDragHandler, 
 		_currentPages = null;
 
 		// Clear the indicators if they are present
+		DestroyOffIndicators();
 		if(_indicators != null)
 		{
 			foreach (var indicator in _indicators)
@@ -787,6 +793,8 @@ public class TriggerCarousel : UIBehaviour, IBeginDragHandler, IEndDragHandler, 
 	private void Buildindicators()
 	{
 		// Construct a list of images
+		DestroyOffIndicators();
+		_offIndicators = new List<Image>();
 		_indicators = new List<Image>( _pageData.Count );
 		for( var i = 0; i < _pageData.Count; ++i )
 		{
@@ -794,7 +802,7 @@ public class TriggerCarousel : UIBehaviour, IBeginDragHandler, IEndDragHandler, 
 			{
 				// Created before the coloured indicator at the same position, so the coloured one
 				// is a later sibling and draws on top. It is not kept in _indicators.
-				BuildIndicator(IndicatorSpriteOff, Color.white, i, "Indicator-"+i+"-Off");
+				_offIndicators.Add(BuildIndicator(IndicatorSpriteOff, Color.white, i, "Indicator-"+i+"-Off"));
 			}
 			// Build an Indicator to this Sprite
 			// Create the object
@@ -803,6 +811,22 @@ public class TriggerCarousel : UIBehaviour, IBeginDragHandler, IEndDragHandler, 
 			// Add it to our list
 			_indicators.Add(indicator);
 		}
+	}
+
+	/// <summary>
+	/// Destroys the off indicators, if any.
+	/// </summary>
+	private void DestroyOffIndicators()
+	{
+		if (_offIndicators == null)
+		{
+			return;
+		}
+		foreach (var offIndicator in _offIndicators)
+		{
+			Destroy(offIndicator.gameObject);
+		}
+		_offIndicators = null;
 	}
 
 	/// <summary>
