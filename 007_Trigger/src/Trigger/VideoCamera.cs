@@ -28,6 +28,7 @@ namespace Trigger
         private RenderTexture _renderTexture;
         private Texture2D _firstFrame;
         private Action<Vector2, Vector2, bool> _postRenderHook;
+        private Coroutine _recordCoroutine;
 
         private void Awake()
         {
@@ -132,7 +133,7 @@ namespace Trigger
 
             if (success)
             {
-                this.StartCoroutine(this.RecordFrame());
+                this._recordCoroutine = this.StartCoroutine(this.RecordFrame());
             }
 
             return success;
@@ -149,7 +150,11 @@ namespace Trigger
             // RecordFrame stops at its next loop check once this is false.
             this._recording = false;
 
-            this.StopCoroutine(this.RecordFrame());
+            if (this._recordCoroutine != null)
+            {
+                this.StopCoroutine(this._recordCoroutine);
+                this._recordCoroutine = null;
+            }
             NativeCapture.StopRecording(callback);
         }
 
