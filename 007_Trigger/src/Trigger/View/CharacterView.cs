@@ -175,8 +175,10 @@ namespace Trigger.View
                         rgb += new Vector3(color.r / 255.0f, color.g / 255.0f, color.b / 255.0f) * size;
                         totalSize += size;
                     }
-                    average /= totalSize;
-                    rgb /= totalSize;
+                    if (totalSize > 0.0f) {
+                        average /= totalSize;
+                        rgb /= totalSize;
+                    }
                     _lightmapController.SetLight(average, new Color(rgb.x, rgb.y, rgb.z), totalSize / 100.0f);
                 } else {
                     _lightmapController.SetLight(Vector3.zero, Color.black, 0.0f);
