@@ -46,9 +46,12 @@ namespace Vuforia
       TrackableBehaviour.Status previousStatus,
       TrackableBehaviour.Status newStatus)
     {
-        // Coming out of NO_POSE or UNKNOWN only hides the content; found or lost handling runs
-        // only for changes from another status.
-        if (previousStatus == TrackableBehaviour.Status.NO_POSE || previousStatus == TrackableBehaviour.Status.UNKNOWN)
+        // Coming out of NO_POSE or UNKNOWN without being found only hides the content; found or
+        // lost handling runs for all other changes.
+        if ((previousStatus == TrackableBehaviour.Status.NO_POSE || previousStatus == TrackableBehaviour.Status.UNKNOWN) &&
+            newStatus != TrackableBehaviour.Status.DETECTED &&
+            newStatus != TrackableBehaviour.Status.EXTENDED_TRACKED &&
+            newStatus != TrackableBehaviour.Status.TRACKED)
         {
             Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
             Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);
@@ -72,7 +75,12 @@ namespace Vuforia
                 newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED ||
                 newStatus == TrackableBehaviour.Status.TRACKED)
             {
-                OnTrackingFound();
+                // Runs once per find: a change between found statuses, such as DETECTED to
+                // TRACKED, is the same find.
+                if (_hasLostTracking)
+                {
+                    OnTrackingFound();
+                }
             }
             else
             {
@@ -190,20 +198,22 @@ namespace Vuforia
 
       if (_hasLostTracking == false) {
         int initialCharacterIdx = 0;
+        int addedCharacterCount = 0;
 
         for (int i = 0; i < _characters.Count; i++) {
           if (CollectibleData.IsCharacterAvailable(TriggerData.GetCurrentDayIdx(), PosterName, _characters[i])) {
             // The preselected character becomes the starting index, or the first entry if none
             // matches; the choice is used once and then cleared.
             if (_characters[i] == TriggerData.CurrentCharacterSelected) {
-              initialCharacterIdx = i;
+              initialCharacterIdx = addedCharacterCount;
             }
 
             _targetTrackedPanel.AddCharacter(_characters[i], PosterName);
+            addedCharacterCount++;
           }
         }
 
-        // The index is taken from the full character list, which can differ from the panel's list
+        // The index counts only the characters added to the panel, matching the panel's list
         // when some characters are unavailable today.
         _targetTrackedPanel.UpdateCharacters(initialCharacterIdx);
         TriggerData.CurrentCharacterSelected = string.Empty;
