@@ -237,7 +237,8 @@ public class RalvevikTests
         RunTo(35f);
         Assert.True(Video("v1").CollectibleUnlocked);
         Assert.Equal(1, Video("v1").Plays);
-        Assert.Equal(2, host.Count("RT_ExpPlay_Unique"));
+        Assert.Equal(1, host.Count("RT_ExpPlay_Unique"));
+        Assert.Equal(1, host.Count("RT_ExpPlay"));
         Assert.Equal(1f, Find<HologramHandler>().Buttons.alpha);
         Assert.Null(GameObject.Find("VideoVR_v1"));
         Click("VideoVR_v2");

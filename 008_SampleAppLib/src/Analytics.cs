@@ -9,7 +9,7 @@ public class Analytics
     public static string FirstLaunch = "RT_Launch_Unique";
     public static string Launch = "RT_Launch";
     public static string ExperiencePlayedFirst = "RT_ExpPlay_Unique";
-    public static string ExperiencePlayed = "RT_ExpPlay_Unique";
+    public static string ExperiencePlayed = "RT_ExpPlay";
     public static string ExperienceLength = "RT_ExpLength";
     public static string HeadTrack = "RT_Headtrack";
     /// <summary>
