@@ -40,7 +40,8 @@ namespace UnityEngine
         {
             if (logCallback == null && logCallbackThreaded == null) return;
             string stackTrace = new System.Diagnostics.StackTrace(2).ToString();
-            logCallback?.Invoke(condition, stackTrace, type);
+            // As in Unity, the plain callback hears the main thread only; the threaded one hears every thread.
+            if (Engine.OnMainThread) logCallback?.Invoke(condition, stackTrace, type);
             logCallbackThreaded?.Invoke(condition, stackTrace, type);
         }
     }

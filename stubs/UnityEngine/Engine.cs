@@ -52,6 +52,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Whether the caller is on the thread that runs the frames.</summary>
+        internal static bool OnMainThread { get { return mainThread != null && System.Threading.SynchronizationContext.Current == mainThread; } }
+
         class Timer
         {
             public float due; public float repeat; public Action action; public MonoBehaviour owner; public string name;
