@@ -257,6 +257,10 @@ public class RalvevikTests
         Assert.Equal("v1", host.Body("RT_CollectibleView")["videoID"].ToString());
         Assert.Equal("Hologram card", Text("CollectiblePage/Name"));
         Assert.Equal(new[] { "Card_v1" }, Find<ScrollSnap>().Children.Select(c => c.name));
+        // Back retraces the way in.
+        Back();
+        Back();
+        Assert.Equal("VideosPage", Page());
     }
 
     [Fact]

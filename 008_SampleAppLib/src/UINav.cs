@@ -44,6 +44,7 @@ public class UINav : MonoBehaviour {
     public AudioClip TransitionBack;
 
     bool transitioning = false;
+    private readonly Stack<UIPage> history = new Stack<UIPage>();
 
     public IEnumerator DownloadUpdate() {
         while (true) {
@@ -196,11 +197,17 @@ public class UINav : MonoBehaviour {
         CurrentPage.gameObject.SetActive(false);
 
         transitioning = false;
-        PreviousPage = CurrentPage;
+        UIPage leftPage = CurrentPage;
+        if (!backwards) {
+            history.Push(CurrentPage);
+        } else if (history.Contains(targetPage)) {
+            while (history.Count > 0 && history.Pop() != targetPage) { }
+        }
+        PreviousPage = history.Count > 0 ? history.Peek() : null;
         CurrentPage = targetPage;
 
         CurrentPage.OnAppeared();
-        PreviousPage.OnDisappeared();
+        leftPage.OnDisappeared();
 
         BackButton.gameObject.SetActive(false);
         OtherButton.gameObject.SetActive(targetPage.HeadButton != null);
