@@ -205,4 +205,29 @@ public class DalradexTests
         Assert.Null(main.targetTexture);
         Assert.Equal(mask, main.cullingMask);
     }
+
+    [Fact]
+    public void ALoopAskedForDuringItsFadeOutPlaysOn()
+    {
+        LaunchIntoAR();
+        DalradexAudioService audio = Find<DalradexAudioService>();
+        Send("wait 1");
+        AudioSource loop = GameObject.Find("SoundEmitter_loop-battle").GetComponent<AudioSource>();
+        audio.PauseLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Engine.Step();
+        audio.PlayLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Send("wait 1");
+        Assert.True(loop.isPlaying);
+        Assert.Equal(1f, loop.volume);
+
+        audio.StopLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Engine.Step();
+        audio.PlayLoop(LoopingSFXType.Dalradex_AR_Battle);
+        Send("wait 1");
+        Assert.True(loop == null);
+        GameObject again = GameObject.Find("SoundEmitter_loop-battle");
+        Assert.NotNull(again);
+        Assert.True(again.GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(1f, again.GetComponent<AudioSource>().volume);
+    }
 }
