@@ -1,6 +1,7 @@
 // Trigger's shared layer (007): the scene launcher, events to the host, services, localised strings, tracking
 // behind the licence check, the native bridges' editor branches.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -178,9 +179,32 @@ public class TriggerTests
         Vector3 east = gps.ToWorldPoint(51.501, -0.115, 0);
         Assert.InRange(east.x, -1120f, -1100f);
         Assert.InRange(new Gps(51.501, -0.125).Distance(new Gps(51.501, -0.115)), 690, 700);
+        Assert.Equal(0, new Gps(40.438, -3.7).Distance(new Gps(40.438, -3.7)));
         gps.ClearDebugGps();
         Assert.True(Logged("User did not give access to use device location!"));
         Assert.False(gps.UsingDebugGps);
+    }
+
+    [Fact]
+    public void NumbersInDataAndTheDebugLocationReadTheSameInACommaDecimalLanguage()
+    {
+        CultureInfo language = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            Boot();
+            Send("location 51.501 -0.124");
+            Send("CyteraLoader LaunchFeature @StreamingAssets/configs/launch_solvibex.json");
+            Send("SolviBex ButtonEvent_Back");
+            VuforiaRuntime.InitForTests();
+            Send("wait 1");
+            Assert.True(Logged("trackableNames: speckles_rey_20x1_30"));
+            Assert.True(Logged("Triggering landmark for location: LondonEye."));
+            GpsService gps = Service<GpsService>.I;
+            gps.SetDebugGps(51.50123, -0.12456);
+            Assert.Equal(new[] { 51.501, -0.125 }, new[] { gps.Origin.Latitude, gps.Origin.Longitude });
+        }
+        finally { CultureInfo.CurrentCulture = language; }
     }
 
     [Fact]
@@ -204,12 +228,20 @@ public class TriggerTests
         Assert.True(fromWeb.Landmarks.Locations[0].Valid);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "locations_cache.json")));
         UnityEngine.Object.DestroyImmediate(fromWeb.gameObject);
-        Assert.Equal(10f, start(missing).Landmarks.Locations[0].threshold);
+        DataService fromCache = start(missing);
+        Assert.Equal(10f, fromCache.Landmarks.Locations[0].threshold);
         Assert.True(Logged("DATASERVICE Loaded json from PerPath: "));
+        // A page that is not landmark JSON keeps the cache and falls back to it; a broken cache falls back to the list.
+        UnityEngine.Object.DestroyImmediate(fromCache.gameObject);
+        Assert.Equal("Here", start(TempFile("locations.json", "<html>Busy</html>")).Landmarks.Locations.Single().name);
 
         Launch("solvibex", () => { });
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "locations_cache.json"), "<html>Busy</html>");
         DataService builtIn = start(missing);
         Assert.Equal(24, builtIn.Landmarks.Locations.Count);
+        UnityEngine.Object.DestroyImmediate(builtIn.gameObject);
+        File.Delete(Path.Combine(Application.persistentDataPath, "locations_cache.json"));
+        Assert.Equal(24, start(missing).Landmarks.Locations.Count);
         Assert.True(Logged("Unable to load requested json from non-existent cache!"));
     }
 
