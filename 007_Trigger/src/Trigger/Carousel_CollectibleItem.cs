@@ -7,7 +7,7 @@ namespace Trigger {
     /// <summary>
     /// True while the spring is still moving by at least 1 unit per second.
     /// </summary>
-    public bool IsTransitioning { get { return Mathf.Abs(Mathf.Floor(_dragVel)) > 0.0f; } }
+    public bool IsTransitioning { get { return Mathf.Floor(Mathf.Abs(_dragVel)) > 0.0f; } }
     public int CurrentPage { get { return (int)_currentAnimTime; } }
     #endregion
 
