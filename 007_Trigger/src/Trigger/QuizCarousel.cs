@@ -13,9 +13,8 @@ namespace Trigger
 
         public bool IsTransitioning
         {
-            // Floor makes small positive speeds count as stopped, while any negative speed counts
-            // as moving.
-            get { return Mathf.Abs(Mathf.Floor(_dragVel)) > 0.0f; }
+            // Speeds under 1 unit per second, either way, count as stopped.
+            get { return Mathf.Floor(Mathf.Abs(_dragVel)) > 0.0f; }
         }
 
         public int CurrentPage
