@@ -32,6 +32,7 @@ namespace Trigger
         private bool _recording;
         private bool _capture;
         private bool _hasSession;
+        private Coroutine _recordCoroutine;
 
         public RenderTexture _renderTexture;
         public RenderTexture _frameTexture;
@@ -188,7 +189,7 @@ namespace Trigger
             var didStart = NativeCapture.StartRecording();
 
             if (didStart)
-                StartCoroutine(RecordFrame());
+                _recordCoroutine = StartCoroutine(RecordFrame());
 
             return didStart;
         }
@@ -203,7 +204,11 @@ namespace Trigger
 
             _recording = false;
 
-            StopCoroutine(RecordFrame());
+            if (_recordCoroutine != null)
+            {
+                StopCoroutine(_recordCoroutine);
+                _recordCoroutine = null;
+            }
 
             NativeCapture.StopRecording(callback);
         }
