@@ -118,7 +118,7 @@ public class UIButton : MonoBehaviour {
                 // Clears the loaded flag before reloading so listeners see a fresh load with the
                 // new URL.
                 DataProvider.Instance.loaded = false;
-                DataProvider.Instance.StopCoroutine(DataProvider.Instance.Load());
+                DataProvider.Instance.StopAllCoroutines();
                 DataProvider.Instance.StartCoroutine(DataProvider.Instance.Load());
                 break;
             case ButtonAction.StartVideo:
