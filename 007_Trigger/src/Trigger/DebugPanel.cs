@@ -33,11 +33,10 @@ namespace Trigger
 		public static DateTime debugDateTime       = TriggerData.PreSolviBexWeekStart;
 
         /// <summary>
-        /// Built from the week start's day plus one or two; a week start on the last day or two of
-        /// a month gives a day out of range and the type initializer throws.
+        /// The week start's date plus one or two days, also across a month's end.
         /// </summary>
-        private static DateTime PostSolviBexDay2 = new DateTime(TriggerData.PostSolviBexWeekStart.Year, TriggerData.PostSolviBexWeekStart.Month, TriggerData.PostSolviBexWeekStart.Day + 1);
-        private static DateTime PostSolviBexDay3 = new DateTime(TriggerData.PostSolviBexWeekStart.Year, TriggerData.PostSolviBexWeekStart.Month, TriggerData.PostSolviBexWeekStart.Day + 2);
+        private static DateTime PostSolviBexDay2 = TriggerData.PostSolviBexWeekStart.Date.AddDays(1);
+        private static DateTime PostSolviBexDay3 = TriggerData.PostSolviBexWeekStart.Date.AddDays(2);
 
 
         public static bool      IsDebug            = false;
