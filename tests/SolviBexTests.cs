@@ -131,6 +131,27 @@ public class SolviBexTests
     }
 
     [Fact]
+    public void AFoundPosterRunsItsFoundHandlingOnceAndTheLookDownBackgroundFollowsTheCharacter()
+    {
+        StartScanning();
+        VuforiaRuntime.InitForTests();
+        Send("wait 1");
+        See("speckles_rey_20x1_30", true);
+        // The camera's find goes NO_POSE, DETECTED, TRACKED: one find, one tracking event.
+        int found = 0;
+        CharacterTrackableEventHandler.OnCharacterIsTracking += () => found++;
+        VuforiaManager.SetTargetInView("characters_rey_20x1_30", true);
+        Assert.Equal(1, found);
+        Send("wait 1");
+        Assert.Equal("Blue BB", TextOf("CharacterTag"));
+        Assert.NotNull(GameObject.Find("TargetTrackedPanel/LookDown"));
+
+        Send("TargetTrackedPanel ButtonEvent_RightArrow");
+        Assert.Equal("Rey", TextOf("CharacterTag"));
+        Assert.Null(GameObject.Find("TargetTrackedPanel/LookDown"));
+    }
+
+    [Fact]
     public void BonusPinsAndExclusivesComeAtFiveTenFifteenPinsAndAllGraphicsAtEightPostersAndFifteenPins()
     {
         StartScanning();
@@ -215,6 +236,22 @@ public class SolviBexTests
         Assert.True(Flag("IsCollectibleItem"));
         Assert.Equal("Rey", TextOf("CollectibleItemPanel/Character"));
         Assert.Equal("1/1", TextOf("CollectibleItemPanel/Counter"));
+    }
+
+    [Fact]
+    public void AnUnlockedBonusPinAloneShowsTheUnlockedSectionAndATapClearsAPinsNewBadge()
+    {
+        StartScanning("FIRST SCAN_HIDDEN_BONUS_PINS_isUnlocked");
+        OpenCollection();
+        Assert.NotNull(GameObject.Find(Sections + "UNLOCKEDSection"));
+        Assert.True(GameObject.Find(Sections + "UNLOCKEDGroup/Grid/FIRST SCAN").GetComponent<Button>().enabled);
+
+        StartScanning("REY_RESISTANCE_isUnlocked");
+        OpenCollection();
+        GameObject rey = GameObject.Find(Sections + "UNLOCKEDGroup/Grid/REY");
+        Assert.True(rey.transform.Find("new").gameObject.activeSelf);
+        Tap(Sections + "UNLOCKEDGroup/Grid/REY");
+        Assert.False(rey.transform.Find("new").gameObject.activeSelf);
     }
 
     [Fact]
