@@ -237,7 +237,8 @@ public class RalvevikTests
         RunTo(35f);
         Assert.True(Video("v1").CollectibleUnlocked);
         Assert.Equal(1, Video("v1").Plays);
-        Assert.Equal(2, host.Count("RT_ExpPlay_Unique"));
+        Assert.Equal(1, host.Count("RT_ExpPlay_Unique"));
+        Assert.Equal(1, host.Count("RT_ExpPlay"));
         Assert.Equal(1f, Find<HologramHandler>().Buttons.alpha);
         Assert.Null(GameObject.Find("VideoVR_v1"));
         Click("VideoVR_v2");
@@ -256,6 +257,10 @@ public class RalvevikTests
         Assert.Equal("v1", host.Body("RT_CollectibleView")["videoID"].ToString());
         Assert.Equal("Hologram card", Text("CollectiblePage/Name"));
         Assert.Equal(new[] { "Card_v1" }, Find<ScrollSnap>().Children.Select(c => c.name));
+        // Back retraces the way in.
+        Back();
+        Back();
+        Assert.Equal("VideosPage", Page());
     }
 
     [Fact]
