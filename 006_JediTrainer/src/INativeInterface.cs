@@ -2,6 +2,9 @@ using UnityEngine;
 
 namespace JediTrainer
 {
+	/// <summary>
+	/// Messages to and from the native host application are passed as JSON strings.
+	/// </summary>
 	public interface INativeInterface
 	{
 		void CallExternEvent(string eventType, string event_data);
