@@ -36,9 +36,8 @@ public class Analytics
         {
             try
             {
-                var event1 = Analytics.ExperiencePlayedFirst;
                 var body = "{ \"videoID\": \"" + videoData.ID + "\"" + " }";
-                CyteraLoader.Instance.sendAnalyticsEvent(event1, body);
+                CyteraLoader.Instance.sendAnalyticsEvent(Analytics.ExperiencePlayedFirst, body);
             }
             catch (Exception ex)
             {
@@ -49,9 +48,8 @@ public class Analytics
         // This runs on every play, including the first.
         try
         {
-            var eventName = Analytics.ExperiencePlayed;
             var body = "{ \"videoID\": \"" + videoData.ID + "\"" + " }";
-            CyteraLoader.Instance.sendAnalyticsEvent(eventName, body);
+            CyteraLoader.Instance.sendAnalyticsEvent(Analytics.ExperiencePlayed, body);
         }
         catch (Exception ex)
         {
@@ -67,13 +65,12 @@ public class Analytics
         fsData data;
         // As with head tracking, a serialization failure or warning escapes this method; only the
         // send below is caught.
-        serializer.TrySerialize(typeof(VideoTimeData), (object) videoTime, out data).AssertSuccessWithoutWarnings();
+        serializer.TrySerialize(typeof(VideoTimeData), videoTime, out data).AssertSuccessWithoutWarnings();
 
         try
         {
             var json = FullSerializer.fsJsonPrinter.CompressedJson(data);
-            var experienceLength = Analytics.ExperienceLength;
-            CyteraLoader.Instance.sendAnalyticsEvent(experienceLength, json);
+            CyteraLoader.Instance.sendAnalyticsEvent(Analytics.ExperienceLength, json);
         }
         catch (Exception ex)
         {
@@ -85,16 +82,16 @@ public class Analytics
     public static void HeadTracking(List<AnalyticHeadTracker.HeadTrackData> trackData)
     {
         fsData data;
-        VideoHeadtrackData temp = new VideoHeadtrackData();
-        temp.TrackData = trackData;
+        VideoHeadtrackData headtrackData = new VideoHeadtrackData();
+        headtrackData.TrackData = trackData;
         // The video ID comes from whichever video is current at send time, not from the track data
         // itself.
-        temp.VideoID = Settings.CurrentVideo.ID;
+        headtrackData.VideoID = Settings.CurrentVideo.ID;
 
         fsSerializer serializer = new fsSerializer();
         // Serialization runs outside the try, so a failed or warning-bearing result throws to the
         // caller instead of being logged here.
-        serializer.TrySerialize(typeof(VideoHeadtrackData), (object) temp, out data).AssertSuccessWithoutWarnings();
+        serializer.TrySerialize(typeof(VideoHeadtrackData), headtrackData, out data).AssertSuccessWithoutWarnings();
 
         try
         {
