@@ -44,14 +44,12 @@ public class LocalizationManager : MonoBehaviour {
 
 			/// Break apart the lines and record the strings
 			List<string[]> lines = new List<string[]>();
-			int lineNum = 0;
 
 			foreach( string l in csv.text.Split(new char[]{'\n'}) )
 			{
 				// Split along the tabs
 				string[] split = l.Split(new char[]{'\t'});
 				lines.Add( split );
-				lineNum++;
 			}
 
 			/// Second row is the locale id's

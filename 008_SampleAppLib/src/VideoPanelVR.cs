@@ -14,8 +14,6 @@ public class VideoPanelVR : MonoBehaviour
     {
     	provider	= DataProvider.Instance;
 
-    	var i 		= 0;
-
     	foreach(var video in provider.GetVideos())
     	{	
     		var state 			= video.CurrentState;
@@ -37,8 +35,6 @@ public class VideoPanelVR : MonoBehaviour
 			vidBtn.Setup(video);
 
 			buttons.Add(vidBtn);
-
-			i++;
     	}
 
     	for(var j = 0; j < buttons.Count; j++)
