@@ -38,14 +38,14 @@ public class CollectiblePanel : MonoBehaviour {
 		}
 		built.Clear();
 		foreach (VideoData video in provider.GetVideos()) {
-			GameObject button = (GameObject)Instantiate(ButtonPrefab.gameObject);
+			GameObject button = Instantiate(ButtonPrefab.gameObject);
 			button.transform.SetParent(ButtonGrid, false);
 			button.SetActive(true);
 			button.GetComponent<GotoCollectirbleButton>().Setup(video);
 			button.name = "Collectible_" + video.ID;
 			built.Add(button);
 
-			GameObject card = (GameObject)Instantiate(CardPrefab.gameObject);
+			GameObject card = Instantiate(CardPrefab.gameObject);
 			card.transform.SetParent(Carousel.ItemContainer, false);
 			card.GetComponent<CollectibleCard>().Setup(video);
 			built.Add(card);

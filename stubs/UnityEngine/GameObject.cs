@@ -155,7 +155,7 @@ namespace UnityEngine
                 foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
                 {
                     Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
-                    if (t != null && t.gameObject.activeInHierarchy && (name.StartsWith("/") ? true : true)) return t.gameObject;
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 if (!name.StartsWith("/"))
                     foreach (GameObject go in Engine.SceneObjects())

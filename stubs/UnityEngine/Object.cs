@@ -117,7 +117,7 @@ namespace UnityEngine
             if (parent != null && worldPositionStays) { t.position = lp; t.rotation = lr; }
             place?.Invoke(t);
             Engine.Activate(clone);
-            return original is GameObject ? (Object)clone : (Object)map[original];
+            return original is GameObject ? clone : (Object)map[original];
         }
 
         static GameObject CloneHierarchy(GameObject src, Dictionary<object, object> map)

@@ -11,18 +11,18 @@ namespace UnityEngine
         static Dictionary<string, string> values;
         static string loadedFrom;
 
-        static string File_ { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+        static string PrefsPath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
         static Dictionary<string, string> Values
         {
             get
             {
-                if (values == null || loadedFrom != File_)
+                if (values == null || loadedFrom != PrefsPath)
                 {
                     values = new Dictionary<string, string>();
-                    loadedFrom = File_;
-                    if (File.Exists(File_))
-                        foreach (string line in File.ReadAllLines(File_))
+                    loadedFrom = PrefsPath;
+                    if (File.Exists(PrefsPath))
+                        foreach (string line in File.ReadAllLines(PrefsPath))
                         {
                             int tab = line.IndexOf('\t');
                             if (tab > 0) values[Unescape(line.Substring(0, tab))] = Unescape(line.Substring(tab + 1));
@@ -37,8 +37,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(File_));
-            File.WriteAllLines(File_, Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
+            Directory.CreateDirectory(Path.GetDirectoryName(PrefsPath));
+            File.WriteAllLines(PrefsPath, Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
         }
 
         static void Set(string key, string value) { Values[key] = value; Save(); }

@@ -27,7 +27,7 @@ namespace UnityEngine
         readonly float[] m; // row-major
         Matrix4x4(float[] m) { this.m = m; }
         float[] M { get { return m ?? new float[16]; } }
-        public float this[int row, int col] { get { return M[row * 4 + col]; } set { float[] a = m; a[row * 4 + col] = value; } }
+        public float this[int row, int col] { get { return M[row * 4 + col]; } set { m[row * 4 + col] = value; } }
         public static Matrix4x4 identity { get { return new Matrix4x4(new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 }); } }
         public static Matrix4x4 zero { get { return new Matrix4x4(new float[16]); } }
         public static Matrix4x4 TRS(Vector3 t, Quaternion r, Vector3 s)

@@ -27,7 +27,7 @@ namespace UnityEngine
         WWW(string url, bool bundle)
         {
             this.url = url;
-            this.bundle = true;
+            this.bundle = bundle;
             loadedBundle = AssetBundle.Open(url);
             task = Task.FromResult(new byte[0]);
         }
