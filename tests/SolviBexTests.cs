@@ -18,7 +18,6 @@ public class SolviBexTests
         + "\"resource_paths\":[\"%STREAMING%ASSETS%PATH%/solvibex_assets.unity3d\"],\"enable_debug_menu\":true}}}";
     const string Sections = "Canvas/CollectiblesPanel/Scroll/Content/Sections/";
 
-    /// <summary>Boots, optionally keeps saved state from earlier sessions, and launches the app.</summary>
     /// <summary>Boots with the debug panel's date (static, as in the app) back at its start.</summary>
     static void BootFresh()
     {
@@ -27,6 +26,7 @@ public class SolviBexTests
         Boot();
     }
 
+    /// <summary>Boots, optionally keeps saved state from earlier sessions, and launches the app.</summary>
     static SolviBexApp Start(params string[] savedKeys)
     {
         BootFresh();
