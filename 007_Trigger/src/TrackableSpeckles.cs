@@ -54,9 +54,9 @@ public class TrackableSpeckles : MonoBehaviour, ITrackableEventHandler
     {
         // The true flag includes inactive children, which is needed because OnTrackingLost
         // deactivates them and they must be found again here.
-        Transform[] rendererComponents = GetComponentsInChildren<Transform>(true);
+        Transform[] childTransforms = GetComponentsInChildren<Transform>(true);
       
-        foreach (Transform component in rendererComponents)
+        foreach (Transform component in childTransforms)
         {
             // The tracker's own object is skipped so it stays active and keeps receiving tracking
             // events.
@@ -79,10 +79,10 @@ public class TrackableSpeckles : MonoBehaviour, ITrackableEventHandler
     {
         // Mirrors OnTrackingFound; every child, active or not, is switched off while the root
         // stays active.
-        Transform[] rendererComponents = GetComponentsInChildren<Transform>(true);
+        Transform[] childTransforms = GetComponentsInChildren<Transform>(true);
 
 
-        foreach (Transform component in rendererComponents)
+        foreach (Transform component in childTransforms)
         {
             if (component.gameObject != gameObject)
             {

@@ -170,9 +170,9 @@ namespace Trigger {
         // sqrt(stiffness), critical damping for unit mass, so it settles without overshoot.
         RungeKutta4.Integrate(ref _dragPos, ref _dragVel, Time.unscaledDeltaTime, (float x, float v) => {
           float diff = x - target;
-          float damping = PageSpacing / 4.0f; // Critical Damping = 2 * sqrt(inertia * k)
-          float criticalDamping = 2 * Mathf.Sqrt(damping);
-          return -damping * diff - criticalDamping * v;
+          float stiffness = PageSpacing / 4.0f; // Critical Damping = 2 * sqrt(inertia * k)
+          float criticalDamping = 2 * Mathf.Sqrt(stiffness);
+          return -stiffness * diff - criticalDamping * v;
         });
 
         // Speeds under 1 unit per second are zeroed so the spring comes to rest and the

@@ -572,7 +572,7 @@ namespace Trigger
         /// </summary>
         static CollectibleData()
         {
-            Dictionary<string, List<CollectibleItem>> d = new Dictionary<string, List<CollectibleItem>>();
+            Dictionary<string, List<CollectibleItem>> pinsByFaction = new Dictionary<string, List<CollectibleItem>>();
 
 
             #region Droids
@@ -645,7 +645,7 @@ namespace Trigger
             r2d2.isUnlocked = false;
             droidsList.Add(r2d2);
 
-            d.Add(Faction_Droids, droidsList);
+            pinsByFaction.Add(Faction_Droids, droidsList);
             #endregion
 
             #region Resistance
@@ -719,7 +719,7 @@ namespace Trigger
             porgs.isUnlocked = false;
             resistanceList.Add(porgs);
 
-            d.Add(Faction_Resistance, resistanceList);
+            pinsByFaction.Add(Faction_Resistance, resistanceList);
             #endregion
 
             #region FirstOrder
@@ -790,7 +790,7 @@ namespace Trigger
             redGuard.isUnlocked = false;
             firstOrderList.Add(redGuard);
 
-            d.Add(Faction_FirstOrder, firstOrderList);
+            pinsByFaction.Add(Faction_FirstOrder, firstOrderList);
             #endregion
 
             #region MEDALS
@@ -828,16 +828,16 @@ namespace Trigger
             allGraphics.isUnlocked = false;
             medalList.Add(allGraphics);
 
-            d.Add(Faction_HiddenBonusMedal, medalList);
+            pinsByFaction.Add(Faction_HiddenBonusMedal, medalList);
             #endregion
 
-            pins = d;
+            pins = pinsByFaction;
 
-            Dictionary<int, CharacterMatrixTime> d2 = new Dictionary<int, CharacterMatrixTime>();
+            Dictionary<int, CharacterMatrixTime> unlocksByDay = new Dictionary<int, CharacterMatrixTime>();
 
             // Key -1 is the pre-event week. Keys 1 to 3 must stay present, because
             // GetNextAvailableDay indexes them without checking.
-            d2.Add(-1, new CharacterMatrixTime()
+            unlocksByDay.Add(-1, new CharacterMatrixTime()
             {
                 startDate = TriggerData.PreSolviBexWeekStart,
                 endDate = TriggerData.PreSolviBexWeekEnd,
@@ -847,7 +847,7 @@ namespace Trigger
                 }
             });
 
-            d2.Add(1, new CharacterMatrixTime()
+            unlocksByDay.Add(1, new CharacterMatrixTime()
             {
                 startDate = TriggerData.SolviBexDay1,
                 endDate = TriggerData.SolviBexDay2,
@@ -864,7 +864,7 @@ namespace Trigger
                 }
             });
 
-            d2.Add(2, new CharacterMatrixTime()
+            unlocksByDay.Add(2, new CharacterMatrixTime()
             {
                 startDate = TriggerData.SolviBexDay2,
                 endDate = TriggerData.SolviBexDay3,
@@ -883,7 +883,7 @@ namespace Trigger
 
             // Days 2 and 3 of the rotation, with day 1 above, are also reused cyclically after the
             // event by IsCharacterAvailable and GetNextAvailableDay.
-            d2.Add(3, new CharacterMatrixTime()
+            unlocksByDay.Add(3, new CharacterMatrixTime()
             {
                 startDate = TriggerData.SolviBexDay3,
                 endDate = TriggerData.PostSolviBexWeekStart,
@@ -900,12 +900,12 @@ namespace Trigger
                 }
             });
 
-            characterUnlocks = d2;
+            characterUnlocks = unlocksByDay;
 
-            Dictionary<ExclusivseType, ExclusiveData> d3 = new Dictionary<ExclusivseType, ExclusiveData>();
+            Dictionary<ExclusivseType, ExclusiveData> exclusivesByType = new Dictionary<ExclusivseType, ExclusiveData>();
             // Insertion order here sets the enumeration order of Exclusives. numToUnlock gives the
             // threshold: 5, 10 or 15.
-            d3.Add(ExclusivseType.EXCLUSIVE_ITEM_4, new ExclusiveData()
+            exclusivesByType.Add(ExclusivseType.EXCLUSIVE_ITEM_4, new ExclusiveData()
             {
                 iconName = ExclusivseType.EXCLUSIVE_ITEM_4,
                 isVideo = true,
@@ -914,7 +914,7 @@ namespace Trigger
                 numToUnlock = 5
             });
 
-            d3.Add(ExclusivseType.EXCLUSIVE_ITEM_1, new ExclusiveData()
+            exclusivesByType.Add(ExclusivseType.EXCLUSIVE_ITEM_1, new ExclusiveData()
             {
                 iconName = ExclusivseType.EXCLUSIVE_ITEM_1,
                 isVideo = false,
@@ -925,7 +925,7 @@ namespace Trigger
                 emojiSequencesPath = "emoji-sequences/bb-9e/bb-9e-alpha"
             });
 
-            d3.Add(ExclusivseType.EXCLUSIVE_ITEM_5, new ExclusiveData()
+            exclusivesByType.Add(ExclusivseType.EXCLUSIVE_ITEM_5, new ExclusiveData()
             {
                 iconName = ExclusivseType.EXCLUSIVE_ITEM_5,
                 isVideo = true,
@@ -934,7 +934,7 @@ namespace Trigger
                 numToUnlock = 10
             });
 
-            d3.Add(ExclusivseType.EXCLUSIVE_ITEM_2, new ExclusiveData()
+            exclusivesByType.Add(ExclusivseType.EXCLUSIVE_ITEM_2, new ExclusiveData()
             {
                 iconName = ExclusivseType.EXCLUSIVE_ITEM_2,
                 isVideo = false,
@@ -945,7 +945,7 @@ namespace Trigger
                 emojiSequencesPath = "emoji-sequences/porg/porg-alpha"
             });
 
-            d3.Add(ExclusivseType.EXCLUSIVE_ITEM_6, new ExclusiveData()
+            exclusivesByType.Add(ExclusivseType.EXCLUSIVE_ITEM_6, new ExclusiveData()
             {
                 iconName = ExclusivseType.EXCLUSIVE_ITEM_6,
                 isVideo = true,
@@ -954,7 +954,7 @@ namespace Trigger
                 numToUnlock = 15
             });
 
-            d3.Add(ExclusivseType.EXCLUSIVE_ITEM_3, new ExclusiveData()
+            exclusivesByType.Add(ExclusivseType.EXCLUSIVE_ITEM_3, new ExclusiveData()
             {
                 iconName = ExclusivseType.EXCLUSIVE_ITEM_3,
                 isVideo = false,
@@ -966,7 +966,7 @@ namespace Trigger
             });
             // Only the six assignments above populate the table. EXCLUSIVE_ITEM_x values missing
             // from it make GetExclusiveByName return null.
-            _exclusives = d3;
+            _exclusives = exclusivesByType;
         }
         #endregion
 

@@ -71,8 +71,8 @@ namespace Trigger
         {
             // eulerAngles.x is in 0..360, so it is mapped to -180..180. For example, 350 becomes
             // -10. Negative values mean tilted up.
-            float yawOffset = transform.eulerAngles.x > 180f ? transform.eulerAngles.x - 360f : transform.eulerAngles.x;
-            return yawOffset;
+            float pitch = transform.eulerAngles.x > 180f ? transform.eulerAngles.x - 360f : transform.eulerAngles.x;
+            return pitch;
         }
 
         public void UpdateRotation()

@@ -19,9 +19,9 @@ namespace Trigger
         /// </summary>
         void Update()
         {
-            var direction = Camera.main.transform.position;
-            direction.y = transform.position.y;
-            transform.LookAt(direction, Vector3.up);
+            var lookTarget = Camera.main.transform.position;
+            lookTarget.y = transform.position.y;
+            transform.LookAt(lookTarget, Vector3.up);
         }
     }
 }

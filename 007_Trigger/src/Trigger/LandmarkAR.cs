@@ -25,7 +25,7 @@ namespace Trigger
 		
 		
 		private GameObject _camera;
-		private static int CurrentTime
+		private static int CurrentHour
 		{
 			get
 			{
@@ -60,7 +60,7 @@ namespace Trigger
 			}
 
 			// It counts as night from 19 through 6. For example, 6 is night and 7 is day.
-			_animator.SetBool(TimeParam, (CurrentTime <= EarlyNight || CurrentTime >= LateNight));
+			_animator.SetBool(TimeParam, (CurrentHour <= EarlyNight || CurrentHour >= LateNight));
 			_animator.SetTrigger(string.Format(DisplayParam, location.display));
 			
 			StartCoroutine(Play());

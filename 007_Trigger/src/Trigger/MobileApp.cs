@@ -121,10 +121,10 @@ namespace Trigger
 
 				targetBehaviour.transform.SetParent(this.TargetGroup, false);
 
-				ARTarget targetTarget = targetBehaviour.gameObject.AddComponent<ARTarget>();
-				targetTarget.TrackingFound += PosterTarget_TrackingFound;
-				targetTarget.TrackingLost += PosterTarget_TrackingLost;
-				targetTarget.StartExtendedTracking();
+				ARTarget arTarget = targetBehaviour.gameObject.AddComponent<ARTarget>();
+				arTarget.TrackingFound += PosterTarget_TrackingFound;
+				arTarget.TrackingLost += PosterTarget_TrackingLost;
+				arTarget.StartExtendedTracking();
 			}
 
             // Without a CyteraLoader, the bundled launch_config stands in for the host's startup

@@ -789,14 +789,14 @@ namespace Trigger
         protected void Update()
 		{
 			var animator = GetComponent<Animator>();
-			bool disableTouches = animator.GetCurrentAnimatorStateInfo(0).IsName("app-scan");
-			bool enableModeButtons = animator.GetCurrentAnimatorStateInfo(0).IsName("app-view");
+			bool isScan = animator.GetCurrentAnimatorStateInfo(0).IsName("app-scan");
+			bool isView = animator.GetCurrentAnimatorStateInfo(0).IsName("app-view");
 
 			if (!_enableFlash)
 			{
 				// The torch stays lit only in video mode, on the character view, with the torch
 				// toggled on. This turns it off everywhere else.
-				Service<CameraService>.I.TorchMode = enableModeButtons && ModeIndex == VideoMode && UseTorch;
+				Service<CameraService>.I.TorchMode = isView && ModeIndex == VideoMode && UseTorch;
 			}
 
 			_trackingSuppress -= Time.deltaTime;
@@ -804,7 +804,7 @@ namespace Trigger
 
 			// After tracking is lost, the 5 s countdown runs only on the scan screen. When it runs
 			// out, the selected character is cleared and any recording stops.
-			if (disableTouches && _trackingTimeout > 0.0f)
+			if (isScan && _trackingTimeout > 0.0f)
 			{
 				_trackingTimeout -= Time.deltaTime;
 
@@ -828,7 +828,7 @@ namespace Trigger
 			{
 				if (CharacterViews[i] != null)
 				{
-					CharacterViews[i].Hidden = !(enableModeButtons && i == CharacterIndex - 1);
+					CharacterViews[i].Hidden = !(isView && i == CharacterIndex - 1);
 				}
 			}
 
@@ -856,9 +856,9 @@ namespace Trigger
         /// Re-parents the named trackable under TargetGroup and adds tracking callbacks. Unknown
         /// names are ignored without an error, and either callback may be null.
         /// </summary>
-        private void InitTarget(string Upc, System.Action OnTrackingFound, System.Action OnTrackingLost)
+        private void InitTarget(string targetName, System.Action OnTrackingFound, System.Action OnTrackingLost)
         {
-            var targetBehavior = Service<TrackerService>.I.GetTrackableBehaviour(Upc);
+            var targetBehavior = Service<TrackerService>.I.GetTrackableBehaviour(targetName);
             if (targetBehavior != null)
             {
 

@@ -259,11 +259,11 @@ namespace Trigger
         {
             // Defaults to NEUTRAL when nothing is saved; a stored name that is not a Side member
             // makes Enum.Parse throw.
-            var strSidePrefs = PlayerPrefs.GetString(type + "_SideChosenLast", QuizService.Side.NEUTRAL.ToString());
-            var sideSidePrefs =
-                (QuizService.Side) System.Enum.Parse(typeof(QuizService.Side), strSidePrefs);
+            var lastSideName = PlayerPrefs.GetString(type + "_SideChosenLast", QuizService.Side.NEUTRAL.ToString());
+            var lastSide =
+                (QuizService.Side) System.Enum.Parse(typeof(QuizService.Side), lastSideName);
 
-            return sideSidePrefs == side;
+            return lastSide == side;
         }
 
         public static void SetLastSideChosenForSection(ProductType type, QuizService.Side side)

@@ -108,27 +108,27 @@ namespace Trigger
 		public void InitializeBySkippedQuiz(ProductType type)
 		{
 			// If neither side has been stored for this product, both groups end up hidden.
-			bool lightTexture = ProductData.IsLastSideChosenForSection(type, QuizService.Side.LIGHT);
-			bool darkTexture = ProductData.IsLastSideChosenForSection(type, QuizService.Side.DARK);
+			bool isLightSide = ProductData.IsLastSideChosenForSection(type, QuizService.Side.LIGHT);
+			bool isDarkSide = ProductData.IsLastSideChosenForSection(type, QuizService.Side.DARK);
 			
-			EnableLightSide(lightTexture);
-			EnableDarkSide(darkTexture);
+			EnableLightSide(isLightSide);
+			EnableDarkSide(isDarkSide);
 			
 			_currentProductType = type;
 		}
 
 		public void InitializeTextures(Texture2D viewPhoto)
 		{
-			bool lightTexture = ProductData.IsLastSideChosenForSection(_currentProductType, QuizService.Side.LIGHT);
-			bool darkTexture = ProductData.IsLastSideChosenForSection(_currentProductType, QuizService.Side.DARK);
+			bool isLightSide = ProductData.IsLastSideChosenForSection(_currentProductType, QuizService.Side.LIGHT);
+			bool isDarkSide = ProductData.IsLastSideChosenForSection(_currentProductType, QuizService.Side.DARK);
 
 			// When no light side is stored, the photo is handed to dark, because TakePhoto is
 			// passed DARK anyway.
-			if (lightTexture)
+			if (isLightSide)
 			{
 				_lightViewPhoto.texture = viewPhoto;
 			}
-			else if (darkTexture)
+			else if (isDarkSide)
 			{
 				_darkViewPhoto.texture = viewPhoto;
 			}
@@ -137,7 +137,7 @@ namespace Trigger
 			// callback.
 			EnableObjects(true);
 
-			TakePhoto(lightTexture ? QuizService.Side.LIGHT : QuizService.Side.DARK);
+			TakePhoto(isLightSide ? QuizService.Side.LIGHT : QuizService.Side.DARK);
 		}
 
 		private void TakePhoto(QuizService.Side side)

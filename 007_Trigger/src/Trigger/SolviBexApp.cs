@@ -743,9 +743,9 @@ namespace Trigger {
 		/// "gifs/" folder is removed from the target file name.
 		/// </summary>
 		private string GetPersistentGifUrl(string gifUrl) {
-			string p = gifUrl + ".bytes";
+			string assetName = gifUrl + ".bytes";
 			string filePath = gifUrl.Replace("gifs/", string.Empty);
-			string path = Service<LoaderService>.I.SaveFromBundle(p, "solvibex_assets", filePath);
+			string path = Service<LoaderService>.I.SaveFromBundle(assetName, "solvibex_assets", filePath);
 			return path;
 		    }
 		public void ButtonEvent_CopyGif(string gifUrl)
@@ -754,12 +754,12 @@ namespace Trigger {
 
 		private void ButtonEvent_SaveGif(string gifUrl)
 		{
-			string p = GetPersistentGifUrl(gifUrl);
+			string gifPath = GetPersistentGifUrl(gifUrl);
 
-			NativeShare.InsertImage(p, "gif");
+			NativeShare.InsertImage(gifPath, "gif");
 
 			DoToast(ToastType.Saved);
-			Debug.Log("copied gif to clipboard: " + p);
+			Debug.Log("copied gif to clipboard: " + gifPath);
 		}
 
 		public void ButtonEvent_SharePhoto() {
@@ -951,7 +951,7 @@ namespace Trigger {
 		protected void Update() {
 			_isAppInScan = _animator.GetCurrentAnimatorStateInfo(0).IsName("app-scan");
 
-			bool _isAppInView = _animator.GetCurrentAnimatorStateInfo(0).IsName("app-view");
+			bool isAppInView = _animator.GetCurrentAnimatorStateInfo(0).IsName("app-view");
 
 			if(Vuforia.VuforiaRuntime.Instance.HasInitialized) {
 				// Vuforia runs only in the scan and target-tracked states and the transitions
@@ -962,7 +962,7 @@ namespace Trigger {
 			// While the photo flash is running the torch is left alone. Otherwise it is on only in
 			// the view state in video mode.
 			if(!_enableFlash) {
-				Service<CameraService>.I.TorchMode = _isAppInView && ModeIndex == VideoMode;
+				Service<CameraService>.I.TorchMode = isAppInView && ModeIndex == VideoMode;
 			}
 
 			Service<TrackerService>.I.DoTrack = !IsLandmarkAR && !IsLandmarkARScanning && Vuforia.VuforiaBehaviour.Instance.enabled;

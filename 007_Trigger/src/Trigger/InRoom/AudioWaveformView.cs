@@ -79,16 +79,16 @@ namespace Trigger.InRoom
         float EvaluateWaveform(float t)
         {
             // Use a PerlinNoise function to create a smooth transition in the spectrum
-            float time = Mathf.PerlinNoise(t * Period, t * 1.61f);
+            float amplitude = Mathf.PerlinNoise(t * Period, t * 1.61f);
             
             // Scale the value and cap it to make sure it fits it's container
-            time = MinAmplitude + (time * (_currMaxAmplitude - MinAmplitude));
+            amplitude = MinAmplitude + (amplitude * (_currMaxAmplitude - MinAmplitude));
             // PerlinNoise can return slightly outside 0..1, so the result is clamped to the
             // current amplitude range.
-            time = Mathf.Clamp(time, MinAmplitude, _currMaxAmplitude);
+            amplitude = Mathf.Clamp(amplitude, MinAmplitude, _currMaxAmplitude);
 
             // Return the evaluated y position.
-            return time;
+            return amplitude;
         }
     }
 }

@@ -555,13 +555,13 @@ namespace Trigger.InRoom
 		/// <summary>
 		/// Uses the same triple layout and timing rules as SetCanvasGroupFlickerValue.
 		/// </summary>
-		private IEnumerator SetMaterialFlickerValue(MaterialFlicker groupFlicker, params float[] values)
+		private IEnumerator SetMaterialFlickerValue(MaterialFlicker materialFlicker, params float[] values)
 		{
 			for(int i = 0; i < values.Length; i += 3)
 			{
 				yield return new WaitForSeconds(values[i]);
-				groupFlicker.Range = values[i + 1];
-				groupFlicker.TargetValue = values[i + 2];
+				materialFlicker.Range = values[i + 1];
+				materialFlicker.TargetValue = values[i + 2];
 			}
 		}
 

@@ -230,10 +230,10 @@ namespace Trigger.InRoom
             float textHeight = MessageText.preferredHeight;
             float textPos = MessageText.rectTransform.anchoredPosition.y;
 
-            const float pastPercentage = 40;
+            const float bottomTolerance = 40;
 
             if (textHeight > containerHeight	
-                && textPos >= (textHeight - containerHeight - pastPercentage))
+                && textPos >= (textHeight - containerHeight - bottomTolerance))
             {
                 _scrollTowardsGoal = true;
             }

@@ -38,9 +38,9 @@ namespace Trigger.InRoom
 
             Store.WaypointsFound = _waypointsFound;
 
-            var q = Store.QuestsRead;
+            var questsRead = Store.QuestsRead;
             // Requires that Quests holds at least Store.QuestsRead entries.
-            for (int i = 0; i < q; i++)
+            for (int i = 0; i < questsRead; i++)
             {
                 Quests[i].Discovered = true;
             }

@@ -140,7 +140,7 @@ namespace Trigger.Service
                 yield return null;
             }
 
-            string dataSetName = string.Empty, targetName = string.Empty, targetSize = string.Empty;
+            string targetObjectName = string.Empty, targetHeightText = string.Empty, targetSize = string.Empty;
             string[] targetSizes = null;
             bool isSpeclesTarget = false;
             float targetWidth = 0, scale = 0, targetHeight = 0;
@@ -148,29 +148,29 @@ namespace Trigger.Service
             // Configure image targets based on their data set metadata
             for (int i = 0; i < _imageTargets.Length; i++)
             {
-                dataSetName = _imageTargets[i].name;
+                targetObjectName = _imageTargets[i].name;
 
                 // Get the character target name and speckless flag based on the ImageTargetBehaviour's name
-                string tName = dataSetName.Substring(dataSetName.IndexOf('_') + 1);
+                string tName = targetObjectName.Substring(targetObjectName.IndexOf('_') + 1);
                 tName = tName.Substring(0, tName.IndexOf('_')).ToUpper();
-                isSpeclesTarget = dataSetName.ToUpper().Contains("SPECKLES");
+                isSpeclesTarget = targetObjectName.ToUpper().Contains("SPECKLES");
 
                 // Search for the target size based on the ImageTargetBehaviour's name
-                targetSize = dataSetName.Substring(0, dataSetName.LastIndexOf('_'));
+                targetSize = targetObjectName.Substring(0, targetObjectName.LastIndexOf('_'));
                 targetSize = targetSize.Substring(targetSize.LastIndexOf('_') + 1);
 
                 targetSizes = targetSize.Split('x');
 
                 // The final underscore-separated part is read as the height, again with '-' in
                 // place of the decimal point.
-                targetName = dataSetName.Substring(dataSetName.LastIndexOf('_') + 1);
-                targetName = targetName.Replace('-', '.');
+                targetHeightText = targetObjectName.Substring(targetObjectName.LastIndexOf('_') + 1);
+                targetHeightText = targetHeightText.Replace('-', '.');
 
                 // float.Parse uses the invariant culture and throws on a badly formed name, which
                 // stops this setup coroutine.
                 targetWidth = float.Parse(targetSizes[0].Replace('-', '.'), CultureInfo.InvariantCulture);
                 scale = float.Parse(targetSizes[1], CultureInfo.InvariantCulture);
-                targetHeight = float.Parse(targetName, CultureInfo.InvariantCulture);
+                targetHeight = float.Parse(targetHeightText, CultureInfo.InvariantCulture);
                 TrackableSpeckles speckle = _imageTargets[i].gameObject.AddComponent<TrackableSpeckles>();
                 speckle.isSpeclesTarget = isSpeclesTarget;
                 speckle.characterName = CollectibleData.GetTargetPosterNameByDataSetTargetName(tName);

@@ -160,7 +160,7 @@ namespace Trigger.Service
 		/// <summary>
 		/// Equal to π/180; converts degrees to radians.
 		/// </summary>
-		private const double DirectionalConstant = 0.017453292519943295;
+		private const double DegreesToRadians = 0.017453292519943295;
 		/// <summary>
 		/// Half of SemiMajorAxis, so y = a·atanh(sin φ), the Mercator northing. At ±90° latitude
 		/// the log argument is 0 or infinite.
@@ -169,9 +169,9 @@ namespace Trigger.Service
 
 		private Point2D ToWebMercator(Gps gps)
 		{
-			var x = SemiMajorAxis * (gps.Longitude * DirectionalConstant);
+			var x = SemiMajorAxis * (gps.Longitude * DegreesToRadians);
 
-			var latitudeInRadians = gps.Latitude * DirectionalConstant;
+			var latitudeInRadians = gps.Latitude * DegreesToRadians;
 
 			var y = NorthingConstant * System.Math.Log((1.0 + System.Math.Sin(latitudeInRadians)) / (1.0 - System.Math.Sin(latitudeInRadians)));
 		 
@@ -227,14 +227,14 @@ namespace Trigger.Service
 		public static double Distance(double lat1, double long1, double lat2, double long2) {
 			double R = 6371; // Radius of the earth in km
 
-			var dLat = Mathf.Deg2Rad * (lat1);
-			var dLong = Mathf.Deg2Rad * (long1);
-			var dLat2 = Mathf.Deg2Rad * (lat2);
-			var dLong2 = Mathf.Deg2Rad * (long2);
+			var lat1Rad = Mathf.Deg2Rad * (lat1);
+			var long1Rad = Mathf.Deg2Rad * (long1);
+			var lat2Rad = Mathf.Deg2Rad * (lat2);
+			var long2Rad = Mathf.Deg2Rad * (long2);
 
 			var c =
-				System.Math.Sin(dLat) * System.Math.Sin(dLat2) +
-				System.Math.Cos(dLat) * System.Math.Cos(dLat2) * System.Math.Cos(dLong - dLong2);
+				System.Math.Sin(lat1Rad) * System.Math.Sin(lat2Rad) +
+				System.Math.Cos(lat1Rad) * System.Math.Cos(lat2Rad) * System.Math.Cos(long1Rad - long2Rad);
 
 			var a = System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, c)));
 

@@ -232,10 +232,10 @@ namespace Trigger.Service
 
         public string GetSavedLocation( string filename )
         {
-            // Despite its name, this holds the platform separator. Both slash kinds are rewritten
-            // to it, so "sub\\a.txt" on a '/' platform ends as ".../sub/a.txt".
-            char forwardSlash = Path.DirectorySeparatorChar;
-            string slash = forwardSlash.ToString();
+            // The platform separator. Both slash kinds are rewritten to it, so "sub\\a.txt" on a
+            // '/' platform ends as ".../sub/a.txt".
+            char separator = Path.DirectorySeparatorChar;
+            string slash = separator.ToString();
 
             string path = Application.persistentDataPath + slash + filename;
             path = path.Replace( "/", slash );

@@ -116,9 +116,9 @@ namespace Trigger.View {
                     GetComponent<RawImage>().texture = videoTexture;
                     var nativeTexturePtr = videoTexture.GetNativeTexturePtr();
                     _videoPlayer.SetVideoTextureID(nativeTexturePtr);
-                    // Video plays muted.
-                    const float volume = 0.0f;
-                    if (!_videoPlayer.Load(_path, volume)) {
+                    // The video loads from its start.
+                    const float seekPosition = 0.0f;
+                    if (!_videoPlayer.Load(_path, seekPosition)) {
                         Debug.LogError("VideoView: could not load video for playback on texture");
                         Reset ();
                         return;
