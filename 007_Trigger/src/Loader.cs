@@ -21,7 +21,7 @@ public class Loader : MonoBehaviour
     {
         // Loads synchronously, but the callback is held back until the 2.5 second loading
         // animation ends.
-        _resourceObj = (UnityEngine.Object)LoaderService.I.LoadFromBundle<T>(ResourcePath, "solvibex_assets");
+        _resourceObj = LoaderService.I.LoadFromBundle<T>(ResourcePath, "solvibex_assets");
         _onComplete = onComplete;
         StartCoroutine(OnDisableAnim());
     }

@@ -145,8 +145,7 @@ namespace Trigger {
                     // 0. Each frame also picks a random scale between DistortRange*Coherence and
                     // DistortRange, so a Coherence near 1 gives a steady glitch. For example,
                     // range 0.1 with coherence 0.5 gives 0.05 to 0.1 at the peak.
-                    float distort = Mathf.Sin(t * Mathf.PI) * Random.Range(DistortRange*Coherence, DistortRange); 
-                    panelInfo.DistortAmount = distort;
+                    panelInfo.DistortAmount = Mathf.Sin(t * Mathf.PI) * Random.Range(DistortRange*Coherence, DistortRange); 
                     yield return null;
                 }
                 t = 0f;

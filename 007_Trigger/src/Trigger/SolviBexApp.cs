@@ -745,8 +745,7 @@ namespace Trigger {
 		private string GetPersistentGifUrl(string gifUrl) {
 			string assetName = gifUrl + ".bytes";
 			string filePath = gifUrl.Replace("gifs/", string.Empty);
-			string path = Service<LoaderService>.I.SaveFromBundle(assetName, "solvibex_assets", filePath);
-			return path;
+			return Service<LoaderService>.I.SaveFromBundle(assetName, "solvibex_assets", filePath);
 		    }
 		public void ButtonEvent_CopyGif(string gifUrl)
 		{
@@ -1045,7 +1044,7 @@ namespace Trigger {
 			var trackableBehaviour = Service<TrackerService>.I.GetTrackableBehaviour(targetName);
 			if(trackableBehaviour != null) {
 				trackableBehaviour.transform.SetParent(TargetGroup, false);
-				ARTarget Target = trackableBehaviour.gameObject.AddComponent<ARTarget>() as ARTarget;
+				ARTarget Target = trackableBehaviour.gameObject.AddComponent<ARTarget>();
 				if(OnTrackingFound != null) {
 					Target.TrackingFound += OnTrackingFound;
 				}

@@ -74,8 +74,7 @@ namespace Trigger
             // Ray parameter for reaching intersectZ. A ray parallel to that plane (direction.z =
             // 0) gives an infinite or NaN point.
             var rayT = (intersectZ - ray.origin.z) / ray.direction.z;
-            var point = ray.origin + ray.direction * rayT;
-            return point;
+            return ray.origin + ray.direction * rayT;
         }
 
         public static void InterlacedBlit(RenderTexture src, Material mat, Vector2 corner, Vector2 size, bool flip, Vector3[] uv2)

@@ -231,8 +231,7 @@ namespace Trigger.Dalradex {
                 // then skipped.
                 if(source == null) { yield break; }
                 t += Time.deltaTime;
-                var volume = Mathf.Lerp(from, to, t / fadeTime);
-                source.volume = volume;
+                source.volume = Mathf.Lerp(from, to, t / fadeTime);
             }
             // Volume is snapped to the end value because the last step can overshoot or fall short
             // of the exact target.

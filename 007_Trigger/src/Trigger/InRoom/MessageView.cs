@@ -225,7 +225,6 @@ namespace Trigger.InRoom
         /// </summary>
         private void DragEnded()
         {
-            Rect containerSize = MessageContainer.rect;
             float containerHeight = MessageContainer.rect.height;
             float textHeight = MessageText.preferredHeight;
             float textPos = MessageText.rectTransform.anchoredPosition.y;
