@@ -166,7 +166,7 @@ namespace Trigger
 		void PosterTarget_TrackingLost()
 		{
 			_tracking = false;
-			_trackingTimeout = 5;
+			_trackingTimeout = Config.TrackingTimeout;
 			_trackingSuppress = 0;
 			CyteraEvent("Tracking_Lost");
 
@@ -230,7 +230,7 @@ namespace Trigger
 			{
 				// In the select state, Back does not trigger DoBack. It only keeps IsTracking
 				// false for 2 s while Update counts the time down.
-				_trackingSuppress = 2f;	// ignore tracking events for a couple seconds
+				_trackingSuppress = Config.TrackingSuppress;	// ignore tracking events for a couple seconds
 				return;
 			}
 
@@ -347,7 +347,7 @@ namespace Trigger
 				{
 					// Clips shorter than one second are discarded. The animator goes back to hold,
 					// and a new session replaces the one just ended.
-					if (videoLength >= 1.0f)
+					if (videoLength >= Config.CaptureVideoMinLength)
 					{
 						VideoView.Load(Config.CaptureVideoPath);
 
@@ -417,7 +417,7 @@ namespace Trigger
 				// output Play, but PlayAction takes care of event
 				IsPlay = true;
 				// Video mode passes 1.5 to PlayAction; photo mode passes 0.
-				float length = (ModeIndex == VideoMode ? 1.5f : 0);
+				float length = (ModeIndex == VideoMode ? Config.CaptureVideoActionDelay : 0);
 				CharacterViews[CharacterIndex - 1].PlayAction(length);
 				CyteraEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
 			}
@@ -440,7 +440,7 @@ namespace Trigger
 			if (CharacterViews[CharacterIndex - 1].Idle)
 			{
 				IsPlay = true;
-				float length = (ModeIndex == VideoMode ? 1.5f : 0);
+				float length = (ModeIndex == VideoMode ? Config.CaptureVideoActionDelay : 0);
 				CharacterViews[CharacterIndex - 1].PlayAction(length);
 				CyteraEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
 			}
@@ -694,9 +694,9 @@ namespace Trigger
 					float videoLength = VideoCamera.SessionLength;
 					// Recording is capped at 15 s. The trackbar shows the fraction used, so 7.5 s
 					// gives 0.5.
-					if (videoLength < 15f)
+					if (videoLength < Config.CaptureVideoMaxLength)
 					{
-						CaptureTrackbarView.SetPosition(videoLength / 15f);
+						CaptureTrackbarView.SetPosition(videoLength / Config.CaptureVideoMaxLength);
 					}
 					else
 					{

@@ -209,7 +209,7 @@ namespace Trigger
         private void PosterTarget_TrackingLost()
         {
             _tracking = false;
-            _trackingTimeout = 5.0f;
+            _trackingTimeout = Config.TrackingTimeout;
             _trackingSuppress = 0.0f;
             SceneLauncher.CyteraEvent("Tracking_Lost");
             if (gameObject.activeSelf)
@@ -278,7 +278,7 @@ namespace Trigger
 			{
 				// On the selection screen Back does not navigate. It hides tracking for 2 seconds
 				// so the view drops back to scanning.
-				_trackingSuppress = 2.0f;
+				_trackingSuppress = Config.TrackingSuppress;
 				return;
 			}
 
@@ -408,7 +408,7 @@ namespace Trigger
 				{
 					// Clips shorter than 1 second are thrown away. The session is reopened so the
 					// user can record again.
-					if (videoLength >= 1.0f)
+					if (videoLength >= Config.CaptureVideoMinLength)
 					{
 						VideoView.Load(Config.CaptureVideoPlaybackPath);
 						DoShare();
@@ -482,7 +482,7 @@ namespace Trigger
 				IsPlay = true;
 				// In video mode the action starts 1.5 s later, which leaves time to start
 				// recording first.
-				CharacterViews[CharacterIndex - 1].PlayAction(ModeIndex == VideoMode ? 1.5f : 0.0f);
+				CharacterViews[CharacterIndex - 1].PlayAction(ModeIndex == VideoMode ? Config.CaptureVideoActionDelay : 0.0f);
 				SceneLauncher.CyteraEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
 			}
 			else if (IsPlay)
@@ -504,7 +504,7 @@ namespace Trigger
 			if (CharacterViews[CharacterIndex - 1].Idle)
 			{
 				IsPlay = true;
-				CharacterViews[CharacterIndex - 1].PlayAction(ModeIndex == VideoMode ? 1.5f : 0.0f);
+				CharacterViews[CharacterIndex - 1].PlayAction(ModeIndex == VideoMode ? Config.CaptureVideoActionDelay : 0.0f);
 				SceneLauncher.CyteraEvent("Character_Animate", CharacterIndex, CharacterViews[CharacterIndex - 1].ActionIndex);
 			}
 		}
@@ -755,9 +755,9 @@ namespace Trigger
 			{
 				if (IsCapture)
 				{
-					if (VideoCamera.SessionLength < 15.0f)
+					if (VideoCamera.SessionLength < Config.CaptureVideoMaxLength)
 					{
-						CaptureTrackbarView.SetPosition(VideoCamera.SessionLength / 15.0f);
+						CaptureTrackbarView.SetPosition(VideoCamera.SessionLength / Config.CaptureVideoMaxLength);
 					}
 					else
 					{

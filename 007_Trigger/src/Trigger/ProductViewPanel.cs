@@ -15,7 +15,7 @@ namespace Trigger
         [SerializeField] private List<GameObject> _logos;
 
         /// <summary>
-        /// These constants match the literals used below.
+        /// Scale factors for the product sprite, and the heights the product image is raised by.
         /// </summary>
         private const float GoGurtHeight32 = 175f;
         private const float GoGurtBigHeight = 80f;
@@ -50,37 +50,37 @@ namespace Trigger
                 if (item == ProductItem.GOGURT_10)
                 {
                     // GOGURT_10 is doubled in size; for example, a 100x200 sprite becomes 200x400.
-                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * 2.0f);
-                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * 2.0f);
+                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * GogurtScaleFactor);
+                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * GogurtScaleFactor);
                 }
                 else
                 {
-                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * 1.25f);
-                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * 1.25f);
+                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * ScaleFactor);
+                    _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * ScaleFactor);
                 }
 
                 // Compares enum order, so GOGURT_04 to GOGURT_09 are raised by 80, GOGURT_10 by
                 // 175 and the first three by 52.
                 if (item > ProductItem.GOGURT_03)
                     if (item == ProductItem.GOGURT_10)
-                        _productImage.transform.localPosition = Vector3.up * 175.0f;
+                        _productImage.transform.localPosition = Vector3.up * GoGurtHeight32;
                     else
-                        _productImage.transform.localPosition = Vector3.up * 80.0f;
+                        _productImage.transform.localPosition = Vector3.up * GoGurtBigHeight;
                 else
-                    _productImage.transform.localPosition = Vector3.up * 52.0f;
+                    _productImage.transform.localPosition = Vector3.up * GoGurtHeight;
             }
             else if (type == ProductType.CEREAL)
             {
-                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * 1.25f);
-                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * 1.25f);
-                _productImage.transform.localPosition = Vector3.up * 185.0f;
+                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * ScaleFactor);
+                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * ScaleFactor);
+                _productImage.transform.localPosition = Vector3.up * CerealHeight;
             }
             else
             {
                 // CHEX_MIX and any other type fall into this branch.
-                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * 1.25f);
-                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * 1.25f);
-                _productImage.transform.localPosition = Vector3.up * 192.0f;
+                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _productImage.sprite.rect.width * ScaleFactor);
+                _productImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _productImage.sprite.rect.height * ScaleFactor);
+                _productImage.transform.localPosition = Vector3.up * ChexmixHeight;
             }
 
             // This is reported each time the panel is shown.

@@ -579,7 +579,7 @@ namespace Trigger {
 					Debug.Log("Capture Finished!!!!");
 					// Clips under one second are dropped and a fresh session is prepared instead
 					// of showing the replay.
-					if(videoLength >= 1) {
+					if(videoLength >= Config.CaptureVideoMinLength) {
 						VideoView.Load(Config.CaptureVideoPlaybackPath);
 						IsReplay = true;
 						if(!string.IsNullOrEmpty(_targetPanel.CurrentCharacter)) {
@@ -914,8 +914,8 @@ namespace Trigger {
 				if(IsCapture) {
 					// A recording is capped at 15 s; the trackbar shows the fraction used, for
 					// example 6 s gives 0.4.
-					if(VideoCamera.SessionLength < 15f) {
-						CaptureTrackbarView.SetPosition(VideoCamera.SessionLength / 15f);
+					if(VideoCamera.SessionLength < Config.CaptureVideoMaxLength) {
+						CaptureTrackbarView.SetPosition(VideoCamera.SessionLength / Config.CaptureVideoMaxLength);
 					} else {
 						ButtonEvent_StopCaptureVideo();
 					}
@@ -989,10 +989,10 @@ namespace Trigger {
 				} else if(_videoTimer > 0f && IsCapture) {
 					_videoTimer += Time.deltaTime;
 
-					_targetPanel.UpdateFillerVideoImage(_videoTimer / 15);
+					_targetPanel.UpdateFillerVideoImage(_videoTimer / Config.CaptureVideoMaxLength);
 				}
 
-				if(_videoTimer >= 15) {
+				if(_videoTimer >= Config.CaptureVideoMaxLength) {
 					ButtonEvent_StopCaptureVideo();
 					_isPhotoVideoBtnDown = false;
 				}

@@ -48,10 +48,10 @@ namespace Trigger
             Rect src = new Rect();
             // Converts pixels in the 750x1334 reference layout to the 0..1 space of GL.LoadOrtho;
             // a width of 917 gives 917/750 ≈ 1.22, so the quad runs past the right edge.
-            src.x = _watermarkPhotoRect.x / 750;
-            src.y = _watermarkPhotoRect.y / 1334;
-            src.width = _watermarkPhotoRect.width / 750;
-            src.height = _watermarkPhotoRect.height / 1334;
+            src.x = _watermarkPhotoRect.x / Config.ReferenceWidth;
+            src.y = _watermarkPhotoRect.y / Config.ReferenceHeight;
+            src.width = _watermarkPhotoRect.width / Config.ReferenceWidth;
+            src.height = _watermarkPhotoRect.height / Config.ReferenceHeight;
 
             SafeBlit(_instance._photoTexture, _instance._alphaMat, src);
         }
@@ -80,10 +80,10 @@ namespace Trigger
             }
 
             Rect src = new Rect();
-            src.x = _watermarkVideoRect.x / 750;
-            src.y = _watermarkVideoRect.y / 1334;
-            src.width = _watermarkVideoRect.width / 750;
-            src.height = _watermarkVideoRect.height / 1334;
+            src.x = _watermarkVideoRect.x / Config.ReferenceWidth;
+            src.y = _watermarkVideoRect.y / Config.ReferenceHeight;
+            src.width = _watermarkVideoRect.width / Config.ReferenceWidth;
+            src.height = _watermarkVideoRect.height / Config.ReferenceHeight;
 
 
             SafeBlit(_instance._videoTexture, _instance._alphaMat, src);

@@ -96,7 +96,7 @@ namespace Trigger.Native
                 return;
             }
 
-            byte[] bytes = texture.EncodeToJPG(100);
+            byte[] bytes = texture.EncodeToJPG(Config.SharePhotoQuality);
             using(var nativeShare = new AndroidJavaClass(ClassName))
             {
                 nativeShare.CallStatic("sharePhoto", bytes, caption);

@@ -55,7 +55,7 @@ namespace Trigger.Service
 
 				// Rounds to 3 decimals, about 111 m of latitude, so small GPS jitter does not move
 				// the scene.
-				if (ReduceGpsAccuracy) Origin.Reduce(3);
+				if (ReduceGpsAccuracy) Origin.Reduce(GpsAccuracy);
 			}
 		}
 
@@ -93,7 +93,7 @@ namespace Trigger.Service
 				Debug.Log("Setting GPS origin to debug GPS ...");
 				Origin = Gps.Parse(PlayerPrefs.GetString(DebugGpsKey));
 
-				if (ReduceGpsAccuracy) Origin.Reduce(3);
+				if (ReduceGpsAccuracy) Origin.Reduce(GpsAccuracy);
 				
 				return;
 			}
@@ -102,7 +102,7 @@ namespace Trigger.Service
 			{
 				Origin = DefaultGps;
 
-				if (ReduceGpsAccuracy) Origin.Reduce(3);
+				if (ReduceGpsAccuracy) Origin.Reduce(GpsAccuracy);
 
 				Debug.LogWarning("User did not give access to use device location!");
 				return;
