@@ -44,13 +44,12 @@ namespace JediTrainer
 			updateOpacity();
 		}
 
-		public void SetShieldOpacity(float op) {
-			float amount = (float) op;
+		public void SetShieldOpacity(float opacity) {
 			shieldObject.GetComponent<Renderer>().material.color =  new Color(
 				shieldObject.GetComponent<Renderer>().material.color.r,
 				shieldObject.GetComponent<Renderer>().material.color.g,
 				shieldObject.GetComponent<Renderer>().material.color.b,
-			amount);
+			opacity);
 		}
 
 		public void LowerBlastShield() {

@@ -77,9 +77,9 @@ namespace JediTrainer
 			if (gController) {
 				// A gyro velocity of 100 or more saturates at 1. Below 0.02 the glow keeps its
 				// last value. For example, velocity 50 gives 0.5 and sets a glow of 0.4804.
-				float test = Mathf.Min(gController.velocity / 100, 1);
-				if (test > 0.02f) {
-				   glowOverlay.setGlowVal(test - 0.0196f);
+				float glow = Mathf.Min(gController.velocity / 100, 1);
+				if (glow > 0.02f) {
+				   glowOverlay.setGlowVal(glow - 0.0196f);
 				}
 			}
 		}

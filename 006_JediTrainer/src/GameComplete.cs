@@ -27,16 +27,16 @@ namespace JediTrainer
 
 		private void setImageFromObject(UnityEngine.Object obj)
 		{
-			Sprite tex = null;
+			Sprite sprite = null;
 
 			if (obj != null)
 			{
-				tex = obj as Sprite;
+				sprite = obj as Sprite;
 			}
 
-			if (tex != null)
+			if (sprite != null)
 			{
-				fullScreenImage.sprite = tex;
+				fullScreenImage.sprite = sprite;
 				Debug.Log("IMAGE: " + fullScreenImage + " : ");
 				Debug.Log("SPRITE: " + fullScreenImage.sprite);
 			}
@@ -106,7 +106,7 @@ namespace JediTrainer
 			float amountCutoffY = 0.5f-(scaleInW*0.5f);
 			float remY = 0.5f + (scaleInW*0.5f);
 
-			float QQQ = 0;
+			float panOffsetX = 0;
 
 			// The picture only pans when it is wider than the screen. In the example above it can
 			// scroll 2.556 widths, and ref_point 0 shifts it right by 1.278 so its left edge meets
@@ -114,11 +114,11 @@ namespace JediTrainer
 			if (amountCutoffX <= 0 && remX >= 1)
 			{
 				float amountToScroll = remX-amountCutoffX-1;
-				QQQ = (0.5f-ref_point) * amountToScroll;
+				panOffsetX = (0.5f-ref_point) * amountToScroll;
 			}
 
-			fullScreenImage.rectTransform.anchorMin = new Vector2(QQQ+amountCutoffX, amountCutoffY);
-			fullScreenImage.rectTransform.anchorMax = new Vector2(QQQ+remX, remY);
+			fullScreenImage.rectTransform.anchorMin = new Vector2(panOffsetX+amountCutoffX, amountCutoffY);
+			fullScreenImage.rectTransform.anchorMax = new Vector2(panOffsetX+remX, remY);
 
 			// On Android the back button arrives as Escape and does the same as continue.
 			if (Input.GetKeyDown(KeyCode.Escape))

@@ -187,13 +187,13 @@ namespace JediTrainer
             //find 'next level' based on current attempt variables
             LevelProgress nextProgress = manager.nextProgressFromProgress(previousPhase, previousLevel);
 
-            int p1 = nextProgress.phase;
-            int l1 = nextProgress.level;
-            int s1 = nextProgress.starScore;
+            int nextPhase = nextProgress.phase;
+            int nextLevel = nextProgress.level;
+            int nextStars = nextProgress.starScore;
 
-            Debug.Log("PROGRESS: p" + previousPhase + "l" + previousLevel + "s" + previousScore + " => p" + p1 + "l" + l1 + "s" + s1 + " <<< ");
+            Debug.Log("PROGRESS: p" + previousPhase + "l" + previousLevel + "s" + previousScore + " => p" + nextPhase + "l" + nextLevel + "s" + nextStars + " <<< ");
             
-            AnalyticsController.logGameEndEvent(previousPhase, previousLevel, previousScore, p1, l1, s1, currentScore);
+            AnalyticsController.logGameEndEvent(previousPhase, previousLevel, previousScore, nextPhase, nextLevel, nextStars, currentScore);
 
             // Restarts the reveal from the first star; displayStar stops once currentStar reaches
             // starScore.

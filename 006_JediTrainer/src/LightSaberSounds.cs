@@ -26,24 +26,23 @@ namespace JediTrainer
 		public AudioSource oneOffSource;
 
 		public void PlayClip(int clip_id) {
-			var oneorSource = oneOffSource;
 			switch (clip_id) {
 				case SABER_DEFLECT:
 					// Picks a random deflect clip each time, which needs a non-empty deflects
 					// array.
 					int clipIndex = UnityEngine.Random.Range(0, deflects.Length);
-					oneorSource.clip = deflects[clipIndex];					
+					oneOffSource.clip = deflects[clipIndex];					
 					break;
 				case SABER_EXTEND:
-					oneorSource.clip = extend;
+					oneOffSource.clip = extend;
 				break;
 				case SABER_RETRACT:
-					oneorSource.clip = retract;
+					oneOffSource.clip = retract;
 				break;
 			}
 
 			// An unknown id replays whatever clip the shared source last held.
-			oneorSource.Play();
+			oneOffSource.Play();
 		}
 
 

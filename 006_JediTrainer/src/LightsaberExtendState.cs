@@ -29,10 +29,10 @@ namespace JediTrainer
 			Vector3 droidPos = manager.trainer.transform.position;
 			Vector3 camPos = Camera.main.transform.position;
 			// Keeps the droid's x and z but moves it to camera height, so it hovers at eye level.
-			Vector3 vfoPos = new Vector3 (droidPos.x, camPos.y, droidPos.z);
+			Vector3 eyeLevelPos = new Vector3 (droidPos.x, camPos.y, droidPos.z);
 			// Unsubscribe before SetState, because the state change destroys this component.
 			fxManager.lightsaberWieldAnim.OnAnimComplete -= HandleOnAnimComplete;
-			manager.trainer.StartCoroutine (manager.trainer.locomotion.MoveTo (vfoPos));
+			manager.trainer.StartCoroutine (manager.trainer.locomotion.MoveTo (eyeLevelPos));
 			manager.trainer.SetState<DroidFollow> ();
 			manager.SetState<PlayState> ();
 		}

@@ -56,10 +56,10 @@ namespace JediTrainer {
 			//don't bother for None
 			if(asset != THEME_ASSET.NONE)
 			{
-				Sprite spite = controller.GetSpriteAsset(asset);
-				GetComponent<Image>().sprite = spite;
-				sprite = spite;
-				Debug.Log(spite);
+				Sprite themeSprite = controller.GetSpriteAsset(asset);
+				GetComponent<Image>().sprite = themeSprite;
+				sprite = themeSprite;
+				Debug.Log(themeSprite);
 			}
 			
 			if(colorized == true)
