@@ -259,9 +259,9 @@ namespace ZallaNo
 
         public string getNewAbsoluteFilePath()
         {  
-            String relativeDirectory = this.getAbsoluteCacheDirectory();
+            String absoluteDirectory = this.getAbsoluteCacheDirectory();
             String filename = this.getNewFilename();
-            return relativeDirectory + "/" + ResourceDiskCache.cachePrefix + filename + ResourceDiskCache.cacheSuffix;
+            return absoluteDirectory + "/" + ResourceDiskCache.cachePrefix + filename + ResourceDiskCache.cacheSuffix;
         }
 
         // ---------- Internal Function that ensures the current cache directory
