@@ -196,18 +196,18 @@ namespace FeatureVR
             yield return new WaitForSeconds(1.0f);
 
             //try a JSON 
-            string eventName = "{ \"eventName\":\"RESOURCE_REQUEST\", \"contents\": { \"assetList\": [{ \"url\":\"http://images.example/uploads/2015/05/sample-kitty.jpg\" }] } }";
+            string message = "{ \"eventName\":\"RESOURCE_REQUEST\", \"contents\": { \"assetList\": [{ \"url\":\"http://images.example/uploads/2015/05/sample-kitty.jpg\" }] } }";
 
             // Sends hand-written JSON directly through the feature, bypassing ResourceManager and
             // its ID numbering.
-            currentInstance().sendFeatureMessage(eventName);
+            currentInstance().sendFeatureMessage(message);
 
             yield return new WaitForSeconds(3.0f);
 
 
-            eventName = "{ \"eventName\":\"RESOURCE_LIST\" }";
+            message = "{ \"eventName\":\"RESOURCE_LIST\" }";
 
-            currentInstance().sendFeatureMessage(eventName);
+            currentInstance().sendFeatureMessage(message);
         }
 
 
