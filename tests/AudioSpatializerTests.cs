@@ -125,7 +125,7 @@ public class AudioSpatializerTests
     {
         Boot(false);
         AstoundSoundRTIAPIs apis = new GameObject("Apis").AddComponent<AstoundSoundRTIAPIs>();
-        IntPtr instance = (IntPtr)typeof(AstoundSoundRTIAPIs).GetField("temp", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(apis);
+        IntPtr instance = (IntPtr)typeof(AstoundSoundRTIAPIs).GetField("instance", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(apis);
         MethodInfo stop = typeof(AstoundSoundRTIAPIs).GetNestedType("AstoundSoundRTIDynamicAPIs", BindingFlags.NonPublic).GetMethod("AstoundSound_RTI_StopInstance");
         Assert.NotEqual(IntPtr.Zero, instance);
         Assert.Equal(0, stop.Invoke(null, new object[] { instance }));

@@ -8,18 +8,18 @@ using System.Runtime.InteropServices;
 /// </summary>
 public class AstoundSoundRTIAPIs : MonoBehaviour
 {
-    IntPtr temp;
+    IntPtr instance;
 
     /// <summary>
     /// Holds one native instance for the lifetime of this component.
     /// </summary>
     void Awake()
     {
-        temp = AstoundSound_RTI_CreateInstance();
+        instance = AstoundSound_RTI_CreateInstance();
     }
     void OnDestroy()
     {
-        AstoundSound_RTI_DeleteInstance(temp);
+        AstoundSound_RTI_DeleteInstance(instance);
     }
 
     public static IntPtr AstoundSound_RTI_CreateInstance()
