@@ -37,15 +37,15 @@ namespace ZallaNo {
             // bridge exists before the first call.
             if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                currentController = (INativeInterface)this.gameObject.AddComponent<IOSNativeController>();
+                currentController = this.gameObject.AddComponent<IOSNativeController>();
             }
             else if (Application.platform == RuntimePlatform.Android)
             {
-                currentController = (INativeInterface)this.gameObject.AddComponent<AndroidNativeController>();
+                currentController = this.gameObject.AddComponent<AndroidNativeController>();
             }
             else if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor)
             {
-                currentController = (INativeInterface)this.gameObject.AddComponent<EditorNativeController>();
+                currentController = this.gameObject.AddComponent<EditorNativeController>();
             }
         }
 

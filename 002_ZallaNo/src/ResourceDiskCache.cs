@@ -196,8 +196,6 @@ namespace ZallaNo
         private string removeInvalidFilenameCharacters(String filename)
         {
 
-            UnityEngine.RuntimePlatform platform = UnityEngine.Application.platform;
-
             // Strips backslashes, slashes and spaces, so "a b/c" becomes "abc".
             return filename.Replace ("\\","").Replace ("/","").Replace(" ","");
         }
@@ -214,8 +212,7 @@ namespace ZallaNo
             if (filename.Length > 0)
             {
                 // The cache directory already ends with "/", so the name is appended directly.
-                String path = this.getAbsoluteCacheDirectory() + filename;
-                return path;
+                return this.getAbsoluteCacheDirectory() + filename;
             }
 
             return null;
@@ -225,8 +222,6 @@ namespace ZallaNo
 
         public Boolean isCacheFile (String filename)
         {
-            UnityEngine.RuntimePlatform platform = UnityEngine.Application.platform;
-
             return filename.StartsWith(this.getAbsoluteCacheDirectory());
         }
 
@@ -253,8 +248,7 @@ namespace ZallaNo
             // the suffix is always 5 digits.
             String random = randomNumber.Next(0, 99999).ToString().PadLeft(5, '0');
 
-            String name = timestamp + "_" + random;
-            return name;
+            return timestamp + "_" + random;
         }
 
         public string getNewAbsoluteFilePath()

@@ -85,7 +85,7 @@ namespace ZallaNo
         {
             if (this.requests.Count > i)
             {
-                return (ResourceRequest)this.requests[i];
+                return this.requests[i];
             }
             else
             {
@@ -175,7 +175,7 @@ namespace ZallaNo
             ResourceRequest request;
             for (; i < max; i++)
             {
-                request = (ResourceRequest)this.requests[i];
+                request = this.requests[i];
                 // Only requests that report a start are counted, so the all-complete check waits
                 // for exactly those.
                 if (request.startDownload())
@@ -194,7 +194,7 @@ namespace ZallaNo
             ResourceRequest request;
             for (; j < max; j++)
             {
-                request = (ResourceRequest)this.requests[j];
+                request = this.requests[j];
                 if (request.cancelDownload())
                 {
                     counted++;
@@ -225,7 +225,7 @@ namespace ZallaNo
             ResourceRequest request;
             for (; j < max; j++)
             {
-                request = (ResourceRequest)this.requests[j];
+                request = this.requests[j];
                 if (request.deleteFile())
                 {
                     passCount++;

@@ -312,8 +312,7 @@ namespace ZallaNo {
                 errorMessage[JSON_KEY_ASSET_LIST] = null;
             }
             wrapper[JSON_KEY_CONTENTS] = errorMessage;
-            string toString = wrapper.ToJson();
-            relayMessageToFeature(toString);
+            relayMessageToFeature(wrapper.ToJson());
         }
 
         private void sendErrorEventWithGroup(ResourceGroup group, string eventName) {
@@ -385,7 +384,6 @@ namespace ZallaNo {
             JsonData result = new JsonData();
             // success is true only when the request is neither cancelled nor errored.
             bool isSuccess = request.getCancelled() == false && request.getError() == null ? true : false;
-			bool isError = request.getError() != null;
 			bool isCancelled = request.getCancelled();
             result[JSON_KEY_ID] = request.getID();
             result[JSON_KEY_URL] = request.getURL();
@@ -396,7 +394,6 @@ namespace ZallaNo {
             // Byte counts are sent as strings, e.g. 1048576 becomes "1048576".
             result[JSON_KEY_BYTES_LOADED] = "" + request.getBytesLoaded();
             result[JSON_KEY_BYTES_TOTAL] = "" + request.getBytesTotal();
-            bool isGetOperation = request.getIsGetOperation();
             bool isRemoveOperation = request.getIsRemoveOperation();
             // The removed flag is written only for remove operations. Download messages do not
             // carry the key.
@@ -428,19 +425,16 @@ namespace ZallaNo {
         }
 
         private void wrapGroupEventCancelled(ResourceGroup group, ResourceRequest request) {
-            string toString = jsonDataFromSingleRequest(JSON_EVENT_NAME_RESOURCE_CANCELLED, group, request).ToJson();
-            relayMessageToFeature(toString);
+            relayMessageToFeature(jsonDataFromSingleRequest(JSON_EVENT_NAME_RESOURCE_CANCELLED, group, request).ToJson());
         }
 
         private void wrapGroupEventError(ResourceGroup group, ResourceRequest request) {
-            string toString = jsonDataFromSingleRequest(JSON_EVENT_NAME_RESOURCE_ERRORED, group, request).ToJson();
-            relayMessageToFeature(toString);
+            relayMessageToFeature(jsonDataFromSingleRequest(JSON_EVENT_NAME_RESOURCE_ERRORED, group, request).ToJson());
         }
 
         private void wrapGroupEventProgress(ResourceGroup group, ResourceRequest request) {
             if(request.shouldAlertProgress()) {
-                string toString = jsonDataFromSingleRequest(JSON_EVENT_NAME_RESOURCE_PROGRESS, group, request).ToJson();
-                relayMessageToFeature(toString);
+                relayMessageToFeature(jsonDataFromSingleRequest(JSON_EVENT_NAME_RESOURCE_PROGRESS, group, request).ToJson());
             }
         }
 
@@ -459,8 +453,7 @@ namespace ZallaNo {
                 JsonData requestData = jsonDataFromRequest(request);
                 requestList.Add(requestData);
             }
-            string toString = jsonDataFromEventData(eventName, group, requestList).ToJson();
-            relayMessageToFeature(toString);
+            relayMessageToFeature(jsonDataFromEventData(eventName, group, requestList).ToJson());
         }
 
         private void wrapGroupEventAllComplete(ResourceGroup group) {
@@ -499,8 +492,7 @@ namespace ZallaNo {
                 [JSON_KEY_EVENT_NAME] = JSON_EVENT_NAME_RESOURCE_AVAILABLE,
             };
             wrapperMessage[JSON_KEY_CONTENTS] = messageData;
-            string toString = wrapperMessage.ToJson();
-            relayMessageToFeature(toString);
+            relayMessageToFeature(wrapperMessage.ToJson());
         }
 
         public static uint uintFromString(string uintString, int baseS) {
