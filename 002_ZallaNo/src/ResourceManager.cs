@@ -234,7 +234,7 @@ namespace ZallaNo {
                 sendErrorEventWithGroup(null, ERROR_RESOURCES_EMPTY);
                 return;
             }
-            // Found in the progress list, so already listed and followed: following it again sent each reply twice.
+            // The group is already in the progress list and followed, so it is not added again.
             lookupGroup.startDelete();
         }
 
