@@ -23,9 +23,7 @@ namespace FeatureVR
 		{
 			// Scene lookup on every call; returns null if no FeatureVR is in the scene, and
 			// callers such as relayEventToWrapper dereference the result directly.
-			FeatureVR instance = (FeatureVR)FindObjectOfType(typeof(FeatureVR)); //we return this
-			
-			return instance;
+			return (FeatureVR)FindObjectOfType(typeof(FeatureVR));
 		}
 		public void Start ()
 		{
@@ -333,9 +331,9 @@ namespace FeatureVR
 
                     // Each index shifts the sprite by 0.01 units diagonally, for example index 3
                     // lands at (0.03, 0.03, 0).
-                    float x = (float)(i) * 0.01f;
-                    float y = (float)(i) * 0.01f;
-                    float z = (float)(0);
+                    float x = i * 0.01f;
+                    float y = i * 0.01f;
+                    float z = 0;
 
                     poster.transform.Translate(new Vector3(x, y, z));
                 }
