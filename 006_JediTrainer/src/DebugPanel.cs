@@ -67,7 +67,7 @@ namespace JediTrainer
     /// </summary>
     public void Init(bool debugMode)
     {
-      manager = GameObject.FindObjectOfType<GameManager>() as GameManager;
+      manager = GameObject.FindObjectOfType<GameManager>();
       orig_patternAudio = manager.difficulty.current.patternAudio;
       orig_patternVisual = manager.difficulty.current.patternVisual;
       orig_shotAudioDelay = manager.difficulty.current.shotAudioDelay;
@@ -199,30 +199,30 @@ namespace JediTrainer
       if (!blastShieldWasDown && manager.difficulty.current.blastShield > 0)
       {
         // Assumes a BlastShield exists in the scene; without one this throws.
-        var bs = UnityEngine.Object.FindObjectOfType<BlastShield>() as BlastShield;
+        var bs = UnityEngine.Object.FindObjectOfType<BlastShield>();
         bs.LowerBlastShield();
         blastShieldWasDown = true;
       }
       else if (blastShieldWasDown && manager.difficulty.current.blastShield <= 0)
       {
-        var bs = UnityEngine.Object.FindObjectOfType<BlastShield>() as BlastShield;
+        var bs = UnityEngine.Object.FindObjectOfType<BlastShield>();
         bs.RaiseBlastShield();
         blastShieldWasDown = false;
       }
 
       // Each min slider's upper bound is the current max and each max slider's lower bound is the
       // current min, so min can never be dragged past max or the reverse.
-      manager.difficulty.current.patternLength.minf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 5, 300f, 30f), "Min Shots Per Attack:  " + manager.difficulty.current.patternLength.minf, (float)manager.difficulty.current.patternLength.minf, 0.0f, manager.difficulty.current.patternLength.maxf));
+      manager.difficulty.current.patternLength.minf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 5, 300f, 30f), "Min Shots Per Attack:  " + manager.difficulty.current.patternLength.minf, manager.difficulty.current.patternLength.minf, 0.0f, manager.difficulty.current.patternLength.maxf));
       // Shot counts are rounded to whole numbers; the maximum is capped at 5 shots.
-      manager.difficulty.current.patternLength.maxf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 6, 300f, 30f), "Max Shots Per Attack:  " + manager.difficulty.current.patternLength.maxf, (float)manager.difficulty.current.patternLength.max, (float)manager.difficulty.current.patternLength.minf, 5f));
-      manager.difficulty.current.attackDelay.minf = drawSliderOption(new Rect(20f, ySeparation * 7, 300f, 30f), "Min Attack Delay:  " + manager.difficulty.current.attackDelay.minf.ToString("F2"), (float)manager.difficulty.current.attackDelay.minf, 0.0f, (float)manager.difficulty.current.attackDelay.maxf);
-      manager.difficulty.current.attackDelay.maxf = drawSliderOption(new Rect(20f, ySeparation * 8, 300f, 30f), "Max Attack Delay:  " + manager.difficulty.current.attackDelay.maxf.ToString("F2"), (float)manager.difficulty.current.attackDelay.maxf, (float)manager.difficulty.current.attackDelay.minf, 10.0f);
-      manager.difficulty.current.movementDelay.minf = drawSliderOption(new Rect(20f, ySeparation * 9, 300f, 30f), "Min Movement Delay:  " + manager.difficulty.current.movementDelay.minf.ToString("F2"), (float)manager.difficulty.current.movementDelay.minf, 0.0f, (float)manager.difficulty.current.movementDelay.maxf);
-      manager.difficulty.current.movementDelay.maxf = drawSliderOption(new Rect(20f, ySeparation * 10, 300f, 30f), "Max Movement Delay:  " + manager.difficulty.current.movementDelay.maxf.ToString("F2"), (float)manager.difficulty.current.movementDelay.maxf, (float)manager.difficulty.current.movementDelay.minf, 10.0f);
+      manager.difficulty.current.patternLength.maxf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 6, 300f, 30f), "Max Shots Per Attack:  " + manager.difficulty.current.patternLength.maxf, (float)manager.difficulty.current.patternLength.max, manager.difficulty.current.patternLength.minf, 5f));
+      manager.difficulty.current.attackDelay.minf = drawSliderOption(new Rect(20f, ySeparation * 7, 300f, 30f), "Min Attack Delay:  " + manager.difficulty.current.attackDelay.minf.ToString("F2"), manager.difficulty.current.attackDelay.minf, 0.0f, manager.difficulty.current.attackDelay.maxf);
+      manager.difficulty.current.attackDelay.maxf = drawSliderOption(new Rect(20f, ySeparation * 8, 300f, 30f), "Max Attack Delay:  " + manager.difficulty.current.attackDelay.maxf.ToString("F2"), manager.difficulty.current.attackDelay.maxf, manager.difficulty.current.attackDelay.minf, 10.0f);
+      manager.difficulty.current.movementDelay.minf = drawSliderOption(new Rect(20f, ySeparation * 9, 300f, 30f), "Min Movement Delay:  " + manager.difficulty.current.movementDelay.minf.ToString("F2"), manager.difficulty.current.movementDelay.minf, 0.0f, manager.difficulty.current.movementDelay.maxf);
+      manager.difficulty.current.movementDelay.maxf = drawSliderOption(new Rect(20f, ySeparation * 10, 300f, 30f), "Max Movement Delay:  " + manager.difficulty.current.movementDelay.maxf.ToString("F2"), manager.difficulty.current.movementDelay.maxf, manager.difficulty.current.movementDelay.minf, 10.0f);
       manager.difficulty.current.attackCount = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 11, 300f, 30f), "Attack Count:  " + manager.difficulty.current.attackCount, (float)manager.difficulty.current.attackCount, 1.0f, 50.0f));
       // Distances are rounded to whole units, from 0 to 180.
-      manager.difficulty.current.movementDistance.minf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 12, 300f, 30f), "Min Movement Distance:  " + manager.difficulty.current.movementDistance.minf, (float)manager.difficulty.current.movementDistance.minf, 0f, (float)manager.difficulty.current.movementDistance.maxf));
-      manager.difficulty.current.movementDistance.maxf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 13, 300f, 30f), "Max Movement Distance:  " + manager.difficulty.current.movementDistance.maxf, (float)manager.difficulty.current.movementDistance.maxf, (float)manager.difficulty.current.movementDistance.minf, 180.0f));
+      manager.difficulty.current.movementDistance.minf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 12, 300f, 30f), "Min Movement Distance:  " + manager.difficulty.current.movementDistance.minf, manager.difficulty.current.movementDistance.minf, 0f, manager.difficulty.current.movementDistance.maxf));
+      manager.difficulty.current.movementDistance.maxf = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 13, 300f, 30f), "Max Movement Distance:  " + manager.difficulty.current.movementDistance.maxf, manager.difficulty.current.movementDistance.maxf, manager.difficulty.current.movementDistance.minf, 180.0f));
       manager.difficulty.current.yMovementRange = Mathf.RoundToInt(drawSliderOption(new Rect(20f, ySeparation * 14, 300f, 30f), "Y Movement Range:  " + manager.difficulty.current.yMovementRange, (float)manager.difficulty.current.yMovementRange, 0.0f, 180.0f));
       // Saber angle, laser speed and time after indicator have nonzero lower bounds, so these can
       // never be set to zero from the panel.

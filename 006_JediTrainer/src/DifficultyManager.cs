@@ -35,9 +35,7 @@ namespace JediTrainer {
       // Returns the first match in array order; if two entries share a phase and level, the later
       // one can never be selected.
       for (int i = 0; i < difficulties.Length; i++) {
-        var p = phase;
-        var l = level;
-        if (difficulties[i].phase == p && difficulties[i].level == l) {
+        if (difficulties[i].phase == phase && difficulties[i].level == level) {
           return i;
         }
       }
@@ -55,12 +53,11 @@ namespace JediTrainer {
       // saved one.
       if (0 <= di && di < difficulties.Length) {
         var diff = difficulties[di];
-        var prog = new LevelProgress {
+        return new LevelProgress {
           phase = diff.phase,
           level = diff.level,
           starScore = 0,
         };
-        return prog;
       } else {
         Debug.Log("PROGRESS FROM DIFFICULTY INDEX RETURNED NULL");
         return null;

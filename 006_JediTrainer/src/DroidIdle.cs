@@ -26,7 +26,7 @@ namespace JediTrainer
 		
 		IEnumerator RandomRotation ()
 		{
-			yield return StartCoroutine (droid.locomotion.RotateTo (new Vector3 (0, (float)(UnityEngine.Random.Range (0, 360)), 0)));
+			yield return StartCoroutine (droid.locomotion.RotateTo (new Vector3 (0, UnityEngine.Random.Range (0, 360), 0)));
 			yield return new WaitForSeconds (UnityEngine.Random.Range (.5f, 6f));
 		}
 

@@ -20,7 +20,7 @@ namespace JediTrainer
 			int totalShots = this.manager.player.totalShots;
 			// Stars are the block ratio scaled to 0..5, floored. Example: 7 blocks of 10 shots
 			// gives 3.5, so 3 stars. Zero shots gives NaN or infinity before flooring.
-			float score = (float)this.manager.player.blocksMade/(float)totalShots*5;
+			float score = (float)this.manager.player.blocksMade/totalShots*5;
 			
 			starScore = Mathf.FloorToInt (score); 
 			this.manager.ui.LoadScreen (UIManager.UIScreen.WIN);

@@ -44,7 +44,7 @@ namespace JediTrainer
 			glowOverlay.gameObject.SetActive(true);
 
 			// Update does nothing until Init has found the gyro.
-			gController = (GyroController) FindObjectOfType<GyroController>();
+			gController = FindObjectOfType<GyroController>();
 			if (gController == null) {
 				throw new UnityException("Could not find GyroController in scene");
 			}

@@ -40,15 +40,14 @@ namespace JediTrainer
                 int phaseCompare = first.phase.CompareTo(second.phase);
                 if (phaseCompare == 0)
                 {
-                    int levelCompare = first.level.CompareTo(second.level);
-                    return levelCompare;
+                    return first.level.CompareTo(second.level);
                 }
                 return phaseCompare;
             });
 
 
             // In debug mode every level stays unlocked.
-            if ((GameObject.FindObjectOfType<DebugPanel>() as DebugPanel).DebugMode == false)
+            if (GameObject.FindObjectOfType<DebugPanel>().DebugMode == false)
             {
                 for (int i = 0; i < buttons.Count; i++)
                 {

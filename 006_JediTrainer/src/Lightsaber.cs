@@ -54,7 +54,7 @@ namespace JediTrainer
 
 		public void Init() {
 			this.gameObject.SetActive(true);
-			gController = (GyroController) FindObjectOfType<GyroController>();
+			gController = FindObjectOfType<GyroController>();
 			if (gController == null) {
 				throw new UnityException("Could not find GyroController in scene");
 			}

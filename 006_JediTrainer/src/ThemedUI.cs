@@ -19,7 +19,7 @@ namespace JediTrainer {
         private Color secondary;
 		
 		void Start() {
-			controller = (ThemeController)GameObject.FindObjectOfType<ThemeController>();
+			controller = GameObject.FindObjectOfType<ThemeController>();
 			
 			if(controller == null)
 			{
