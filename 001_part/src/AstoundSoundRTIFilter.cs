@@ -247,13 +247,13 @@ public class AstoundSoundRTIFilter : MonoBehaviour
                 float volume = 1.0f;
                 if (_audioRolloffMode == AudioRolloffMode.Linear)
                 {
-                    volume = ((float)(1 - distancePara)) * _volume;
+                    volume = (1 - distancePara) * _volume;
                 }
                 else
                 {
                     // Non-linear rolloff is approximated by a squared falloff. Example:
                     // distancePara 0.5 at volume 1 gives 0.5 linear and 0.25 here.
-                    volume = ((float)(1 - distancePara)) * ((float)(1 - distancePara)) * _volume;
+                    volume = (1 - distancePara) * (1 - distancePara) * _volume;
                 }
 
                 // Negated so louder sources get a smaller priority value, matching the distance
