@@ -13,10 +13,10 @@ public class AstoundSoundRTIFilter : MonoBehaviour
     public bool full3d = true;
     public bool spatialInterpolation = true;
     public bool filterSmoothing = true;
-    public float spreadThreshold = 45;
+    public float spreadThreshold = AstoundSoundConfigs.defSpreadThreshold;
     public bool overrideListenerDistanceParameter = false;
     public bool enableReverb = false;
-    public float reverbCofactor = 50;
+    public float reverbCofactor = AstoundSoundConfigs.defReverbCofactor;
     public bool enhanceDistEffect = true;
     /// <summary>
     /// Copies of the listener's settings, refreshed each FixedUpdate while the source is active.

@@ -15,12 +15,12 @@ public class AstoundSoundRTIListener : MonoBehaviour
     public bool full3d = true;
     public bool spatialInterpolation = true;
     public bool filterSmoothing = true;
-    public float spreadThreshold = 45.0f;
+    public float spreadThreshold = AstoundSoundConfigs.defSpreadThreshold;
     public bool enableReverb = false;
-    public float reverbCofactor = 50;
+    public float reverbCofactor = AstoundSoundConfigs.defReverbCofactor;
     public bool enhanceDistEffect = true;
 
-    public int maxFull3DVoiceCount = 10;
+    public int maxFull3DVoiceCount = AstoundSoundConfigs.defMaxFull3DVoiceCount;
 
     public Full3dCullingType full3dCullingType = Full3dCullingType.ByVolume;
 
