@@ -169,6 +169,13 @@ public class LoaderTests
         Engine.Run(1f);
         Assert.Contains("\"removed\":true", recorder.messages.Single(m => m.Contains("RESOURCE_REMOVED")));
         Assert.False(File.Exists(cached));
+        // A finished group's file is removed under a new group id, as the client sends it.
+        string other = "file://" + TempFile("c.txt", "abc");
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g5\",\"assetList\":[{\"url\":\"" + other + "\",\"file\":\"c.txt\"}]}}");
+        Assert.True(RunUntil(() => recorder.messages.Any(m => m.Contains("RESOURCE_AVAILABLE\",\"contents\":{\"id\":\"g5\""))));
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REMOVE\",\"contents\":{\"id\":\"r1\",\"assetList\":[{\"url\":\"" + other + "\"}]}}");
+        Assert.True(RunUntil(() => recorder.messages.Any(m => m.Contains("RESOURCE_REMOVED\",\"contents\":{\"id\":\"r1\"") && m.Contains("\"removed\":true"))));
+        Assert.False(File.Exists(Path.Combine(Application.dataPath, "resourceCache", "c.txt")));
         recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_CANCEL\",\"contents\":{\"id\":\"nope\"}}");
         Assert.True(RunUntil(() => recorder.messages.Any(m => m.StartsWith("{\"eventName\":\"ERROR_CANCEL_FAIL\""))));
         recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g2\",\"assetList\":[" +
@@ -178,6 +185,9 @@ public class LoaderTests
         Assert.Contains(recorder.messages, m => m.Contains("g2") && m.Contains("\"success\":false") && m.Contains("ERROR_INVALID_CHECKSUM"));
         recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REQUEST\",\"contents\":{\"id\":\"g3\",\"assetList\":[]}}");
         Assert.True(RunUntil(() => recorder.messages.Any(m => m.Contains("ERROR_RESOURCES_EMPTY"))));
+        // A removal naming no group in progress and no asset is refused.
+        recorder.sendFeatureMessage("{\"eventName\":\"RESOURCE_REMOVE\",\"contents\":{\"id\":\"r2\"}}");
+        Assert.True(RunUntil(() => recorder.messages.Count(m => m.Contains("ERROR_RESOURCES_EMPTY")) == 2));
         Assert.False(ResourceManager.Instance.handleResourceEvent("not json"));
     }
 

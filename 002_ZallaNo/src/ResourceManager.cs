@@ -228,13 +228,14 @@ namespace ZallaNo {
             ResourceGroup lookupGroup = findGroupByID(groupID);
             if(lookupGroup == null) {
                 lookupGroup = resourceGroupFromJsonData(contents);
-                return;
+                addResourceGroupToLifecycle(lookupGroup);
             }
             if(lookupGroup.requestCount() == 0) {
                 sendErrorEventWithGroup(null, ERROR_RESOURCES_EMPTY);
                 return;
             }
-            // The group is already in the progress list and followed, so it is not added again.
+            // A group found in the progress list is already followed; one built from the request
+            // is followed above.
             lookupGroup.startDelete();
         }
 
