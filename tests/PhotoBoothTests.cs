@@ -246,6 +246,15 @@ public class PhotoBoothTests
         Send("InRoomApp AnimEvent_OpenQuest");
         Send("group-quest AnimEvent_ChangeContent");
         Assert.EndsWith(sections[1], text.text);
+
+        // A read message without a picture mark shows at once, whole.
+        Find<QuestManager>().Quests[0].Message = "No picture here.";
+        Send("InRoomApp ButtonEvent_CloseQuest");
+        Send("InRoomApp ButtonEvent_TrayIcon 0");
+        Send("InRoomApp AnimEvent_OpenQuest");
+        Send("group-quest AnimEvent_ChangeContent");
+        Assert.Equal("No picture here.", text.text);
+        Assert.True(NoExceptions());
     }
 
     [Fact]

@@ -158,10 +158,10 @@ namespace Trigger.InRoom
             if (sections.Length > 1)
             {
                 DisplayContentImage();
-            }
 
-            _currentText.Append(sections[1]);
-            MessageText.text = _currentText.ToString();
+                _currentText.Append(sections[1]);
+                MessageText.text = _currentText.ToString();
+            }
 
             OnDisplayFinished();
 
