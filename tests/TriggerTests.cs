@@ -376,7 +376,7 @@ public class TriggerTests
         call("NativeWrapper", "RequestRegistrationOrLogin", new object[] { (Action)(() => loggedIn = true) });
         call("NativeMicrophone", "RequestRecordPermission", new object[] { (Action<bool>)(g => granted = g) });
         Assert.True(loggedIn && granted);
-        Assert.Equal(true, call("NativeCapture", "StartSession", new object[] { Config.CaptureVideoPath, 0, 720, 720 }));
+        Assert.Equal(true, call("NativeCapture", "StartSession", new object[] { Config.CaptureVideoPath, System.IntPtr.Zero, 720, 720 }));
         object video = Activator.CreateInstance(program.GetType("Trigger.Native.NativeVideo"), true);
         Assert.Equal(false, video.GetType().GetMethod("Init").Invoke(video, null));
     }

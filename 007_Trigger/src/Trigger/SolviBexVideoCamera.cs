@@ -146,7 +146,7 @@ namespace Trigger
             // The encoder is given the square texture's native pointer, with CaptureResolution
             // used for both width and height.
             _hasSession =
-                NativeCapture.StartSession(Config.CaptureVideoPath, (int)_renderTexture.GetNativeTexturePtr(),
+                NativeCapture.StartSession(Config.CaptureVideoPath, _renderTexture.GetNativeTexturePtr(),
                     Config.CaptureResolution, Config.CaptureResolution);
 
             RenderTexture.active = cache;

@@ -94,7 +94,7 @@ namespace Trigger
 
             var savedRenderTexture = RenderTexture.active;
             RenderTexture.active = this._renderTexture;
-            this._hasSession = NativeCapture.StartSession(Config.CaptureVideoPath, (int)this._renderTexture.GetNativeTexturePtr(), Config.CaptureResolution, Config.CaptureResolution);
+            this._hasSession = NativeCapture.StartSession(Config.CaptureVideoPath, this._renderTexture.GetNativeTexturePtr(), Config.CaptureResolution, Config.CaptureResolution);
             RenderTexture.active = savedRenderTexture;
 
             return this._hasSession;

@@ -9,7 +9,7 @@ namespace Trigger.Native
 	/// </summary>
 	internal static class NativeCapture
 	{
-		public static bool StartSession(string outputPath, int textureId, int width, int height)
+		public static bool StartSession(string outputPath, IntPtr texturePtr, int width, int height)
 		{
 			return true;
 		}
