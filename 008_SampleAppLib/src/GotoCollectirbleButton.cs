@@ -24,8 +24,8 @@ public class GotoCollectirbleButton : MonoBehaviour {
 	}
 
 	public void UpdateState(){
-		// Only a new, non-null texture is assigned and shown; a missing one hides the image.
-		if( data.collectibleRes1024 != null && image.texture != data.collectibleRes1024 ) {
+		// A non-null texture is assigned and shown; a missing one hides the image.
+		if( data.collectibleRes1024 != null ) {
 			image.texture = data.collectibleRes1024;
 			image.gameObject.SetActive(true);
 		}
